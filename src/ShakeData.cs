@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset that holds a set of camera-shake presets.
+/// </summary>
+public class ShakeData : ScriptableObject 
+{
+	public SHAKE[] _shakeData;
+	
+}

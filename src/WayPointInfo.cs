@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// pre and next are ints, presumably indexes of neighbouring waypoints; the default for both is 0.
+/// </summary>
+public struct WayPointInfo
+{
+	public Vector3 currentPos;
+	public int pre;
+	public int next;
+}
