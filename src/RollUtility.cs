@@ -27,7 +27,7 @@ public class RollUtility {
 		{
 			totalWeight += tmpData._weight;
 		}
-		int randomResult= Random.Range(1,totalWeight);
+		int randomResult= Random.Range(1,totalWeight + 1);
 		int randomTmp = 0;
 		foreach (RollData tmpData in dataList)
 		{
@@ -58,7 +58,7 @@ public class RollUtility {
 			weightCount += i;
 		}
 		
-		int r = Random.Range(1,weightCount);
+		int r = Random.Range(1,weightCount + 1);
 		int w = 0;
 		int end;
 		

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LitJSON;
+using LitJson;
 
 public class SoundIDMap : ScriptableObject
 {

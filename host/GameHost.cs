@@ -1,0 +1,90 @@
+// The start: plays the engine host's part. It builds the boot scene, registers the scene builders
+// that stand in for scene files, steps frames of 1/30 s and reads commands, one a line.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+    public static class GameHost
+    {
+        /// <summary>The folder data/ that ships with the game, found upward from here or from the program.</summary>
+        public static string DataDir
+        {
+            get
+            {
+                foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                    for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                        if (Directory.Exists(Path.Combine(d.FullName, "data")) && Directory.Exists(Path.Combine(d.FullName, "host")))
+                            return Path.Combine(d.FullName, "data");
+                throw new DirectoryNotFoundException("data/ not found");
+            }
+        }
+
+        /// <summary>A fresh engine with the scene builders registered and the boot scene built.</summary>
+        public static void Boot()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            Engine.LoadScene(Scenes.Boot, false);
+        }
+
+        /// <summary>Runs one command; false once the game should end.</summary>
+        public static bool Execute(string line, TextWriter output)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "frames":
+                    Engine.Frames(int.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "key":
+                    string[] key = rest.Split(' ');
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), key[0], true), key[1] == "down");
+                    break;
+                case "axis":
+                    string[] axis = rest.Split(' ');
+                    Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+                    break;
+                case "gui":
+                    GUILayout.Pressed = rest;
+                    Engine.Step();
+                    break;
+                case "quit":
+                    Quit();
+                    return false;
+                default:
+                    output.WriteLine("unknown command: " + line);
+                    break;
+            }
+            return !Engine.QuitRequested;
+        }
+
+        static void Quit()
+        {
+            Engine.SendToAll("OnApplicationQuit", null, false);
+        }
+
+        public static void Main(string[] args)
+        {
+            Boot();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                try
+                {
+                    if (!Execute(line, Console.Out)) return;
+                }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+                {
+                    Console.WriteLine("bad command: " + line);
+                }
+            }
+            while (!Engine.QuitRequested) Engine.Step();
+            Quit();
+        }
+    }
+}
