@@ -236,7 +236,7 @@ namespace UnityEngine
                 }
         }
 
-        internal static void LogException(Exception e)
+        public static void LogException(Exception e)
         {
             Errors.Add(e.ToString());
             Debug.LogError(e.ToString());
