@@ -53,6 +53,15 @@ namespace Host
                     GUILayout.Pressed = rest;
                     Engine.Step();
                     break;
+                case "tap":
+                    GameObject target = GameObject.Find(rest);
+                    UIControl control = target == null ? null : target.GetComponent<UIControl>();
+                    if (control == null) output.WriteLine("no control at " + rest);
+                    else control.Tap();
+                    break;
+                case "show":
+                    Show(output);
+                    break;
                 case "quit":
                     Quit();
                     return false;
@@ -61,6 +70,24 @@ namespace Host
                     break;
             }
             return !Engine.QuitRequested;
+        }
+
+        /// <summary>Prints each shown text (SpriteText, and the label of each button, toggle and tab) with its object path.</summary>
+        static void Show(TextWriter output)
+        {
+            foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+            {
+                SpriteText text = b as SpriteText;
+                UIControl control = b as UIControl;
+                string shown = text != null && !text.IsHidden() ? text.Text : control != null && !control.IsHidden() ? control.Text : null;
+                if (!string.IsNullOrEmpty(shown)) output.WriteLine(PathOf(b.transform) + ": " + shown.Replace("\n", "\\n"));
+            }
+        }
+
+        /// <summary>The names from the root down to t, joined by '/'.</summary>
+        static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         static void Quit()
