@@ -617,4 +617,18 @@ public class AI : MonoBehaviour
 	public delegate void KeyHandle(bool isPress, ButtonInput.BUTTONID BUTTONID);
 
 	public delegate void StickHandle(bool isPress, Vector3 dir);
+
+	/// <summary>
+	/// Bit numbers in an actor's action-switch flag word, after ActionSwitchFlag.PowerUp.
+	/// </summary>
+	public enum ACTIONSWITCH
+	{
+		ENEMY_RETURN = 19,
+		ENEMY_DEAD = 20,
+		ENEMY_ATTACK = 21,
+		ENEMY_COUNTER_ATTACK = 22,
+		ENEMY_PLAYER_DEAD = 23,
+		ENEMY_PLAYERDAMAGE = 24,
+		ENEMY_HIT = 25,
+	}
 }

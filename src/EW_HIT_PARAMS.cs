@@ -23,7 +23,7 @@ public enum EW_HIT_PARAMS
 	CRITICAL_STRIKE_CHANCE = 15,
 	CRITICAL_STRIKE_DAMAGE = 16,
 	DAMAGE_SCALE = 17,
-	DEFENSE_DMG_SCALE = DAMAGE_SCALE,   // WarriorDefense writes slot 17 where AutoDefense writes this; the guard scales the owner's hits
+	DEFENSE_DMG_SCALE = DAMAGE_SCALE,  // WarriorDefense writes 17 here; a guard scales its owner's hits
 	RAGE_RESTORE = 18,
 	RUN_SPEED_PERCENT = 19,
 	EXP_ADD = 20,

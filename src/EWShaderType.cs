@@ -1,0 +1,7 @@
+/// <summary>
+/// Shader preset; the value indexes EWShaderSet.shaderLib.
+/// </summary>
+public enum EWShaderType
+{
+	EWShaderType_Default = 0,
+}
