@@ -26,6 +26,7 @@ namespace Host
         public static void Boot()
         {
             Engine.Reset();
+            GameData.Reset();
             Scenes.Register();
             Engine.LoadScene(Scenes.Boot, false);
         }

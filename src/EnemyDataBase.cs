@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnemyDataBase : ScriptableObject
+{
+	public EnemyData[] _dataTable = new EnemyData[0];
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ForgeAttributeDataBase : ScriptableObject
+{
+	public ForgeAttributeData[] dataTable = new ForgeAttributeData[0];
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ForgeEffectDataBase : ScriptableObject
+{
+	public ForgeEffectData[] _dataTable = new ForgeEffectData[0];
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ForgeSuccessAddCostDataBase : ScriptableObject
+{
+	public ForgeSuccessAddCostData[] _dataTable = new ForgeSuccessAddCostData[0];
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelDataBase : ScriptableObject
+{
+	public LevelData[] _dataTable = new LevelData[0];
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// One camera-shake preset.
+/// </summary>
+[System.Serializable]
+public class SHAKE
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TowerDataBase : ScriptableObject
+{
+	public TowerData[] _dataTable = new TowerData[0];
+}

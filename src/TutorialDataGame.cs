@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TutorialDataGame : ScriptableObject
+{
+	public TutorialGame[] _tutorials = new TutorialGame[0];
+}
