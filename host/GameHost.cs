@@ -27,6 +27,7 @@ namespace Host
         {
             Engine.Reset();
             GameData.Reset();
+            Application.streamingAssetsPath = Path.Combine(DataDir, "StreamingAssets");
             Scenes.Register();
             Engine.LoadScene(Scenes.Boot, false);
         }
@@ -93,7 +94,7 @@ namespace Host
 
         static void Quit()
         {
-            Engine.SendToAll("OnApplicationQuit", null, false);
+            Engine.Shutdown();
         }
 
         public static void Main(string[] args)

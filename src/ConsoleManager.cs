@@ -101,6 +101,7 @@ public class ConsoleManager : MonoBehaviour
         // Assigned to the field directly so the setter does not try to draw before any buffer
         // exists.
         _activeOutput = EW_OUTPUT_TYPE.FLURRY;       
+        if (Debug.isDebugBuild) OpenConsole();
     }
 
     /// <summary>

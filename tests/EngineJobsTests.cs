@@ -29,6 +29,7 @@ namespace Game.Tests
         static GameObject Box(string name, Vector3 position, Vector3 size)
         {
             GameObject go = new GameObject(name);
+            Object.DontDestroyOnLoad(go);
             go.transform.position = position;
             go.AddComponent<BoxCollider>().size = size;
             return go;
@@ -46,6 +47,7 @@ namespace Game.Tests
                 wp.transform.localPosition = p;
             }
             GameObject src = new GameObject("src"), targ = new GameObject("targ");
+            foreach (GameObject go in new[] { chain, src, targ }) Object.DontDestroyOnLoad(go);
             targ.transform.position = new Vector3(40, 0, 0);
             Run("frames 1");
 
@@ -76,6 +78,7 @@ namespace Game.Tests
             Engine.Batch(() =>
             {
                 go = new GameObject("water");
+                Object.DontDestroyOnLoad(go);
                 UVAnimation uv = go.AddComponent<UVAnimation>();
                 uv.material = material;
                 uv.OffsetPerSec = new Vector2(0.5f, 0);

@@ -47,6 +47,7 @@ namespace Game.Tests
             Engine.Batch(() =>
             {
                 GameObject go = new GameObject("flash");
+                UnityEngine.Object.DontDestroyOnLoad(go);
                 sprite = go.AddComponent<PackedSprite>();
                 EffectFlash flash = go.AddComponent<EffectFlash>();
                 flash._begin = 1f;

@@ -32,9 +32,11 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour target; public string method; public float at, rate; }
 
-        /// <summary>Forgets every object, scene builder and engine state, for a fresh start.</summary>
+        /// <summary>Forgets every object (each now equals null), scene builder and engine state, for a fresh start.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in _objects) go._destroyed = true;
+            foreach (Component c in _components) c._destroyed = true;
             _objects.Clear(); _components.Clear(); _pendingWake.Clear(); _coroutines.Clear(); _invokes.Clear();
             _destroyQueue.Clear(); _scenes.Clear(); _sceneOrder.Clear(); Errors.Clear();
             _defer = 0; _pendingLevel = null; QuitRequested = false; LoadedLevel = 0; LoadedLevelName = null;
@@ -208,7 +210,7 @@ namespace UnityEngine
         internal static bool HasMethod(Component c, string name) { return Find(c.GetType(), name, false) != null; }
 
         /// <summary>Calls a message method by name, private ones too; an exception is logged, as the engine does.</summary>
-        public static object Invoke(Component c, string name, object value, bool withArg)
+        public static object Invoke(object c, string name, object value, bool withArg)
         {
             MethodInfo m = Find(c.GetType(), name, withArg);
             if (m == null) return null;
@@ -269,6 +271,13 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c._destroyed && c._gameObject.activeInHierarchy) Invoke(c, name, value, withArg);
         }
 
+        /// <summary>The application quits: OnApplicationQuit, then every object is destroyed (OnDisable, OnDestroy).</summary>
+        public static void Shutdown()
+        {
+            SendToAll("OnApplicationQuit", null, false);
+            foreach (GameObject go in Roots()) DestroyNow(go);
+        }
+
         // ---- frames ----
 
         public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Step(); }
@@ -305,7 +314,8 @@ namespace UnityEngine
                     if (b == null || b._started || !b._awoken || b._destroyed || !b.m_Enabled || !b._gameObject.activeInHierarchy) continue;
                     b._started = true;
                     any = true;
-                    Call(b, "Start");
+                    IEnumerator routine = Invoke(b, "Start", null, false) as IEnumerator;
+                    if (routine != null) StartCoroutine(b, routine, null);
                 }
                 if (!any) break;
             }

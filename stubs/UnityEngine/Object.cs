@@ -49,6 +49,8 @@ namespace UnityEngine
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Engine.Invoke(so, "Awake", null, false);
+            Engine.Invoke(so, "OnEnable", null, false);
             return so;
         }
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }

@@ -72,7 +72,8 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
+        /// <summary>The files that ship with the game; the host points it at data/StreamingAssets.</summary>
+        public static string streamingAssetsPath = "StreamingAssets";
         public static string dataPath { get { return persistentDataPath; } }
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate = 30;

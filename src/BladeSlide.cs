@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The weapon trail; isEffectOn turns the effect on for devices that can afford it.
+/// </summary>
+public class BladeSlide : MonoBehaviour
+{
+	public static bool isEffectOn = true;
+}

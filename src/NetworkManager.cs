@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Multiplayer: whether a room's game is on, this player's part in it and the binding of
+/// network objects. Rooms come with the multiplayer screens; until one is joined the game is
+/// single player.
+/// </summary>
+public class NetworkManager : MonoBehaviour
+{
+	public bool _isServer = false;
+	bool _isMultiplayerEnabled = false;
+	int _playerCountStartLevel = 1;
+
+	static NetworkManager _instance;
+	public static NetworkManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = FindObjectOfType(typeof(NetworkManager)) as NetworkManager;
+			}
+			return _instance;
+		}
+	}
+
+	public bool IsMultiplayerEnabled
+	{
+		get { return _isMultiplayerEnabled; }
+	}
+
+	public int PlayerCountStartLevel
+	{
+		get { return _playerCountStartLevel; }
+	}
+
+	public void BindNetworkComponent(GameObject go, string prefabName, Vector3 pos, Quaternion rot)
+	{
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StoreDataList : ScriptableObject
+{
+	public StoreData[] _dataTable = new StoreData[0];
+}
