@@ -183,6 +183,12 @@ namespace Game.Tests
             Run("gui NextChannel");
             Assert.Equal(EW_OUTPUT_TYPE.SAVE, ConsoleManager.Instance.ActiveOutput);
             Assert.Contains("(SAVE)Set to next Channel", output.text);
+            for (int i = 1; i <= 25; i++) ConsoleManager.Instance.OutputToConsole("line " + i, EW_OUTPUT_TYPE.MAX);
+            Assert.StartsWith("(SAVE)line 6\n", output.text);
+            Run("gui PreRcord");
+            Assert.StartsWith("(SAVE)line 5\n", output.text);
+            Run("gui NextRecord");
+            Assert.StartsWith("(SAVE)line 6\n", output.text);
             Run("gui Pause");
             Assert.Equal(0f, Time.timeScale);
             Run("gui Pause");
