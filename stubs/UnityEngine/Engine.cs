@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop: the live objects, message methods found by name, frames
-// (Start, physics, Update, Invoke, coroutines, LateUpdate, OnGUI, destroy, level load), Instantiate
+// (Start, physics, Update, coroutines, LateUpdate, OnGUI, destroy, level load), Instantiate
 // and the scene builders that the host registers in place of scene files.
 using System;
 using System.Collections;
@@ -14,7 +14,6 @@ namespace UnityEngine
         static readonly List<Component> _components = new List<Component>();
         static readonly List<Component> _pendingWake = new List<Component>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         static readonly List<string> _sceneOrder = new List<string>();
@@ -30,14 +29,12 @@ namespace UnityEngine
         public static string LoadedLevelName { get; private set; }
         internal static bool IsLoadingLevel { get { return _pendingLevel != null; } }
 
-        class InvokeEntry { public MonoBehaviour target; public string method; public float at, rate; }
-
         /// <summary>Forgets every object (each now equals null), scene builder and engine state, for a fresh start.</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects) go._destroyed = true;
             foreach (Component c in _components) c._destroyed = true;
-            _objects.Clear(); _components.Clear(); _pendingWake.Clear(); _coroutines.Clear(); _invokes.Clear();
+            _objects.Clear(); _components.Clear(); _pendingWake.Clear(); _coroutines.Clear();
             _destroyQueue.Clear(); _scenes.Clear(); _sceneOrder.Clear(); Errors.Clear();
             _defer = 0; _pendingLevel = null; QuitRequested = false; LoadedLevel = 0; LoadedLevelName = null;
             Time.Reset(); Input.Reset(); GUILayout.Pressed = null; Physics.Reset(); PlayerPrefs.Reset();
@@ -49,7 +46,6 @@ namespace UnityEngine
             _scenes[name] = build;
         }
 
-        public static bool HasScene(string name) { return _scenes.ContainsKey(name); }
 
         /// <summary>Builds a scene now: objects made by the builder wake (Awake, OnEnable) once it is whole.</summary>
         public static void LoadScene(string name, bool additive)
@@ -288,7 +284,6 @@ namespace UnityEngine
             RunStarts();
             Physics.Tick(_components);
             Broadcast("Update");
-            RunInvokes();
             RunCoroutines();
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
@@ -318,35 +313,6 @@ namespace UnityEngine
                     if (routine != null) StartCoroutine(b, routine, null);
                 }
                 if (!any) break;
-            }
-        }
-
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour b, string method, float time, float rate)
-        {
-            _invokes.Add(new InvokeEntry { target = b, method = method, at = Time.time + time, rate = rate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour b, string method)
-        {
-            _invokes.RemoveAll(i => i.target == (object)b && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour b, string method)
-        {
-            return _invokes.Exists(i => i.target == (object)b && (method == null || i.method == method));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in _invokes.ToArray())
-            {
-                if (e.target._destroyed) { _invokes.Remove(e); continue; }
-                if (e.at > Time.time || !_invokes.Contains(e)) continue;
-                if (e.rate < 0) _invokes.Remove(e);
-                else e.at += Math.Max(e.rate, 1e-4f);
-                Call(e.target, e.method);
             }
         }
 
@@ -455,7 +421,6 @@ namespace UnityEngine
             c._destroyed = true;
             _components.Remove(c);
             _pendingWake.Remove(c);
-            _invokes.RemoveAll(i => i.target == (object)c);
             _coroutines.RemoveAll(co => co._owner == (object)c);
         }
 

@@ -21,23 +21,22 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
-        internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _axes.Clear(); }
+        internal static void Reset() { _down.Clear(); _up.Clear(); _axes.Clear(); }
         internal static void EndFrame() { _down.Clear(); _up.Clear(); }
 
         /// <summary>The host's key command: seen by GetKeyDown or GetKeyUp during the next frame.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down) { _held.Add(key); _down.Add(key); }
-            else { _held.Remove(key); _up.Add(key); }
+            if (down) _down.Add(key);
+            else _up.Add(key);
         }
 
         /// <summary>The host's axis command: the axis keeps the value until it is set again.</summary>
         public static void SetAxis(string name, float value) { _axes[name] = value; }
 
-        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static float GetAxis(string name) { float v; return _axes.TryGetValue(name, out v) ? v : 0f; }

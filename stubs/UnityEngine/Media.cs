@@ -39,7 +39,6 @@ namespace UnityEngine
             }
             set { _time = value; _stamp = Time.time; }
         }
-        public float normalizedTime { get { return time / length; } set { time = value * length; } }
         internal bool IsPlaying { get { return _playing && (Loops || time < length); } }
     }
 
@@ -49,7 +48,6 @@ namespace UnityEngine
         [SerializeField] internal List<string> m_ClipNames = new List<string>();
         [SerializeField] internal AnimationClip m_Clip;
         public WrapMode wrapMode;
-        public bool playAutomatically = true;
         Dictionary<string, AnimationState> _states;
 
         public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -78,7 +76,6 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
         public AnimationState this[string name] { get { AnimationState s; return States.TryGetValue(name, out s) ? s : null; } }
-        public int GetClipCount() { return m_Clips.Count; }
 
         public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.IsPlaying) return true; return false; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.IsPlaying; }
@@ -94,11 +91,8 @@ namespace UnityEngine
             return true;
         }
         public bool Play(string name, PlayMode mode) { return Play(name); }
-        public void CrossFade(string name) { Play(name); }
-        public void CrossFade(string name, float fade) { Play(name); }
         public void Stop() { foreach (AnimationState s in States.Values) { s._playing = false; s._time = 0; } }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s._playing = false; s._time = 0; } }
-        public void Sample() { }
     }
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
@@ -118,7 +112,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool playOnAwake = true;
-        public bool mute;
         public int priority = 128;
         bool _playing;
         float _start;
@@ -128,7 +121,6 @@ namespace UnityEngine
         public void Play() { _playing = true; _start = Time.time; }
         public void Stop() { _playing = false; }
         public void Pause() { _playing = false; }
-        public void PlayOneShot(AudioClip c) { }
     }
 
     /// <summary>Reads a local file, all at once; a missing file reports an error.</summary>
@@ -137,7 +129,6 @@ namespace UnityEngine
         readonly string _path;
         public string url { get { return _path; } }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
         public byte[] bytes { get; private set; }
 
         public WWW(string url)
@@ -167,7 +158,6 @@ namespace UnityEngine
 
         float Elapsed { get { return _elapsed + (_playing ? Time.time - _stamp : 0); } }
         public bool isPlaying { get { return _playing && (loop || Elapsed < duration); } }
-        public bool isPaused { get { return !_playing && _elapsed > 0; } }
         public float time { get { return Elapsed; } }
 
         public void Play() { if (!isPlaying) { _elapsed = _playing ? 0 : _elapsed; _playing = true; _stamp = Time.time; } }

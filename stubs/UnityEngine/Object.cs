@@ -1,5 +1,5 @@
 // Stand-in for the engine's object model: Object (a destroyed object equals null), GameObject,
-// Component, Behaviour, MonoBehaviour (coroutines, Invoke, messages), Transform, ScriptableObject.
+// Component, Behaviour, MonoBehaviour (coroutines, messages), Transform, ScriptableObject.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +85,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)_components[0]; } }
-        public bool activeSelf { get { return m_Active; } }
         public bool activeInHierarchy
         {
             get
@@ -112,7 +111,6 @@ namespace UnityEngine
             Engine.ActivationChanged(this, before);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -183,7 +181,6 @@ namespace UnityEngine
         public Transform transform { get { return _gameObject == null ? null : _gameObject.transform; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
 
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
@@ -229,12 +226,10 @@ namespace UnityEngine
                     Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && _gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -243,20 +238,12 @@ namespace UnityEngine
             IEnumerator e = Engine.Invoke(this, method, value, value != null) as IEnumerator;
             return e == null ? null : Engine.StartCoroutine(this, e, method);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string method) { Engine.StopCoroutines(this, c => c._method == method); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c._stack.Count > 0 && c._stack.ToArray()[c._stack.Count - 1] == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
-        public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
-        public void InvokeRepeating(string method, float time, float rate) { Engine.AddInvoke(this, method, time, rate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
-        public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -292,7 +279,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -349,11 +335,8 @@ namespace UnityEngine
         static float Div(float a, float b) { return Math.Abs(b) < 1e-8f ? a : a / b; }
 
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
-        public int childCount { get { return _children.Count; } }
         public Transform GetChild(int i) { return _children[i]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(_children).GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.parent = null; }
 
         public Transform Find(string path)
         {
@@ -369,10 +352,7 @@ namespace UnityEngine
         }
         public Transform FindChild(string path) { return Find(path); }
 
-        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 d) { Translate(d, Space.Self); }
         public void Translate(Vector3 d, Space space) { position += space == Space.Self ? TransformDirection(d) : d; }
@@ -390,12 +370,6 @@ namespace UnityEngine
         {
             if (space == Space.Self) m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }

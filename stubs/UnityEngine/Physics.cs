@@ -71,8 +71,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic;
-        public bool useGravity = true;
     }
 
     /// <summary>No navigation mesh is baked here: an agent has no path and wants no velocity.</summary>

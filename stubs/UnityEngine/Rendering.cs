@@ -19,7 +19,6 @@ namespace UnityEngine
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
         }
-        public Material[] sharedMaterials { get { return m_Materials; } set { m_Materials = value; } }
 
         /// <summary>Reading material makes this renderer's own copy first, as the engine does.</summary>
         public Material material
@@ -49,7 +48,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static int globalMaximumLOD = int.MaxValue;
-        public int maximumLOD = int.MaxValue;
         public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
@@ -94,11 +92,8 @@ namespace UnityEngine
         public bool HasProperty(string name) { return name == "_MainTex" || name == "_Color" || _properties.ContainsKey(name); }
         object Get(string name) { object v; return _properties.TryGetValue(name, out v) ? v : null; }
         public void SetColor(string name, Color c) { if (name == "_Color") m_Color = c; else _properties[name] = c; }
-        public Color GetColor(string name) { return name == "_Color" ? m_Color : Get(name) is Color ? (Color)Get(name) : Color.clear; }
         public void SetFloat(string name, float f) { _properties[name] = f; }
-        public float GetFloat(string name) { return Get(name) is float ? (float)Get(name) : 0f; }
         public void SetVector(string name, Vector4 v) { _properties[name] = v; }
-        public Vector4 GetVector(string name) { return Get(name) is Vector4 ? (Vector4)Get(name) : Vector4.zero; }
         public void SetTexture(string name, Texture t) { if (name == "_MainTex") m_MainTexture = t; else _properties[name] = t; }
         public Texture GetTexture(string name) { return name == "_MainTex" ? m_MainTexture : Get(name) as Texture; }
     }
@@ -113,7 +108,6 @@ namespace UnityEngine
     {
         [SerializeField] internal Mesh m_Mesh;
         bool _instanced;
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 
         /// <summary>Reading mesh makes this filter's own copy first, as the engine does.</summary>
         public Mesh mesh
@@ -215,14 +209,12 @@ namespace UnityEngine
             return ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
     }
 
     public static class RenderSettings
     {
         public static bool fog;
-        public static Color fogColor = Color.gray;
+        public static Color fogColor = new Color(0.5f, 0.5f, 0.5f);
         public static Material skybox;
     }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
         static System.Random _rng = new System.Random();
 
         public static int seed { set { _rng = new System.Random(value); } }
-        public static void InitState(int s) { seed = s; }
         public static float value { get { return (float)_rng.NextDouble(); } }
 
         /// <summary>Integers: min included, max excluded (max itself when max is not above min).</summary>
@@ -48,12 +47,8 @@ namespace UnityEngine
         public static bool isDebugBuild = true;
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void Break() { }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -74,14 +69,10 @@ namespace UnityEngine
         }
         /// <summary>The files that ship with the game; the host points it at data/StreamingAssets.</summary>
         public static string streamingAssetsPath = "StreamingAssets";
-        public static string dataPath { get { return persistentDataPath; } }
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate = 30;
-        public static bool runInBackground;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static int loadedLevel { get { return Engine.LoadedLevel; } }
         public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
         public static bool isLoadingLevel { get { return Engine.IsLoadingLevel; } }
 
@@ -128,9 +119,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
         {
@@ -150,7 +138,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
@@ -159,7 +146,6 @@ namespace UnityEngine
         public static string graphicsDeviceName = "Stand-in GPU";
         public static int processorCount = Environment.ProcessorCount;
         public static string deviceModel = "stand-in";
-        public static string deviceUniqueIdentifier = "stand-in-device";
     }
 
     public static class QualitySettings
