@@ -91,6 +91,13 @@ namespace Game.Tests
             Assert.Equal(2, Profile.GetSkillUpgradLevel("dash_damage"));
             Assert.True(TutorialManager.Instance.IsTutorialLevelFinish);
             Assert.Equal(new List<string> { GameManager.curVersion }, Game.Versions);
+
+            File.Delete(SaveFile);
+            Game.SendMessage("OnApplicationPause", true);
+            Assert.True(File.Exists(SaveFile));
+            File.Delete(SaveFile);
+            Run("quit");
+            Assert.True(File.Exists(SaveFile));
         }
 
         [Fact]
