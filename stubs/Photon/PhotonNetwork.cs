@@ -97,7 +97,6 @@ public class PhotonView : Behaviour
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (target != PhotonTargets.All && target != PhotonTargets.AllBuffered) return;
-        foreach (Component c in gameObject._components.ToArray())
-            if (c is MonoBehaviour && !c._destroyed) Engine.InvokeWith(c, methodName, parameters);
+        Engine.SendWith(gameObject, methodName, parameters);
     }
 }

@@ -221,8 +221,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the method of that name whose parameters take these arguments, as an RPC arrives.</summary>
-        internal static void InvokeWith(Component c, string name, object[] args)
+        /// <summary>An RPC arriving on go: each behaviour's method of that name that takes these arguments.</summary>
+        internal static void SendWith(GameObject go, string name, object[] args)
+        {
+            foreach (Component c in go._components.ToArray())
+                if (c is MonoBehaviour && !c._destroyed) InvokeWith(c, name, args);
+        }
+
+        static void InvokeWith(Component c, string name, object[] args)
         {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -17,8 +17,7 @@ namespace UnityEngine
         public void RPC(string name, RPCMode mode, params object[] args)
         {
             if (mode != RPCMode.All && mode != RPCMode.AllBuffered) return;
-            foreach (Component c in gameObject._components.ToArray())
-                if (c is MonoBehaviour && !c._destroyed) Engine.InvokeWith(c, name, args);
+            Engine.SendWith(gameObject, name, args);
         }
     }
 }
