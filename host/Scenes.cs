@@ -12,12 +12,12 @@ namespace Host
         public static void Register()
         {
             Engine.RegisterScene(Boot, BuildBoot);
-            Engine.RegisterScene("WorldMap_first_playable", () => new GameObject("WorldMap_first_playable"));
-            Engine.RegisterScene("combatScene", () => new GameObject("combatScene"));
+            Engine.RegisterScene("WorldMap_first_playable", BuildWorldMap);
+            Engine.RegisterScene("combatScene", BuildCombat);
             foreach (MapData map in GameData.Load<MapDataBase>("maps.json")._dataTable)
             {
-                string scene = map._sceneId;
-                Engine.RegisterScene(scene, () => new GameObject(scene));
+                MapData each = map;
+                Engine.RegisterScene(map._sceneId, () => BuildMap(each));
             }
         }
 
@@ -92,6 +92,24 @@ namespace Host
             foreach (GameObject screen in sceneManager._loadingScreens) screen.SetActive(false);
             sceneManager._loadingTip = tip;
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
+        }
+
+        /// <summary>The world map: the home screens.</summary>
+        static void BuildWorldMap()
+        {
+            new GameObject("WorldMap_first_playable");
+        }
+
+        /// <summary>The fight: its controller, the player, the camera and the HUD.</summary>
+        static void BuildCombat()
+        {
+            new GameObject("combatScene");
+        }
+
+        /// <summary>A map of a level, loaded beside the combat scene.</summary>
+        static void BuildMap(MapData map)
+        {
+            new GameObject(map._sceneId);
         }
     }
 }
