@@ -22,14 +22,14 @@ namespace Host
             }
         }
 
-        /// <summary>A fresh engine with the scene builders registered and the boot scene built.</summary>
-        public static void Boot()
+        /// <summary>A fresh engine with the scene builders registered and the named scene (the boot scene by default) built.</summary>
+        public static void Boot(string scene = Scenes.Boot)
         {
             Engine.Reset();
             GameData.Reset();
             Application.streamingAssetsPath = Path.Combine(DataDir, "StreamingAssets");
             Scenes.Register();
-            Engine.LoadScene(Scenes.Boot, false);
+            Engine.LoadScene(scene, false);
         }
 
         /// <summary>Runs one command; false once the game should end.</summary>
@@ -74,7 +74,10 @@ namespace Host
             return !Engine.QuitRequested;
         }
 
-        /// <summary>Prints each shown text (SpriteText, and the label of each button, toggle and tab) with its object path.</summary>
+        /// <summary>
+        /// Prints each shown text (SpriteText, and the label of each button, toggle and tab) with its object path,
+        /// then the main camera, each active character, each shown GUIText and each clip that plays.
+        /// </summary>
         static void Show(TextWriter output)
         {
             foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
@@ -84,6 +87,17 @@ namespace Host
                 string shown = text != null && !text.IsHidden() ? text.Text : control != null && !control.IsHidden() ? control.Text : null;
                 if (!string.IsNullOrEmpty(shown)) output.WriteLine(PathOf(b.transform) + ": " + shown.Replace("\n", "\\n"));
             }
+            Camera main = Camera.main;
+            if (main != null)
+                output.WriteLine("camera: position " + main.transform.position + " rotation " + main.transform.eulerAngles + " fov " + main.fov.ToString("0.#", CultureInfo.InvariantCulture));
+            foreach (ActionController actor in UnityEngine.Object.FindObjectsOfType(typeof(ActionController)))
+                if (actor.enabled)
+                    output.WriteLine("actor " + PathOf(actor.transform) + ": position " + actor.transform.position + " hp " + actor.HitPoint + " state " + (EW_STATE_LIST)actor.CurrentState);
+            foreach (GUIText text in UnityEngine.Object.FindObjectsOfType(typeof(GUIText)))
+                if (text.enabled && !string.IsNullOrEmpty(text.text))
+                    output.WriteLine(PathOf(text.transform) + ": " + text.text.Replace("\n", "\\n"));
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+                if (source.isPlaying && source.clip != null) output.WriteLine("playing: " + source.clip.name);
         }
 
         /// <summary>The names from the root down to t, joined by '/'.</summary>
@@ -97,15 +111,21 @@ namespace Host
             Engine.Shutdown();
         }
 
-        public static void Main(string[] args)
+        public static int Main(string[] args)
         {
-            Boot();
+            Scenes.Register();
+            if (args.Length > 0 && !Scenes.Names.Contains(args[0]))
+            {
+                Console.Error.WriteLine("unknown scene " + args[0] + "; the scenes are: " + string.Join(", ", Scenes.Names));
+                return 1;
+            }
+            Boot(args.Length > 0 ? args[0] : Scenes.Boot);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
                 try
                 {
-                    if (!Execute(line, Console.Out)) return;
+                    if (!Execute(line, Console.Out)) return 0;
                 }
                 catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
                 {
@@ -114,6 +134,7 @@ namespace Host
             }
             while (!Engine.QuitRequested) Engine.Step();
             Quit();
+            return 0;
         }
     }
 }

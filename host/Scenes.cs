@@ -1,5 +1,6 @@
 // The scene builders: in place of the engine's scene files, each creates in code the objects,
 // names and references that the game's code looks up, with inspector data from data/.
+using System.Collections.Generic;
 using Host;
 using UnityEngine;
 
@@ -9,16 +10,28 @@ namespace Host
     {
         public const string Boot = "Boot";
 
+        /// <summary>The names of the scenes that can be built, the editor's own scenes last.</summary>
+        public static readonly List<string> Names = new List<string>();
+
         public static void Register()
         {
-            Engine.RegisterScene(Boot, BuildBoot);
-            Engine.RegisterScene("WorldMap_first_playable", BuildWorldMap);
-            Engine.RegisterScene("combatScene", BuildCombat);
+            Names.Clear();
+            Add(Boot, BuildBoot);
+            Add("WorldMap_first_playable", BuildWorldMap);
+            Add("combatScene", BuildCombat);
             foreach (MapData map in GameData.Load<MapDataBase>("maps.json")._dataTable)
             {
                 MapData each = map;
-                Engine.RegisterScene(map._sceneId, () => BuildMap(each));
+                Add(map._sceneId, () => BuildMap(each));
             }
+            Add("TestICloud", BuildTestICloud);
+            Add("SkillCameraEditor", BuildSkillCameraEditor);
+        }
+
+        static void Add(string name, System.Action build)
+        {
+            Names.Add(name);
+            Engine.RegisterScene(name, build);
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -110,6 +123,64 @@ namespace Host
         static void BuildMap(MapData map)
         {
             new GameObject(map._sceneId);
+        }
+    
+        /// <summary>The editor's cloud save test scene: the test screen, and a button that runs its check.</summary>
+        static void BuildTestICloud()
+        {
+            GameObject root = new GameObject("TestICloud");
+            TestICloudScript screen = root.AddComponent<TestICloudScript>();
+            UIButton check = Child(root, "Check").AddComponent<UIButton>();
+            check.Text = "Check iCloud";
+            check.scriptWithMethodToInvoke = screen;
+            check.methodToInvoke = "CheckICloud";
+        }
+
+        /// <summary>
+        /// The editor's skill camera preview: the game's settings (its GameManager woken, not started),
+        /// the scene's light settings, a target, the camera rig and the name of the skill camera to preview.
+        /// </summary>
+        static void BuildSkillCameraEditor()
+        {
+            GameObject root = new GameObject("SkillCameraEditor");
+            GameManager gameManager = Add<GameManager>(Child(root, "GameManager"), "GameManager.json");
+            gameManager._sceneManager = Add<SceneManager>(gameManager.gameObject, null);
+            gameManager.enabled = false;
+            SceneSettings settings = Child(root, "SceneSettings").AddComponent<SceneSettings>();
+            settings._projectCamNode = Child(root, "ProjectCamNode").transform;
+            settings._projectCamera = settings._projectCamNode.gameObject.AddComponent<Camera>();
+            settings._projectCamera.enabled = false;
+            GameObject target = Child(root, "Target");
+            target.transform.position = new Vector3(0, 1, 0);
+            Add<SkillCameraEditorScene>(root, "SkillCameraEditor.json").Controller = CameraRig(root, target.transform);
+        }
+
+        /// <summary>
+        /// The main camera's rig: a CameraController with its skill cameras and shakes, the default
+        /// feature camera following target, the effect node and the camera with its shake clips.
+        /// </summary>
+        static CameraController CameraRig(GameObject parent, Transform target)
+        {
+            GameObject rig = Child(parent, "CameraRig");
+            CameraController controller = Add<CameraController>(rig, "CameraController.json");
+            FeatureCamera feature = Add<FeatureCamera>(rig, "FeatureCamera.json");
+            feature.Target = target;
+            controller.DefaultCamera = feature;
+            Clips(Child(rig, "cameraeffect").AddComponent<Animation>(), "shake3_loop");
+            GameObject eye = Child(rig, "MainCamera");
+            eye.tag = "MainCamera";
+            eye.AddComponent<Camera>();
+            Animation shakes = Clips(eye.AddComponent<Animation>(), "idle");
+            foreach (SkillCamera camera in controller.skillCamera._skillCameraList)
+                if (!string.IsNullOrEmpty(camera._shakeEffect) && shakes.GetClip(camera._shakeEffect) == null) Clips(shakes, camera._shakeEffect);
+            return controller;
+        }
+
+        /// <summary>Animation clips are art: a blank clip of each name, the first one the default.</summary>
+        static Animation Clips(Animation animation, params string[] names)
+        {
+            foreach (string name in names) animation.AddClip(new AnimationClip { name = name }, name);
+            return animation;
         }
     }
 }

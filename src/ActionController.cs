@@ -7,7 +7,19 @@ using UnityEngine;
 public class ActionController : IObjectEW
 {
 	protected EW_STATE_LIST _currentState = EW_STATE_LIST.STATE_IDLE;
+	protected float[] _hit_params = new float[39];
 	bool _isElite = false;
+
+	public float[] Hit_Params
+	{
+		get { return _hit_params; }
+	}
+
+	/// <summary>The hit points left: the HP slot of Hit_Params.</summary>
+	public float HitPoint
+	{
+		get { return _hit_params[(int)EW_HIT_PARAMS.HP]; }
+	}
 
 	public ACTION_STATE CurrentState
 	{

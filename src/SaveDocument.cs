@@ -48,7 +48,7 @@ public class SaveDocument
 	}
 
 	/// <summary>
-	/// Returns null when there is no file at the path.
+	/// Returns null when there is no file at the path, or when the file cannot be read as a save document.
 	/// </summary>
 	public static SaveDocument Load(string path)
 	{
@@ -56,7 +56,19 @@ public class SaveDocument
 		{
 			return null;
 		}
-		return Read(JsonMapper.ToObject(File.ReadAllText(path)));
+		try
+		{
+			JsonData data = JsonMapper.ToObject(File.ReadAllText(path));
+			return data != null && data.IsObject && data.Keys.Contains("Version") && data.Keys.Contains("Root") ? Read(data) : null;
+		}
+		catch (JsonException)
+		{
+			return null;
+		}
+		catch (InvalidCastException)
+		{
+			return null;
+		}
 	}
 
 	public static SaveDocument Read(JsonData data)

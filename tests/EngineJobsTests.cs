@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -114,6 +115,16 @@ namespace Game.Tests
             for (int i = 0; i < 2; i++) { Run("frames 1"); shake.Update(Time.deltaTime); }
             Assert.Equal(Vector3.one, cam.transform.localScale);
             Assert.True(anim.IsPlaying("idle"));
+        }
+    
+        [Fact]
+        public void SkillCameraPreviewTurnsTheCameraAndComesBack()
+        {
+            GameHost.Boot("SkillCameraEditor");
+            Assert.Contains("camera: position (-4.9, 7.1, -8.4) rotation (32.0, 30.0, 0.0) fov 44", Run("frames 3", "show"));
+            Assert.Contains("camera: position (-8.3, 3.8, 0.0) rotation (18.7, 90.0, 360.0) fov 33", Run("frames 10", "show"));
+            Assert.Contains("camera: position (0.0, 9.0, -10.0) rotation (38.7, 0.0, 0.0) fov 49.5", Run("frames 60", "show"));
+            Assert.Empty(Engine.Errors);
         }
     }
 }

@@ -1,5 +1,6 @@
+using System;
 using System.IO;
-using UnityEngine;
+using Host;
 using Xunit;
 
 namespace Game.Tests
@@ -12,25 +13,22 @@ namespace Game.Tests
             string local = Path.Combine(DataDir, "save.data"), cloud = Path.Combine(DataDir, "cloud", "save.data");
             Directory.CreateDirectory(Path.GetDirectoryName(cloud));
             File.WriteAllText(local, "first");
-            TestICloudScript screen = null;
-            Engine.Batch(() => screen = new GameObject("TestICloud").AddComponent<TestICloudScript>());
-
-            screen.CheckICloud();
-            Run("gui Save");
+            GameHost.Boot("TestICloud");
+            Run("tap TestICloud/Check", "gui Save");
             Assert.False(File.Exists(cloud));
 
-            SystemInfo.operatingSystem = "iPhone OS 6.1";
+            Environment.SetEnvironmentVariable("DEVICE_OS", "iPhone OS 6.1");
             try
             {
-                screen.CheckICloud();
-                Run("gui Save");
+                GameHost.Boot("TestICloud");
+                Run("tap TestICloud/Check", "gui Save");
                 Assert.Equal("first", File.ReadAllText(cloud));
 
                 File.WriteAllText(local, "second");
                 Run("gui Load", "frames 1");
                 Assert.Equal("first", File.ReadAllText(local));
             }
-            finally { SystemInfo.operatingSystem = "Android OS 4.0.4"; }
+            finally { Environment.SetEnvironmentVariable("DEVICE_OS", null); }
         }
     }
 }

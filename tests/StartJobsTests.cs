@@ -53,10 +53,18 @@ namespace Game.Tests
             Run("frames 6");
             Assert.Equal(GameManager.State.HOME, Game.CurrentState);
             Assert.Equal("WorldMap_first_playable", Application.loadedLevelName);
-            AudioSource music = null;
-            foreach (AudioSource source in Game.GetComponents<AudioSource>())
-                if (source.clip != null && source.isPlaying) music = source;
-            Assert.Equal("map_full", music.clip.name);
+            Assert.Contains("playing: map_full", Run("show"));
+        }
+
+        [Fact]
+        public void UnreadableSaveStartsANewGame()
+        {
+            File.WriteAllText(SaveFile, "");
+            GameHost.Boot();
+            Run("frames 5");
+            Assert.Equal(500, Profile.CurrentSoftCurrency);
+            Run("quit");
+            Assert.Contains("sword_01", File.ReadAllText(SaveFile));
         }
 
         [Fact]
@@ -183,25 +191,18 @@ namespace Game.Tests
         [Fact]
         public void ConsoleShowsAnalyticsAndItsButtonsWork()
         {
-            Run("frames 2");
-            GUIText output = ConsoleManager.Instance._output;
-            Assert.Contains("(FLURRY)ew2_", output.text);
+            Assert.Contains("GameManager/Console: (FLURRY)ew2_", Run("frames 2", "show"));
 
-            Run("gui NextChannel");
-            Assert.Equal(EW_OUTPUT_TYPE.SAVE, ConsoleManager.Instance.ActiveOutput);
-            Assert.Contains("(SAVE)Set to next Channel", output.text);
+            Assert.Contains("GameManager/Console: (SAVE)Set to next Channel", Run("gui NextChannel", "show"));
             for (int i = 1; i <= 25; i++) ConsoleManager.Instance.OutputToConsole("line " + i, EW_OUTPUT_TYPE.MAX);
-            Assert.StartsWith("(SAVE)line 6\n", output.text);
-            Run("gui PreRcord");
-            Assert.StartsWith("(SAVE)line 5\n", output.text);
-            Run("gui NextRecord");
-            Assert.StartsWith("(SAVE)line 6\n", output.text);
+            Assert.Contains("GameManager/Console: (SAVE)line 6\\n", Run("show"));
+            Assert.Contains("GameManager/Console: (SAVE)line 5\\n", Run("gui PreRcord", "show"));
+            Assert.Contains("GameManager/Console: (SAVE)line 6\\n", Run("gui NextRecord", "show"));
             Run("gui Pause");
             Assert.Equal(0f, Time.timeScale);
             Run("gui Pause");
             Assert.Equal(1f, Time.timeScale);
-            Run("gui Clear");
-            Assert.DoesNotContain("Set to next Channel", output.text);
+            Assert.DoesNotContain("GameManager/Console", Run("gui Clear", "show"));
         }
     }
 }

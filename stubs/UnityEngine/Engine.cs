@@ -37,7 +37,7 @@ namespace UnityEngine
             _objects.Clear(); _components.Clear(); _pendingWake.Clear(); _coroutines.Clear();
             _destroyQueue.Clear(); _scenes.Clear(); _sceneOrder.Clear(); Errors.Clear();
             _defer = 0; _pendingLevel = null; QuitRequested = false; LoadedLevel = 0; LoadedLevelName = null;
-            Time.Reset(); Input.Reset(); GUILayout.Pressed = null; Physics.Reset(); PlayerPrefs.Reset();
+            Time.Reset(); Input.Reset(); GUILayout.Pressed = null; Physics.Reset(); PlayerPrefs.Reset(); SystemInfo.Reset();
         }
 
         public static void RegisterScene(string name, Action build)

@@ -142,10 +142,13 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string operatingSystem = "Android OS 4.0.4";
+        /// <summary>The device's OS: the environment variable DEVICE_OS, or an Android one.</summary>
+        public static string operatingSystem;
         public static string graphicsDeviceName = "Stand-in GPU";
         public static int processorCount = Environment.ProcessorCount;
         public static string deviceModel = "stand-in";
+
+        internal static void Reset() { operatingSystem = Environment.GetEnvironmentVariable("DEVICE_OS") ?? "Android OS 4.0.4"; }
     }
 
     public static class QualitySettings
