@@ -6,4 +6,9 @@ using UnityEngine;
 public class BladeSlide : MonoBehaviour
 {
 	public static bool isEffectOn = true;
+
+	/// <summary>
+	/// Whether the trail is drawn behind the blade now.
+	/// </summary>
+	public bool Emit;
 }

@@ -9,6 +9,8 @@ public class IObjectEW : MonoBehaviour
 {
 	public Renderer[] _bodyRenders;
 
+	protected AnimationViewer _aniViewer;
+
 	EW_OBJECT_TYPE _objectType = EW_OBJECT_TYPE.OBJNULL;
 	GameObject _thisObject;
 	Transform _thisTransform;

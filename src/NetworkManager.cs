@@ -39,4 +39,19 @@ public class NetworkManager : MonoBehaviour
 	{
 		throw new NotImplementedException();
 	}
+
+	/// <summary>
+	/// This player's index among the room's players; 0 when alone.
+	/// </summary>
+	public int NID
+	{
+		get { return _nid; }
+		set { _nid = value; }
+	}
+	int _nid = 0;
+
+	public string GetPlayerNameFull(string nickName)
+	{
+		throw new NotImplementedException();
+	}
 }

@@ -3,11 +3,11 @@ using UnityEngine;
 public class Utils
 {
 	/// <summary>
-	/// True when bit number bit (counted from 1) is set in mask.
+	/// True when bit number bit (counted from 0) is set in mask.
 	/// </summary>
 	public static bool HasFlag(int bit, int mask)
 	{
-		return (mask & (1 << (bit - 1))) != 0;
+		return (mask & (1 << bit)) != 0;
 	}
 
 	/// <summary>
