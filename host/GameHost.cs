@@ -61,6 +61,9 @@ namespace Host
                     if (control == null) output.WriteLine("no control at " + rest);
                     else control.Tap();
                     break;
+                case "pause":
+                    Engine.SendToAll("OnApplicationPause", bool.Parse(rest), true);
+                    break;
                 case "show":
                     Show(output);
                     break;
@@ -86,6 +89,8 @@ namespace Host
                 UIControl control = b as UIControl;
                 string shown = text != null && !text.IsHidden() ? text.Text : control != null && !control.IsHidden() ? control.Text : null;
                 if (!string.IsNullOrEmpty(shown)) output.WriteLine(PathOf(b.transform) + ": " + shown.Replace("\n", "\\n"));
+                UIProgressBar bar = b as UIProgressBar;
+                if (bar != null && !bar.IsHidden()) output.WriteLine(PathOf(b.transform) + ": " + bar.Value.ToString("0.##", CultureInfo.InvariantCulture));
             }
             Camera main = Camera.main;
             if (main != null)

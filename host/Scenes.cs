@@ -65,7 +65,7 @@ namespace Host
             Add<SoundManager>(root, "SoundManager.json");
             Add<ConsoleManager>(root, null)._output = Child(root, "Console").AddComponent<GUIText>();
             Add<FlurryManager>(root, null);
-            Add<AppManager>(root, "AppManager.json");
+            AppManager appManager = Add<AppManager>(root, "AppManager.json");
             Add<CraftManager>(root, "CraftManager.json");
             Add<PotionManager>(root, "PotionManager.json");
             Add<IAPManager>(root, "IAPManager.json");
@@ -105,6 +105,30 @@ namespace Host
             foreach (GameObject screen in sceneManager._loadingScreens) screen.SetActive(false);
             sceneManager._loadingTip = tip;
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
+            BuildDownload(gameManager, appManager);
+        }
+
+        /// <summary>
+        /// The download screen, when BUNDLE_SERVER names the folder that stands for the bundle
+        /// server: its cancel button asks AppManager to stop, and the game starts once the bundles
+        /// are loaded.
+        /// </summary>
+        static void BuildDownload(GameManager gameManager, AppManager appManager)
+        {
+            appManager.BundleServerUrl = System.Environment.GetEnvironmentVariable("BUNDLE_SERVER");
+            appManager.BundlesEnabled = appManager.BundleServerUrl != null;
+            if (!appManager.BundlesEnabled) return;
+            GameObject screen = new GameObject("Download");
+            DownloadController download = Add<DownloadController>(screen, "DownloadController.json");
+            download._progress = Child(screen, "progress").AddComponent<UIProgressBar>();
+            download._title = Text(screen, "title");
+            download._text = Text(screen, "text");
+            download._cancelButton = Child(screen, "cancelButton").AddComponent<UIButton>();
+            download._cancelButton.Text = "Cancel";
+            download._cancelButton.scriptWithMethodToInvoke = download;
+            download._cancelButton.methodToInvoke = "OnDownloadCancelConfirm";
+            gameManager.enabled = false;
+            appManager.LoadingFinish += () => gameManager.enabled = true;
         }
 
         /// <summary>The world map: the home screens.</summary>
