@@ -118,6 +118,7 @@ namespace Game.Tests
             Assert.False(AppManager.Instance.RestartNeeded);
             Assert.Equal(100000, new FileInfo(Path.Combine(Kept, "bundle0")).Length);
             Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
+            Assert.Empty(UnityEngine.Engine.Errors);
         }
 
         [Fact]
