@@ -39,6 +39,7 @@ namespace Game.Tests
         [Fact]
         public void PathFindSteersThroughWaypointsAroundABlock()
         {
+            GameHost.Boot("TestICloud");
             GameObject chain = new GameObject("waypoints");
             chain.AddComponent<WayPoint>();
             foreach (Vector3 p in new[] { new Vector3(0, 0, 10), new Vector3(20, 0, 10), new Vector3(40, 0, 10) })

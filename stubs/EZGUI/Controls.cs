@@ -72,6 +72,20 @@ public class UIButton : UIControl
     public CONTROL_STATE controlState { get { return (CONTROL_STATE)m_state; } }
     public void SetControlState(CONTROL_STATE s) { m_state = (int)s; }
     public void SetState(int s) { m_state = s; }
+
+    /// <summary>A finger's touch holds the button down through the next frame, then lifts.</summary>
+    protected override void Tapped()
+    {
+        m_state = (int)CONTROL_STATE.ACTIVE;
+        StartCoroutine(Lift());
+    }
+
+    System.Collections.IEnumerator Lift()
+    {
+        yield return null;
+        yield return null;
+        if (m_state == (int)CONTROL_STATE.ACTIVE) m_state = (int)CONTROL_STATE.NORMAL;
+    }
 }
 
 public class UIListItem : UIButton, IUIListObject { }

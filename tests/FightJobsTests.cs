@@ -1,0 +1,238 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FightJobsTests : HostTest
+    {
+        const string AttackButton = "tap combatScene/HUD/Buttons(Clone)/AttackButton";
+
+        static ActionController Player { get { return CombatController.Instance.PlayerControllers[0]; } }
+
+        static bool Plays(ActionController actor, string clip)
+        {
+            return actor.GetComponentInChildren<Animation>().IsPlaying(clip);
+        }
+
+        /// <summary>A new game in the tutorial level, walked into the spawn trigger: three enemies.</summary>
+        static List<ActionController> EnterSpawnTrigger(int loadFrames = 0)
+        {
+            Run("frames " + loadFrames, "axis Vertical 1", "frames 30", "axis Vertical 0", "frames 6");
+            return CombatController.Instance.Enemys;
+        }
+
+        [Fact]
+        public void ThePadMovesThePlayerInCameraSpaceAndTheAttackButtonPlaysTheAttacksInTurn()
+        {
+            string screen = Run("frames 6", "show");
+            Assert.Contains("actor combatScene/Player: position (0.0, 0.0, -20.0) hp 300 state STATE_IDLE", screen);
+            Assert.Contains("camera: position (0.0, 9.0, -30.0)", screen);
+
+            screen = Run("axis Horizontal 1", "frames 15", "show");
+            Assert.Contains("actor combatScene/Player: position (2.5, 0.0, -20.0) hp 300 state STATE_RUN", screen);
+            Assert.Contains("camera: position (2.5, 9.0, -30.0)", screen);
+            screen = Run("axis Horizontal 0", "frames 10", "show");
+            Assert.Contains("state STATE_IDLE", screen);
+            Assert.Contains("camera: position (3.2, 9.0, -30.0)", screen);
+
+            Run(AttackButton, "frames 3");
+            Assert.True(Plays(Player, "attack1"));
+            Run(AttackButton, "frames 16");
+            Assert.True(Plays(Player, "attack2"));
+            Run(AttackButton, "frames 16");
+            Assert.True(Plays(Player, "attack3"));
+            Run("frames 20");
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, (EW_STATE_LIST)Player.CurrentState);
+
+            Run("key JoystickButton0 down", "frames 2", "key JoystickButton0 up", "frames 2");
+            Assert.True(Plays(Player, "attack1"));
+            Run("frames 20");
+
+            CombatController.Instance._buttonInput.SetButtonState(ButtonInput.BUTTONID.ATTACK, false);
+            Run(AttackButton, "frames 3");
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, (EW_STATE_LIST)Player.CurrentState);
+            CombatController.Instance.SetHudState(new HudState { _attack = false });
+            Run(AttackButton, "frames 3");
+            Assert.DoesNotContain("AttackButton", Run("show"));
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, (EW_STATE_LIST)Player.CurrentState);
+            Assert.Empty(Engine.Errors);
+        }
+
+        /// <summary>Swings until a swing hits; the enemies it hit and the hit points each had before.</summary>
+        static Dictionary<ActionController, float> SwingUntilAHit(List<ActionController> enemies)
+        {
+            Dictionary<ActionController, float> before = new Dictionary<ActionController, float>();
+            foreach (ActionController enemy in enemies) before[enemy] = enemy.HitPoint;
+            for (int frame = 0; frame < 160; frame++)
+            {
+                if (frame % 16 == 0) Run(AttackButton);
+                Run("frames 1");
+                foreach (ActionController enemy in enemies)
+                    if (enemy.HitPoint == before[enemy]) before.Remove(enemy);
+                if (before.Count > 0) return before;
+                foreach (ActionController enemy in enemies) before[enemy] = enemy.HitPoint;
+            }
+            return new Dictionary<ActionController, float>();
+        }
+
+        [Fact]
+        public void AMeleeHitTakesTheAttackLessTheDefenceAndACritShowsTheBadgeAndShakesTheCamera()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            Run("frames 90");
+            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
+            Dictionary<ActionController, float> hit = SwingUntilAHit(enemies);
+            Assert.NotEmpty(hit);
+            // sword 12 less armour 2, times the damage scale 1
+            foreach (KeyValuePair<ActionController, float> enemy in hit) Assert.Equal(enemy.Value - 10f, enemy.Key.HitPoint);
+            Assert.NotNull(GameObject.Find("hit_spark(Clone)"));
+            Assert.Contains("playing: hit_normal", Run("show"));
+
+            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 1f;
+            PackedSprite badge = EZCriticalBar.Instance._criticalPanel;
+            badge.Hide(true);
+            Assert.NotEmpty(SwingUntilAHit(enemies));
+            Assert.False(badge.IsHidden());
+            Assert.True(Camera.main.GetComponent<Animation>().IsPlaying("shake1"));
+            Assert.Contains("playing: hit_critical", Run("show"));
+        }
+
+        [Fact]
+        public void EnemiesSpawnWithTheirMarksChaseAndHitThePlayerAndDieBackIntoThePool()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            Assert.Equal(new[] { "goblin(Clone)", "wolf(Clone)", "orc_elite(Clone)" }, enemies.ConvertAll(e => e.name).ToArray());
+            Assert.Equal(3, Object.FindObjectsOfType(typeof(Arrow)).Length);
+            Assert.Equal(3, Object.FindObjectsOfType(typeof(EZBloodBar)).Length);
+            Assert.Contains("MonsterName(Clone)/name: Orc Chief", Run("show"));
+            foreach (ActionController enemy in enemies) Assert.Same(Player, enemy.AI_NPC.TargetActor);
+
+            float far = (enemies[0].transform.position - Player.transform.position).magnitude;
+            Run("frames 30");
+            Assert.Equal(EW_STATE_LIST.STATE_RUN, (EW_STATE_LIST)enemies[0].CurrentState);
+            Assert.True((enemies[0].transform.position - Player.transform.position).magnitude < far);
+            Run("frames 150");
+            Assert.True(Player.HitPoint < 300f);
+
+            ActionController elite = enemies[2];
+            foreach (ActionController enemy in enemies) enemy.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 300f;
+            elite.transform.position = Player.transform.position + Player.transform.forward * 1.5f;
+            for (int i = 0; i < 3 && elite.IsAlive; i++) SwingUntilAHit(enemies);
+            Assert.False(elite.IsAlive);
+            Assert.DoesNotContain("Orc Chief", Run("show"));
+            int alive = enemies.FindAll(e => e.IsAlive).Count;
+            Assert.Equal(alive, Object.FindObjectsOfType(typeof(EZBloodBar)).Length);
+            Assert.Equal(alive, Object.FindObjectsOfType(typeof(Arrow)).Length);
+            Run("frames 50");
+            Assert.DoesNotContain(elite, CombatController.Instance.Enemys);
+            Assert.DoesNotContain("orc_elite", Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ActorsRegisterTheirMaterialsFlashOnAHitFadeOnDeathAndTheMapStartsItsMusic()
+        {
+            Assert.Contains("playing: battle_01", Run("frames 6", "show"));
+            List<ActionController> enemies = EnterSpawnTrigger();
+            MaterialManager materials = MaterialManager.Instance;
+            Assert.True(materials.IsRegistered(Player.gameObject));
+            Assert.True(materials.IsRegistered(enemies[0].gameObject));
+
+            Material body = materials.GetTopoMaterial(enemies[0].gameObject)[0];
+            enemies[0].OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
+            Run("frames 1");
+            Assert.True(body.HasProperty("_AttackColor"));
+            enemies[0].Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            enemies[0].OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
+            Run("frames 1");
+            Assert.True(body.HasProperty("_Timeline"));
+        }
+
+        [Fact]
+        public void AnEnemyIdMissingFromTheTableLogsAndSpawnsNothing()
+        {
+            Run("frames 6");
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            System.IO.TextWriter console = System.Console.Out;
+            System.Console.SetOut(log);
+            GameObject spawned = GameManager.Instance.SpawnEnemy("dragon", Vector3.zero, Quaternion.identity);
+            System.Console.SetOut(console);
+            Assert.Null(spawned);
+            Assert.Contains("SpawnEnemy:dragon", log.ToString());
+            Assert.Empty(CombatController.Instance.Enemys);
+        }
+
+        [Fact]
+        public void CountHitAddsEachEnabledTypeLessItsResistFlooredAtZeroAndDealsAtLeastOne()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            Attacker sword = (Attacker)Player._currentWeapon[0];
+            ActionController goblin = enemies[0];
+            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
+            float damage;
+            bool critical;
+            EW_HIT_DAMAGE_TYPE type;
+            // physical only (the default set 2): 12 less armour 2
+            sword.CountHit(goblin, 2, out damage, out critical, out type);
+            Assert.Equal(10f, damage);
+            // physical and fire (bits 1 and 2): the player has no fire damage, so fire adds 0
+            sword.CountHit(goblin, 2 | 4, out damage, out critical, out type);
+            Assert.Equal(10f, damage);
+            goblin.Hit_Params[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = 50f;
+            sword.CountHit(goblin, 2, out damage, out critical, out type);
+            Assert.Equal(1f, damage);
+            goblin.Hit_Params[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = 2f;
+            Player.Hit_Params[(int)EW_HIT_PARAMS.DAMAGE_SCALE] = 2f;
+            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 1f;
+            sword.CountHit(goblin, 2, out damage, out critical, out type);
+            Assert.True(critical);
+            // (10 + 10 * crit damage 0.5) * 2
+            Assert.Equal(30f, damage);
+        }
+
+        [Fact]
+        public void AreaDamageHitsTheTargetsInItsRadiusAndConeOnly()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            foreach (ActionController enemy in enemies) enemy.SetNextState(EW_STATE_LIST.STATE_THREADHOLD);
+            Player.transform.position = Vector3.zero;
+            Player.transform.forward = Vector3.forward;
+            enemies[0].transform.position = new Vector3(0, 0, 2);
+            enemies[1].transform.position = new Vector3(0, 0, -2);
+            enemies[2].transform.position = new Vector3(0, 0, 6);
+            float[] before = enemies.ConvertAll(e => e.HitPoint).ToArray();
+            Attacker sword = (Attacker)Player._currentWeapon[0];
+
+            AttackRegionSys.FireCapsuleDamage(3f, Vector3.zero, sword, enemies, EW_OBJECT_TYPE.OBJ_ENEMY, 60f);
+            Assert.True(enemies[0].HitPoint < before[0]);
+            Assert.Equal(before[1], enemies[1].HitPoint);
+            Assert.Equal(before[2], enemies[2].HitPoint);
+
+            AttackRegionSys.FireCapsuleDamage(3f, Vector3.zero, sword, enemies, EW_OBJECT_TYPE.OBJ_ENEMY);
+            Assert.True(enemies[1].HitPoint < before[1]);
+            Assert.Equal(before[2], enemies[2].HitPoint);
+            AttackRegionSys.FireCapsuleDamage(3f, Vector3.zero, sword, enemies, EW_OBJECT_TYPE.OBJ_PLAYER);
+            Assert.Equal(before[2], enemies[2].HitPoint);
+        }
+
+        [Fact]
+        public void ADotTicksEachSecondFreezesWhileItLastsAndEnds()
+        {
+            Run("frames 6");
+            float hp = Player.HitPoint;
+            Player.AddDot(EW_HIT_DOT_TYPE_SET.FREEZE, 2f, 20f);
+            Assert.True(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
+            Run("axis Horizontal 1", "frames 31");
+            Assert.Equal(hp - 10f, Player.HitPoint);
+            Assert.Equal(new Vector3(0, 0, -20), Player.transform.position);
+            Run("frames 31");
+            Assert.Equal(hp - 20f, Player.HitPoint);
+            Assert.False(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
+            Run("frames 60");
+            Assert.Equal(hp - 20f, Player.HitPoint);
+            Assert.True(Player.transform.position.x > 0f);
+        }
+    }
+}
