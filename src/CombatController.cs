@@ -27,4 +27,9 @@ public class CombatController : MonoBehaviour
 	{
 		throw new NotImplementedException();
 	}
+
+	public void Pause()
+	{
+		throw new NotImplementedException();
+	}
 }

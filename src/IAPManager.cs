@@ -37,4 +37,36 @@ public class IAPManager : MonoBehaviour
 		}
 		Debug.LogError("BuyComplete: unknown product " + productId);
 	}
+
+	/// <summary>
+	/// Starts the platform purchase of a bank product. A paid one comes back through BuyComplete;
+	/// an unpaid one ends the transaction with nothing credited.
+	/// </summary>
+	public void BuyProduct(string productId, bool fromCombat)
+	{
+		_isPurchaseTransactionning = true;
+		if (!CZalvodorIAPInterface.BuyProduct(productId))
+		{
+			_isPurchaseTransactionning = false;
+			Debug.Log("BuyProduct: " + productId + " not paid");
+		}
+	}
+
+	/// <summary>
+	/// The price text the store platform gives for a product; the platform here reports none.
+	/// </summary>
+	public string GetProductPriceStr(string productId)
+	{
+		return string.Empty;
+	}
+
+	public void ShowIapPurchaseConfirmHc()
+	{
+		throw new System.NotImplementedException();
+	}
+
+	public void ShowIapPurchaseConfirmSc()
+	{
+		throw new System.NotImplementedException();
+	}
 }

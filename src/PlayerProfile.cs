@@ -265,6 +265,7 @@ public class PlayerProfile
 
 		saveObject["LevelUnlocked"] = SaveDictionary(_levelUnlocked);
 		saveObject["SkillUpgradeLevels"] = SaveDictionary(_skillUpgradeLevels);
+		saveObject["LootBag"] = SaveDictionary(LootBag._equipmentList);
 	}
 
 	public void Load(SaveObject saveObject, SaveDocument document)
@@ -295,6 +296,7 @@ public class PlayerProfile
 
 		LoadDictionary((SaveObject)saveObject["LevelUnlocked"], _levelUnlocked);
 		LoadDictionary((SaveObject)saveObject["SkillUpgradeLevels"], _skillUpgradeLevels);
+		LoadDictionary((SaveObject)saveObject["LootBag"], LootBag._equipmentList);
 
 		for (int i = 0; i < _equipmentPrefabs.Length; i++)
 		{

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,8 @@ public class PopupManager : MonoBehaviour
 	public SpriteText _subTitle;
 	public SpriteText _note;
 	public UIButton[] _buttons = new UIButton[5];
+	public SpriteText _countPop;
+	public float _countPopTime = 1f;
 
 	static PopupManager _instance;
 	public static PopupManager Instance
@@ -62,5 +65,54 @@ public class PopupManager : MonoBehaviour
 	public void Close()
 	{
 		_popup.SetActive(false);
+	}
+
+	public void ShowHcNotEnough()
+	{
+		ShowGeneralPopup(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"), LanguageTextManager.GetString("IDS_BUTTON_OK"), this, "Close");
+	}
+
+	public void ShowScNotEnough()
+	{
+		ShowGeneralPopup(LanguageTextManager.GetString("IDS_SC_NOT_ENOUGH"), LanguageTextManager.GetString("IDS_BUTTON_OK"), this, "Close");
+	}
+
+	/// <summary>
+	/// "+N" over the buy button for a moment.
+	/// </summary>
+	public void ShowShopBuyItemCountPopup(int count, Vector3 position)
+	{
+		ShowCountPop("+" + count, position);
+	}
+
+	/// <summary>
+	/// The change of hard ("#") and soft ("@") currency over a button for a moment.
+	/// </summary>
+	public void ShowHcScPopup(int hc, int sc, Vector3 position)
+	{
+		string text = string.Empty;
+		if (hc != 0)
+		{
+			text = "# " + hc;
+		}
+		if (sc != 0)
+		{
+			text = (text + " @ " + sc).Trim();
+		}
+		ShowCountPop(text, position);
+	}
+
+	void ShowCountPop(string text, Vector3 position)
+	{
+		_countPop.transform.position = position;
+		StopCoroutine("HideCountPop");
+		_countPop.Text = text;
+		StartCoroutine("HideCountPop");
+	}
+
+	IEnumerator HideCountPop()
+	{
+		yield return new WaitForSeconds(_countPopTime);
+		_countPop.Text = string.Empty;
 	}
 }

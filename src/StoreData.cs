@@ -27,7 +27,7 @@ public class StoreData
 	public bool _isIap;
 	public bool _isNew;
 	public bool _sugestedItem;
-	public Object _storeIcon;
+	public GameObject _storeIcon;
 	public StoreItem[] _items = new StoreItem[0];
 	public Cost _buyCost = new Cost();
 	public float _saleOff;
@@ -51,7 +51,7 @@ public class StoreData
 
 	public GameObject StoreIcon
 	{
-		get { return _storeIcon as GameObject; }
+		get { return _storeIcon; }
 	}
 
 	public bool SugestedItem

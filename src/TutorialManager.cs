@@ -91,9 +91,7 @@ public class TutorialManager : MonoBehaviour
 	}
 	public bool IsTutorialUIFInish
 	{
-		// Always reports finished; only the setter reaches the static flag used by EnterTutorialUI
-		// and Save.
-		get { return true;	}
+		get { return _isTutorialUIFinish;	}
 		set { _isTutorialUIFinish = value; }
 	}
 	public bool IsTutorialLevelFinish

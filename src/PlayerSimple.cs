@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// The home's preview of the player: the model of the item equipped in each class slot, on that
+/// slot's anchor.
+/// </summary>
+public class PlayerSimple : MonoBehaviour
+{
+	public Transform[] _equipAnchors;
+
+	public static PlayerSimple Instance
+	{
+		get { return FindObjectOfType(typeof(PlayerSimple)) as PlayerSimple; }
+	}
+
+	void Start()
+	{
+		UpdateEquips();
+	}
+
+	public void UpdateEquips()
+	{
+		PlayerProfile profile = GameManager.Instance.PlayerProfile;
+		for (int i = 0; i < _equipAnchors.Length; i++)
+		{
+			foreach (Transform model in _equipAnchors[i])
+			{
+				model.parent = null;
+				Destroy(model.gameObject);
+			}
+			ItemInfo info = profile.GetEquippedItemInfo(i);
+			if (info != null)
+			{
+				GameObject model = Instantiate(profile.PlayerInventory.GetItemInventory(info).ItemData._instancePrefab) as GameObject;
+				model.transform.parent = _equipAnchors[i];
+			}
+		}
+	}
+}
