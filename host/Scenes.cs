@@ -1,5 +1,8 @@
 // The scene builders: in place of the engine's scene files, each creates in code the objects,
 // names and references that the game's code looks up, with inspector data from data/.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Host;
 using UnityEngine;
 
@@ -77,6 +80,7 @@ namespace Host
             popupManager._text = Text(popup, "text");
             popupManager._subTitle = Text(popup, "subTitle");
             popupManager._note = Text(popup, "note");
+            popupManager._countPop = Text(root, "CountPop");
             for (int i = 0; i < popupManager._buttons.Length; i++)
                 popupManager._buttons[i] = Child(popup, "button" + (i + 1)).AddComponent<UIButton>();
             popup.SetActive(false);
@@ -94,10 +98,116 @@ namespace Host
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
         }
 
-        /// <summary>The world map: the home screens.</summary>
+        /// <summary>
+        /// The world map: the status bar, the player's preview, the main menu and each home screen's
+        /// panel (shown one at a time by HomeUIController), the item and pack details, and the cards
+        /// the inventory and store lists are made of. The screens of later issues are bare panels.
+        /// </summary>
         static void BuildWorldMap()
         {
-            new GameObject("WorldMap_first_playable");
+            GameObject root = new GameObject("WorldMap");
+            foreach (ItemData item in GameManager.Instance.ItemDatabase)
+                if (item.MaskPrefab != null && item.MaskPrefab.GetComponent<PackedSprite>() == null)
+                    Engine.Prefab(() => { item.MaskPrefab.AddComponent<PackedSprite>(); return item.MaskPrefab; });
+
+            HomeStatesBarController bar = Controls(Add<HomeStatesBarController>(Child(root, "StatesBar"), null), null);
+            bar._buyScButton.Text = bar._buyHcButton.Text = "+";
+            PlayerSimple player = Add<PlayerSimple>(Child(root, "PlayerSimple"), null);
+            player._equipAnchors = new[] { Child(player.gameObject, "weapon").transform, Child(player.gameObject, "armor").transform };
+
+            // Buttons that call HomeUIController, which is made last so that it starts after the screens.
+            List<UIControl> toHome = new List<UIControl>();
+            Dictionary<string, UIPanelBase> panels = new Dictionary<string, UIPanelBase>();
+            GameObject menu = (panels["_homePanel"] = Panel(root, "Home")).gameObject;
+            string[] entries = { "Inventory", "DoGoToInventory", "Store", "DoGoToStore", "Blacksmith", "GoToBlackSmith", "Play", "GoToStageSelect",
+                "Skills", "GoToSkills", "Options", "GoToOptions", "Multiplayer", "GoToLobby" };
+            for (int i = 0; i < entries.Length; i += 2) toHome.Add(On(Make<UIButton>(menu, entries[i]), entries[i], null, entries[i + 1]));
+
+            InventoryController inventory = Add<InventoryController>(Child(root, "Inventory"), null);
+            GameObject inventoryPanel = (panels["_inventoryPanel"] = Panel(inventory.gameObject, "panel")).gameObject;
+            Controls(inventory, inventoryPanel)._itemCardPrefab = Card<ItemCardBoxController>("ItemCard", "OnTap");
+            toHome.Add(On(inventory._upgradeButton, "Upgrade", null, "GoToEquipmentUpgrade"));
+            UIPanelTab storeTab = On(Make<UIPanelTab>(inventoryPanel, "Store"), "Store", null, "DoGoToStore");
+            toHome.Add(storeTab);
+
+            StoreUIController store = Add<StoreUIController>(Child(root, "Store"), null);
+            GameObject storePanel = (panels["_storePanel"] = Panel(store.gameObject, "panel")).gameObject;
+            Controls(store, storePanel)._storeCardPrefab = Card<StoreCardBoxController>("StoreCard", "OnSelect");
+            On(store._scTab, "Coins", store, "GoToSc");
+            On(store._hcTab, "Credits", store, "GoToHc");
+
+            DeconstructUIController deconstruct = Add<DeconstructUIController>((panels["_blackSmithPanel"] = Panel(root, "BlackSmith")).gameObject, "DeconstructUIController.json");
+            On(Controls(deconstruct, deconstruct.gameObject)._deconstructButton, "Deconstruct", deconstruct, "Deconstruct");
+
+            foreach (string name in new[] { "EquipmentUpgrade", "EquipmentUpgradeSuccess", "LevelSelect", "StageSelect", "Skills", "Options", "Lobby", "Room" })
+                panels["_" + char.ToLower(name[0]) + name.Substring(1) + "Panel"] = Panel(root, name);
+            foreach (UIPanelBase panel in panels.Values)
+                if (panel != panels["_homePanel"]) toHome.Add(On(Make<UIButton>(panel.gameObject, "Back"), "Back", null, "GoToHome"));
+
+            ItemDetailController detail = Add<ItemDetailController>(Child(root, "ItemDetail"), "ItemDetailController.json");
+            detail._panel = Panel(detail.gameObject, "_panel");
+            Controls(detail, detail._panel.gameObject);
+            On(Make<UIButton>(detail._panel.gameObject, "exit"), "", detail, "Hide");
+            ItemPackDetailController pack = Add<ItemPackDetailController>(Child(root, "PackDetail"), null);
+            pack._panel = Panel(pack.gameObject, "_panel");
+            Controls(pack, pack._panel.gameObject);
+            On(Make<UIButton>(pack._panel.gameObject, "exit"), "", pack, "Hide");
+            detail._panel.gameObject.SetActive(false);
+            pack._panel.gameObject.SetActive(false);
+
+            HomeUIController ui = Add<HomeUIController>(root, null);
+            foreach (KeyValuePair<string, UIPanelBase> panel in panels) typeof(HomeUIController).GetField(panel.Key).SetValue(ui, panel.Value);
+            foreach (UIControl control in toHome) control.scriptWithMethodToInvoke = ui;
+            ui._storeTab = storeTab;
+            ui._storeBack = storePanel.transform.Find("Back").GetComponent<UIButton>();
+            deconstruct._homeUIController = ui;
+        }
+
+        static UIPanelBase Panel(GameObject parent, string name) { return Make<UIPanel>(parent, name); }
+
+        static T Make<T>(GameObject parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+
+        static T On<T>(T control, string text, MonoBehaviour target, string method) where T : UIControl
+        {
+            control.Text = text;
+            control.scriptWithMethodToInvoke = target;
+            control.methodToInvoke = method;
+            return control;
+        }
+
+        /// <summary>A list card: its controller with its data, its parts, and a tap on the card that calls tapMethod.</summary>
+        static GameObject Card<T>(string name, string tapMethod) where T : MonoBehaviour
+        {
+            return Engine.Prefab(() =>
+            {
+                GameObject card = new GameObject(name);
+                On(card.AddComponent<UIButton>(), "", Controls(Add<T>(card, name + "BoxController.json"), card), tapMethod);
+                return card;
+            });
+        }
+
+        /// <summary>
+        /// Gives each unset UI field of component (texts, sprites, buttons, tabs, lists, anchors and
+        /// animations) a child of parent named after the field (five, numbered, for an array).
+        /// </summary>
+        static T Controls<T>(T component, GameObject parent) where T : Component
+        {
+            if (parent == null) parent = component.gameObject;
+            foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                bool many = field.FieldType.IsArray;
+                Type type = many ? field.FieldType.GetElementType() : field.FieldType;
+                if (field.GetValue(component) != null || !(type == typeof(Transform) || type == typeof(Animation) || type == typeof(SpriteText)
+                    || type == typeof(UIScrollList) || typeof(SpriteBase).IsAssignableFrom(type))) continue;
+                Array parts = Array.CreateInstance(type, many ? 5 : 1);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    GameObject part = Child(parent, many ? field.Name + i : field.Name);
+                    parts.SetValue(type == typeof(Transform) ? part.transform : part.AddComponent(type), i);
+                }
+                field.SetValue(component, many ? parts : parts.GetValue(0));
+            }
+            return component;
         }
 
         /// <summary>The fight: its controller, the player, the camera and the HUD.</summary>
