@@ -12,16 +12,28 @@ namespace Host
     {
         public const string Boot = "Boot";
 
+        /// <summary>The names of the scenes that can be built, the editor's own scenes last.</summary>
+        public static readonly List<string> Names = new List<string>();
+
         public static void Register()
         {
-            Engine.RegisterScene(Boot, BuildBoot);
-            Engine.RegisterScene("WorldMap_first_playable", BuildWorldMap);
-            Engine.RegisterScene("combatScene", BuildCombat);
+            Names.Clear();
+            Add(Boot, BuildBoot);
+            Add("WorldMap_first_playable", BuildWorldMap);
+            Add("combatScene", BuildCombat);
             foreach (MapData map in GameData.Load<MapDataBase>("maps.json")._dataTable)
             {
                 MapData each = map;
-                Engine.RegisterScene(map._sceneId, () => BuildMap(each));
+                Add(map._sceneId, () => BuildMap(each));
             }
+            Add("TestICloud", BuildTestICloud);
+            Add("SkillCameraEditor", BuildSkillCameraEditor);
+        }
+
+        static void Add(string name, System.Action build)
+        {
+            Names.Add(name);
+            Engine.RegisterScene(name, build);
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -55,7 +67,7 @@ namespace Host
             Add<SoundManager>(root, "SoundManager.json");
             Add<ConsoleManager>(root, null)._output = Child(root, "Console").AddComponent<GUIText>();
             Add<FlurryManager>(root, null);
-            Add<AppManager>(root, "AppManager.json");
+            AppManager appManager = Add<AppManager>(root, "AppManager.json");
             Add<CraftManager>(root, "CraftManager.json");
             Add<PotionManager>(root, "PotionManager.json");
             Add<IAPManager>(root, "IAPManager.json");
@@ -96,6 +108,30 @@ namespace Host
             foreach (GameObject screen in sceneManager._loadingScreens) screen.SetActive(false);
             sceneManager._loadingTip = tip;
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
+            BuildDownload(gameManager, appManager);
+        }
+
+        /// <summary>
+        /// The download screen, when BUNDLE_SERVER names the folder that stands for the bundle
+        /// server: its cancel button asks AppManager to stop, and the game starts once the bundles
+        /// are loaded.
+        /// </summary>
+        static void BuildDownload(GameManager gameManager, AppManager appManager)
+        {
+            appManager.BundleServerUrl = System.Environment.GetEnvironmentVariable("BUNDLE_SERVER");
+            appManager.BundlesEnabled = appManager.BundleServerUrl != null;
+            if (!appManager.BundlesEnabled) return;
+            GameObject screen = new GameObject("Download");
+            DownloadController download = Add<DownloadController>(screen, "DownloadController.json");
+            download._progress = Child(screen, "progress").AddComponent<UIProgressBar>();
+            download._title = Text(screen, "title");
+            download._text = Text(screen, "text");
+            download._cancelButton = Child(screen, "cancelButton").AddComponent<UIButton>();
+            download._cancelButton.Text = "Cancel";
+            download._cancelButton.scriptWithMethodToInvoke = download;
+            download._cancelButton.methodToInvoke = "OnDownloadCancelConfirm";
+            gameManager.enabled = false;
+            appManager.LoadingFinish += () => gameManager.enabled = true;
         }
 
         /// <summary>
@@ -220,6 +256,64 @@ namespace Host
         static void BuildMap(MapData map)
         {
             new GameObject(map._sceneId);
+        }
+    
+        /// <summary>The editor's cloud save test scene: the test screen, and a button that runs its check.</summary>
+        static void BuildTestICloud()
+        {
+            GameObject root = new GameObject("TestICloud");
+            TestICloudScript screen = root.AddComponent<TestICloudScript>();
+            UIButton check = Child(root, "Check").AddComponent<UIButton>();
+            check.Text = "Check iCloud";
+            check.scriptWithMethodToInvoke = screen;
+            check.methodToInvoke = "CheckICloud";
+        }
+
+        /// <summary>
+        /// The editor's skill camera preview: the game's settings (its GameManager woken, not started),
+        /// the scene's light settings, a target, the camera rig and the name of the skill camera to preview.
+        /// </summary>
+        static void BuildSkillCameraEditor()
+        {
+            GameObject root = new GameObject("SkillCameraEditor");
+            GameManager gameManager = Add<GameManager>(Child(root, "GameManager"), "GameManager.json");
+            gameManager._sceneManager = Add<SceneManager>(gameManager.gameObject, null);
+            gameManager.enabled = false;
+            SceneSettings settings = Child(root, "SceneSettings").AddComponent<SceneSettings>();
+            settings._projectCamNode = Child(root, "ProjectCamNode").transform;
+            settings._projectCamera = settings._projectCamNode.gameObject.AddComponent<Camera>();
+            settings._projectCamera.enabled = false;
+            GameObject target = Child(root, "Target");
+            target.transform.position = new Vector3(0, 1, 0);
+            Add<SkillCameraEditorScene>(root, "SkillCameraEditor.json").Controller = CameraRig(root, target.transform);
+        }
+
+        /// <summary>
+        /// The main camera's rig: a CameraController with its skill cameras and shakes, the default
+        /// feature camera following target, the effect node and the camera with its shake clips.
+        /// </summary>
+        static CameraController CameraRig(GameObject parent, Transform target)
+        {
+            GameObject rig = Child(parent, "CameraRig");
+            CameraController controller = Add<CameraController>(rig, "CameraController.json");
+            FeatureCamera feature = Add<FeatureCamera>(rig, "FeatureCamera.json");
+            feature.Target = target;
+            controller.DefaultCamera = feature;
+            Clips(Child(rig, "cameraeffect").AddComponent<Animation>(), "shake3_loop");
+            GameObject eye = Child(rig, "MainCamera");
+            eye.tag = "MainCamera";
+            eye.AddComponent<Camera>();
+            Animation shakes = Clips(eye.AddComponent<Animation>(), "idle");
+            foreach (SkillCamera camera in controller.skillCamera._skillCameraList)
+                if (!string.IsNullOrEmpty(camera._shakeEffect) && shakes.GetClip(camera._shakeEffect) == null) Clips(shakes, camera._shakeEffect);
+            return controller;
+        }
+
+        /// <summary>Animation clips are art: a blank clip of each name, the first one the default.</summary>
+        static Animation Clips(Animation animation, params string[] names)
+        {
+            foreach (string name in names) animation.AddClip(new AnimationClip { name = name }, name);
+            return animation;
         }
     }
 }
