@@ -20,7 +20,7 @@ public static class CZalvodorIAPInterface
     public static bool BuyProduct(string productId)
     {
         if (!_paid.Remove(productId)) return false;
-        Engine.SendToAll("BuyComplete", productId, true);
+        ((GameManager)Object.FindObjectOfType(typeof(GameManager))).BuyComplete(productId);
         return true;
     }
 }
