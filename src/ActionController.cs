@@ -1011,6 +1011,11 @@ public class ActionController : IObjectEW
 		{
 			_AI.SetThreat(damage, attacker);
 		}
+		if (IsPlayerSelf && CombatController.Instance != null)
+		{
+			CombatController.Instance._hud.HeadFlash(true);
+			CombatController.Instance._hud.FrameFlash(true);
+		}
 		TakeDamage(damage);
 		if (IsAlive && !HasActionSwitchFlag((int)EW_STATE_SWITCH.FLAG_SUPERARMOR))
 		{

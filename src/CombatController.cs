@@ -17,6 +17,7 @@ public class CombatController : MonoBehaviour
 	public EnemyManager EnemyManager = new EnemyManager();
 	public ButtonInput _buttonInput;
 	public Joystick _joyStick;
+	public HUD _hud;
 	public bool BoxIsOpen = false;
 
 	List<ActionController> _playerControllers = new List<ActionController>();
@@ -63,6 +64,9 @@ public class CombatController : MonoBehaviour
 		}
 		_buttonInput.ConnectionFunction(player.ButtonAction);
 		_joyStick.ConnectionFunction(player.PadAction);
+		_hud.playersHudInfo[0].Observer = player;
+		_hud.setHpValue(0, 1f);
+		_hud.setEnergyValue(0, 0f);
 		if (SceneSettings.g_lightInfo != null)
 		{
 			SceneSettings.g_lightInfo.BindLightingData();
@@ -76,11 +80,24 @@ public class CombatController : MonoBehaviour
 			return;
 		}
 		_levelTime += Time.deltaTime;
+		_hud.SetTimer(_levelTime);
+
+		ActionController player = _playerControllers[0];
+		if (player._charInfo._totalHp > 0f)
+		{
+			_hud.changeHpValue(0, player.HitPoint / player._charInfo._totalHp);
+		}
+		float maxPower = player.Hit_Params[(int)EW_HIT_PARAMS.MANAPOINT];
+		if (maxPower > 0f)
+		{
+			_hud.changeEnergyValue(0, player.PowerPoint / maxPower);
+		}
 	}
 
 	public void SetHudState(HudState hudState)
 	{
 		_buttonInput.SetHudState(hudState);
+		_hud.SetHudState(hudState);
 	}
 
 	public void ForceLockButton(ButtonInput.BUTTONID buttonId, float time)
@@ -153,6 +170,14 @@ public class CombatController : MonoBehaviour
 	}
 
 	public static void OnTutorialBlock(Collider me, Collider other, int triggerId, TRIGGER_STATE state)
+	{
+		throw new NotImplementedException();
+	}
+
+	/// <summary>
+	/// Pauses the fight behind the pause window.
+	/// </summary>
+	public void Pause()
 	{
 		throw new NotImplementedException();
 	}

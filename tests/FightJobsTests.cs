@@ -131,6 +131,43 @@ namespace Game.Tests
             Assert.Empty(Engine.Errors);
         }
 
+        static int Seconds(string mss)
+        {
+            string[] parts = mss.Split(':');
+            return int.Parse(parts[0]) * 60 + int.Parse(parts[1]);
+        }
+
+        [Fact]
+        public void TheHudBarsFollowThePlayerTheTimerCountsAsMinutesAndSecondsAndAHurtFlashes()
+        {
+            Assert.Contains("combatScene/HUD/Panel/time: 0:00", Run("frames 6", "show"));
+            HUD hud = CombatController.Instance._hud;
+            HUD_PLAYER_INFO bars = hud.playersHudInfo[0];
+            Assert.Equal(100f, bars._hpBarUp.width);
+            Assert.Equal(0f, hud._headRed.Color.a);
+
+            EnterSpawnTrigger();
+            for (int i = 0; i < 300 && Player.HitPoint == 300f; i++) Run("frames 1");
+            Run("frames 3");
+            Assert.True(hud._headRed.Color.a > 0f);
+            Assert.True(hud._frameRed.Color.a > 0f);
+            Run("frames 15");
+            Assert.Equal(0f, hud._headRed.Color.a);
+
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 150f;
+            Player.PowerPoint = 50f;
+            Run("frames 1");
+            // a drop shows at once on the upper bar and the centre follows; a rise grows both
+            Assert.Equal(50f, bars._hpBarUp.width);
+            Assert.InRange(bars._energyBarUp.width, 1f, 10f);
+            Run("frames 60");
+            Assert.InRange(bars._hpBarCenter.width, bars._hpBarUp.width, bars._hpBarUp.width + 6f);
+            Assert.InRange(bars._energyBarUp.width, 44f, 56f);
+            int seconds = Seconds(hud._time.Text);
+            Assert.Matches(@"combatScene/HUD/Panel/time: \d+:\d\d", Run("frames 1800", "show"));
+            Assert.Equal(seconds + 60, Seconds(hud._time.Text));
+        }
+
         [Fact]
         public void ActorsRegisterTheirMaterialsFlashOnAHitFadeOnDeathAndTheMapStartsItsMusic()
         {
