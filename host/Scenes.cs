@@ -55,7 +55,8 @@ namespace Host
 
         /// <summary>
         /// The first scene: the managers on one object that TutorialManager keeps across levels,
-        /// with the UI camera, the popup, the on-screen messages and the loading screens under it.
+        /// with the UI camera, the popup, the on-screen messages and the loading screens under it, and the
+        /// pooled arrow, health bars and name label of the fight.
         /// </summary>
         static void BuildBoot()
         {
@@ -72,15 +73,15 @@ namespace Host
             Add<CraftManager>(root, "CraftManager.json");
             Add<PotionManager>(root, "PotionManager.json");
             Add<IAPManager>(root, "IAPManager.json");
-            Add<MaterialManager>(root, null);
+            Add<MaterialManager>(root, null)._shaderSets = GameData.Load<EWShaderSet[]>("shader_sets.json");
             Add<ParticleManager>(root, null);
             Add<GameObjectPool>(root, null);
             Add<PluginManager>(root, null);
             Add<NetworkManager>(root, null);
             Add<StateMessagePopupManager>(root, null);
-            Add<ArrowManager>(root, null);
-            Add<BloodBarManager>(root, null);
-            Add<MonsterNameManager>(root, null);
+            Add<ArrowManager>(root, null)._arrowUp = Engine.Prefab(() => Sprite(new GameObject("ArrowUp")).AddComponent<Arrow>().gameObject);
+            Add<BloodBarManager>(root, null).bars = new[] { Engine.Prefab(() => BloodBar("BloodBar")), Engine.Prefab(() => BloodBar("EliteBloodBar")) };
+            Add<MonsterNameManager>(root, null)._monsterName = Engine.Prefab(MonsterNameLabel);
 
             GameObject uiCamera = Child(root, "UICamera");
             uiCamera.AddComponent<Camera>().orthographic = true;
@@ -250,8 +251,7 @@ namespace Host
         /// <summary>
         /// The fight: its controller with the player and a prefab of each enemy kind, the camera
         /// following the player, the buttons and the joystick, the combo counter, the critical
-        /// badge and the hit effects; the pooled arrow, health bars and name label go to their
-        /// managers in the boot scene.
+        /// badge and the hit effects.
         /// </summary>
         static void BuildCombat()
         {
@@ -287,10 +287,6 @@ namespace Host
             GameObject[] sparks = { ParticlePrefab("hit_spark"), ParticlePrefab("hit_spark_critical"), ParticlePrefab("hit_spark_mechanism") };
             hits._physicalHitEffect = hits._fireHitEffect = hits._iceHitEffect = hits._thunderHitEffect = hits._poisonHitEffect = sparks;
 
-            if (MaterialManager.Instance._shaderSets == null) MaterialManager.Instance._shaderSets = GameData.Load<EWShaderSet[]>("shader_sets.json");
-            if (ArrowManager.Instance._arrowUp == null) ArrowManager.Instance._arrowUp = Engine.Prefab(() => Sprite(new GameObject("ArrowUp")).AddComponent<Arrow>().gameObject);
-            if (BloodBarManager.Instance.bars == null) BloodBarManager.Instance.bars = new[] { Engine.Prefab(() => BloodBar("BloodBar")), Engine.Prefab(() => BloodBar("EliteBloodBar")) };
-            if (MonsterNameManager.Instance._monsterName == null) MonsterNameManager.Instance._monsterName = Engine.Prefab(MonsterNameLabel);
         }
 
         /// <summary>
