@@ -276,6 +276,7 @@ namespace Host
             buttons._particle = ParticlePrefab("button_hint");
             combat._buttonInput = buttons;
             combat._hud = PlayerHud(hud);
+            PlayerSkills(combat, hud);
             GameObject pad = Child(root, "Joystick");
             pad.AddComponent<PackedSprite>();
             combat._joyStick = pad.AddComponent<Joystick>();
@@ -333,7 +334,155 @@ namespace Host
             GameObject go = Actor<ActionController>(new GameObject(data._id), "Enemy.json", "EnemyAttack.json", elite ? "EliteWeapon.json" : "EnemyWeapon.json", "EnemyArmor.json");
             Add<AI>(Child(go, "AI"), elite ? "EliteAI.json" : "EnemyAI.json");
             go.AddComponent<PathFind>();
+            EnemySkills(go, data._id);
             return go;
+        }
+
+        /// <summary>
+        /// The player's skills: the guard with its parry shots, the charge with its shots and its
+        /// effects on the model, and the dash; the text of the rage a parry gives back.
+        /// </summary>
+        static void PlayerSkills(CombatController combat, GameObject hud)
+        {
+            GameObject player = combat.Player;
+            ActionController actor = player.GetComponent<ActionController>();
+            Transform port = FirePort(actor);
+            WarriorDefense defense = Add<WarriorDefense>(Child(player, "defense"), "WarriorDefense.json");
+            defense._owner = actor;
+            defense._bulletArray = Bullets(player, "defense_bullets.json", port);
+            defense._recoilEffect = ParticlePrefab("defense_recoil");
+            defense._parryAttEffect = ParticlePrefab("defense_parry");
+            defense._parryFail = ParticlePrefab("defense_fail");
+            ChargeBase charge = Add<ChargeBase>(Child(player, "charge"), "ChargeBase.json");
+            charge._owner = actor;
+            charge._bulletArray = Bullets(player, "charge_bullets.json", port);
+            player.transform.Find("model").gameObject.AddComponent<ParticleListArray>()._particleList = Array.ConvertAll(charge._chargingEffectNames,
+                name => new ParticleList { _name = name, _particle = ParticlePrefab(name), _pos = player.transform, _followPlayer = true });
+            Dash(player, "PlayerDash.json");
+            combat._rageRecoverText = Text(hud, "RageRecover");
+            combat._rageRecoverText.Hide(true);
+        }
+
+        /// <summary>
+        /// The skills of the enemy kinds named in enemy_skills.json: an automatic guard, a dash
+        /// with its splash weapon, shooting attacks with their shots, and the data of the attack.
+        /// </summary>
+        static void EnemySkills(GameObject go, string id)
+        {
+            JsonData kinds = GameData.Load<JsonData>("enemy_skills.json");
+            if (!kinds.Keys.Contains(id)) return;
+            JsonData kind = kinds[id];
+            ActionController actor = go.GetComponent<ActionController>();
+            if (kind.Keys.Contains("attack")) GameData.Fill(go.GetComponentInChildren<AttackBase>(), (string)kind["attack"]);
+            if (kind.Keys.Contains("defense"))
+            {
+                AutoDefense defense = Add<AutoDefense>(Child(go, "defense"), (string)kind["defense"]);
+                defense._owner = actor;
+                defense._recoilEffect = ParticlePrefab("defense_recoil");
+                defense._parryAttEffect = ParticlePrefab("defense_parry");
+            }
+            if (kind.Keys.Contains("dash")) Dash(go, (string)kind["dash"]);
+            if (kind.Keys.Contains("splash"))
+            {
+                Attacker splash = Add<Attacker>(Child(go, "splash"), (string)kind["splash"]);
+                splash._hitObject = Child(splash.gameObject, "hit");
+                BoxCollider hit = splash._hitObject.AddComponent<BoxCollider>();
+                hit.center = new Vector3(0, 1, 0.5f);
+                hit.size = new Vector3(4, 2, 4);
+                hit.isTrigger = true;
+                hit.enabled = false;
+                splash._hitObject.AddComponent<MessageReciever>().parent = splash;
+                splash._skillFireTransform = splash._defenceRecoilTransform = splash.transform;
+            }
+            if (kind.Keys.Contains("bullets"))
+            {
+                BulletArray bullets = Bullets(go, (string)kind["bullets"], FirePort(actor));
+                foreach (JsonData attack in kind["attacks"])
+                    Add<AttackBase>(Child(go, ((string)attack).Replace(".json", "")), (string)attack)._bulletArray = bullets;
+            }
+        }
+
+        static void Dash(GameObject go, string data)
+        {
+            DashBase dash = Add<DashBase>(Child(go, "dash"), data);
+            dash._owner = go.GetComponent<ActionController>();
+            dash._thisTransform = go.transform;
+        }
+
+        /// <summary>Where a fighter's shots leave, in front of it, and where others' shots aim, its chest.</summary>
+        static Transform FirePort(ActionController actor)
+        {
+            actor._bulletHitPoint = Child(actor.gameObject, "bullet_hit").transform;
+            actor._bulletHitPoint.localPosition = new Vector3(0, 1, 0);
+            Transform port = Child(actor.gameObject, "fire_port").transform;
+            port.localPosition = new Vector3(0, 1, 1.2f);
+            return port;
+        }
+
+        /// <summary>A fighter's shots from data: each shot's bullet built from its data file, leaving from port.</summary>
+        static BulletArray Bullets(GameObject owner, string data, Transform port)
+        {
+            BulletArray bullets = Add<BulletArray>(Child(owner, data.Replace(".json", "")), data);
+            foreach (BulletInfo info in bullets._bulletInfo)
+            {
+                info._bullet = BulletPrefab(info._bullet.name);
+                info._firePort = new[] { port };
+            }
+            return bullets;
+        }
+
+        /// <summary>
+        /// A bullet from data/NAME.json (its "$class" a BulletBase kind), one rigidbody: its hit box;
+        /// unless it goes through, a box that ends it on touching anything; a web's area and clips;
+        /// an emitter's box, which slides on the ground and ends it on touching a fighter.
+        /// </summary>
+        static GameObject BulletPrefab(string name)
+        {
+            return Engine.Prefab(() =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<Rigidbody>();
+                Type type = Type.GetType((string)GameData.Load<JsonData>(name + ".json")["$class"] + ", Game");
+                BulletBase bullet = (BulletBase)go.AddComponent(type);
+                GameData.Fill(bullet, name + ".json");
+                if (bullet is BulletChain)
+                {
+                    go.tag = "bt_emitter";
+                    BulletBox(go, new Vector3(0.5f, 0.5f, 0.5f));
+                    go.AddComponent<DestroyOnCollison>()._target = bullet;
+                    go.AddComponent<PlaneCharController>();
+                    bullet._attackBox = go;
+                    return go;
+                }
+                bullet._attackBox = Child(go, "attack");
+                BulletBox(bullet._attackBox, new Vector3(0.5f, 0.5f, 0.5f));
+                bullet._attackBox.AddComponent<MessageReciever>()._bParent = bullet;
+                if (!bullet._canPenetrate)
+                {
+                    bullet._colliderBox = Child(go, "collider");
+                    BulletBox(bullet._colliderBox, new Vector3(0.5f, 0.5f, 0.5f));
+                    bullet._colliderBox.AddComponent<DestroyOnCollison>()._target = bullet;
+                }
+                BulletWeb web = bullet as BulletWeb;
+                if (web != null)
+                {
+                    web._effectBox = Child(go, "effect");
+                    BulletBox(web._effectBox, new Vector3(1.5f, 1, 1.5f));
+                    web._effectBox.AddComponent<MessageReciever>()._bParent = web;
+                    Animation clips = go.AddComponent<Animation>();
+                    foreach (BulletStateInfo state in web._bulletStateInfo) clips.AddClip(new AnimationClip { name = state._aniName }, state._aniName);
+                    web._aniViewSimple = go.AddComponent<AnimationViewerSimple>();
+                }
+                return go;
+            });
+        }
+
+        static BoxCollider BulletBox(GameObject go, Vector3 size)
+        {
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = true;
+            return box;
         }
 
         /// <summary>The HUD's timer, level, flashes and currency panels, and the player's bars and head.</summary>

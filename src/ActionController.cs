@@ -236,6 +236,8 @@ public class ActionController : IObjectEW
 			_charController = CharController.GetInstance(gameObject);
 		}
 		_defense = GetComponentInChildren<DefenseBase>();
+		_charge = GetComponentInChildren<ChargeBase>();
+		_dash = GetComponentInChildren<DashBase>();
 		_pathFinder = GetComponent<PathFind>();
 
 		if (_stateCode == null)
@@ -312,6 +314,7 @@ public class ActionController : IObjectEW
 			_AI.ConnectFuntion(ref _AI.KeyPress, ButtonAction);
 			_AI.ConnectFuntion(ref _AI.StickPress, PadAction);
 			_AI.InitAttackModule(ref _allAttack);
+			_AI.InitSkillModule(GetComponentsInChildren<SkillBase>(), _dash);
 			_AI.InitThreadManager();
 			_targetTransform = _AI.TargetTransform;
 			_currentAttackIdx = 0;
@@ -441,11 +444,26 @@ public class ActionController : IObjectEW
 					}
 				}
 				break;
+			case ButtonInput.BUTTONID.SKILL1:
+			case ButtonInput.BUTTONID.SKILL_DASH:
+				if (isPress && _dash != null && CanStartSkill && _dash.IsEnabled())
+				{
+					SetNextState(EW_STATE_LIST.STATE_DASH);
+				}
+				break;
 			case ButtonInput.BUTTONID.SKILL2:
 				DefenseIsPress = isPress;
+				if (isPress && _defense != null)
+				{
+					StartDefense();
+				}
 				break;
 			case ButtonInput.BUTTONID.SKILL3:
 				ChargeIsPress = isPress;
+				if (isPress && _charge != null && CanStartSkill && _charge.IsEnabled())
+				{
+					SetNextState(EW_STATE_LIST.STATE_CHARGING);
+				}
 				break;
 		}
 	}
@@ -660,6 +678,13 @@ public class ActionController : IObjectEW
 			_AI.CommandEvent(COMMAND_TYPE.KEY_PRESS, ButtonInput.BUTTONID.ATTACK);
 			_AI.CommandEvent(COMMAND_TYPE.KEY_RELEASE, ButtonInput.BUTTONID.ATTACK);
 		}
+		else if (skillID >= 0 && _dash != null)
+		{
+			_AI.CommandEvent(COMMAND_TYPE.STICK_RELEASE, thisTransform.forward);
+			_AI.RotateToTarget(Time.deltaTime);
+			_AI.CommandEvent(COMMAND_TYPE.KEY_PRESS, ButtonInput.BUTTONID.SKILL_DASH);
+			_AI.CommandEvent(COMMAND_TYPE.KEY_RELEASE, ButtonInput.BUTTONID.SKILL_DASH);
+		}
 		else if (attackID < 0 && skillID < 0 && _currentState == EW_STATE_LIST.STATE_IDLE)
 		{
 			_AI.CommandEvent(COMMAND_TYPE.STICK_PRESS, WayPoint.GetForwardDirection(thisTransform.position, target.position));
@@ -741,6 +766,11 @@ public class ActionController : IObjectEW
 	{
 		_inAttack = true;
 		AttackBase attack = _allAttack != null && _allAttack.Length > _currentAttackIdx ? _allAttack[_currentAttackIdx] : null;
+		if (attack != null && attack.CurrentAttackBeRange)
+		{
+			BulletBase.FireBullet(this, attack._bulletArray._bulletInfo[attack.CurrentBulletID], null);
+			return;
+		}
 		foreach (Attacker weapon in _currentWeapon)
 		{
 			EW_CONST.ATTACK_ID++;
@@ -821,11 +851,21 @@ public class ActionController : IObjectEW
 	}
 
 	/// <summary>
-	/// What a state costs in rage; the skills set their own costs.
+	/// What a state costs in rage; the skills set their own costs: the charge its rage cost, the
+	/// warrior's guard the cost of a block.
 	/// </summary>
 	public bool HasEnoughPower(EW_STATE_LIST state, out float cost)
 	{
-		throw new NotImplementedException();
+		cost = 0f;
+		if (state == EW_STATE_LIST.STATE_CHARGING && _charge != null)
+		{
+			cost = _charge.CurrentRageCost;
+		}
+		else if (state == EW_STATE_LIST.STATE_DEFENCE && _defense is WarriorDefense)
+		{
+			cost = ((WarriorDefense)_defense).CurrentRageCost;
+		}
+		return PowerPoint >= cost;
 	}
 
 	#endregion
@@ -976,17 +1016,33 @@ public class ActionController : IObjectEW
 		{
 			attacker._hitBackList.Add(this);
 		}
+		if (attacker._currentState == EW_STATE_LIST.STATE_DASH && attacker._currentWeapon.IndexOf(weapon) == 0)
+		{
+			attacker._dash._isHitTarget = true;
+			attacker._dash.OnHitTarget();
+		}
 		OnHurt(damage, attacker, eht);
 	}
 
 	/// <summary>
-	/// A bullet's hit: the bullet counts the damage and may add a dot.
+	/// A bullet's hit, while it has hits left: a guard may block a direct shot; else the bullet
+	/// counts the damage and may add a dot.
 	/// </summary>
 	public void OnHurtRegion(BulletBase bullet, EW_HIT_TYPE eht)
 	{
-		if (!IsAlive || HasActionSwitchFlag(ACTION_SWITCH_DATA.IMMUNE_TO_HIT) || HasActionSwitchFlag((int)EW_STATE_SWITCH.FLAG_GODHAND))
+		if (!IsAlive || !bullet.CanHit || HasActionSwitchFlag(ACTION_SWITCH_DATA.IMMUNE_TO_HIT) || HasActionSwitchFlag((int)EW_STATE_SWITCH.FLAG_GODHAND))
 		{
 			return;
+		}
+		if (_defense != null && _defense.CanBlock())
+		{
+			Vector3 direction = bullet.thisTransform.position - thisTransform.position;
+			_defense.Onblock(ref direction, true);
+			bullet.OnBlock();
+			if (!bullet.CanHit)
+			{
+				return;
+			}
 		}
 		float damage;
 		bullet.CountHit(this, AddDot, out damage);
@@ -1205,6 +1261,179 @@ public class ActionController : IObjectEW
 	{
 		_monsterName = monsterName;
 		monsterName.Anchor = HeadNode;
+	}
+
+	#endregion
+
+	#region skills
+
+	ChargeBase _charge;
+	DashBase _dash;
+
+	/// <summary>
+	/// A skill starts from idle, a run or a swing.
+	/// </summary>
+	bool CanStartSkill
+	{
+		get { return _currentState == EW_STATE_LIST.STATE_IDLE || _currentState == EW_STATE_LIST.STATE_RUN || _currentState == EW_STATE_LIST.STATE_ATTACK; }
+	}
+
+	/// <summary>
+	/// The guard button: a guard being let go takes it up again, else the guard begins.
+	/// </summary>
+	void StartDefense()
+	{
+		if (_currentState == EW_STATE_LIST.STATE_DEFENCE)
+		{
+			_defense.OnEnableDefense(true);
+		}
+		else if (CanStartSkill)
+		{
+			SetNextState(EW_STATE_LIST.STATE_DEFENCE);
+		}
+	}
+
+	/// <summary>
+	/// The guard runs its steps each frame, from PREPARE (the warrior's guard) or READY (an
+	/// automatic guard), until it hands on to the next state; a parry's clip fires its strike.
+	/// </summary>
+	protected virtual IEnumerator STATE_DEFENCE()
+	{
+		_currentState = EW_STATE_LIST.STATE_DEFENCE;
+		_nextState = EW_STATE_LIST.STATE_THREADHOLD;
+		_inState = true;
+		_moveSpeed = Vector3.zero;
+		_defense.InitStateAni(ref _stateCode, ref _aniViewer);
+		_aniViewer.ConnectFuntion(ref _aniViewer.AttackIsStart, DefenseAttackStart);
+		_defense.ChangeStep(_defense is AutoDefense ? EW_DEFENCE_ACTION.READY : EW_DEFENCE_ACTION.PREPARE);
+		while (_inState)
+		{
+			_defense.UpdateLogic();
+			yield return null;
+		}
+		_aniViewer.DisconnectFuntion(ref _aniViewer.AttackIsStart, DefenseAttackStart);
+		_defense.ChangeStep(EW_DEFENCE_ACTION.DISABLE);
+		ClearActionSwitchFlag(ACTION_SWITCH_DATA.IMMUNE_TO_HIT);
+		ChangeState(_nextState);
+	}
+
+	void DefenseAttackStart(int code)
+	{
+		if (_defense.DefenseStep == EW_DEFENCE_ACTION.PARRYATT || _defense.DefenseStep == EW_DEFENCE_ACTION.PARRYATT1)
+		{
+			_defense.FireBullet();
+			_defense.FireCapsuleDamage(_currentWeapon[0] as Attacker);
+		}
+	}
+
+	/// <summary>
+	/// The charge runs its steps each frame while it lasts; the release clip fires the level's
+	/// shot and, with a fire range, hits all round. Leaving it ends its cover, and a charge cut
+	/// short stops its loop, camera and effects.
+	/// </summary>
+	protected virtual IEnumerator STATE_CHARGING()
+	{
+		_currentState = EW_STATE_LIST.STATE_CHARGING;
+		_nextState = EW_STATE_LIST.STATE_THREADHOLD;
+		_inState = true;
+		_moveSpeed = Vector3.zero;
+		_charge.InitStateAni(ref _stateCode, ref _aniViewer);
+		_charge.ResetAllAttack();
+		_aniViewer.ConnectFuntion(ref _aniViewer.AttackIsStart, ChargeAttackStart);
+		_charge.ChangeStep(EW_CHARGE_ACTION.PREPARE);
+		while (_inState)
+		{
+			_charge.UpdateLogic();
+			yield return null;
+		}
+		_aniViewer.DisconnectFuntion(ref _aniViewer.AttackIsStart, ChargeAttackStart);
+		if (_charge.CurrentChargeStep != EW_CHARGE_ACTION.RELEASE)
+		{
+			CameraController.Inst().StopPreserveEffect();
+			SoundManager.Instance.StopSoundEffect("charging_loop");
+			_charge.StopAllChargingParticleEffect();
+		}
+		foreach (EW_STATE_SWITCH flag in new[] { EW_STATE_SWITCH.FLAG_GODHAND, EW_STATE_SWITCH.FLAG_GODHAND_ROTATE, EW_STATE_SWITCH.FLAG_PERFECT_DEF, EW_STATE_SWITCH.FLAG_SUPERARMOR, EW_STATE_SWITCH.FLAG_BLOCK_AWAY })
+		{
+			ClearActionSwitchFlag((int)flag);
+		}
+		ChangeState(_nextState);
+	}
+
+	void ChargeAttackStart(int code)
+	{
+		if (_charge.CurrentChargeStep != EW_CHARGE_ACTION.RELEASE)
+		{
+			return;
+		}
+		_charge.FireBullet();
+		if (_charge._fireRange > 0f)
+		{
+			_charge.FireCapsuleDamage(thisTransform.position, _currentWeapon[0] as Attacker);
+		}
+	}
+
+	/// <summary>
+	/// The dash runs its steps each frame until it hands on to the next state. The first weapon
+	/// hits while it rushes; a second one, the splash, takes its share of the first's damage and
+	/// hits when the strike after a hit begins.
+	/// </summary>
+	protected virtual IEnumerator STATE_DASH()
+	{
+		_currentState = EW_STATE_LIST.STATE_DASH;
+		_nextState = EW_STATE_LIST.STATE_THREADHOLD;
+		_inState = true;
+		_moveSpeed = Vector3.zero;
+		_dash.InitStateAni(ref _stateCode, ref _aniViewer);
+		Attacker main = (Attacker)_currentWeapon[0];
+		Attacker splash = _currentWeapon.Count > 1 ? (Attacker)_currentWeapon[1] : null;
+		if (splash != null)
+		{
+			_dash.GetAspDamage(main, splash);
+		}
+		FaceToTarget();
+		WeaponHit(main, true);
+		_aniViewer.ConnectFuntion(ref _aniViewer.AnimationOver, _dash.OnAniOver);
+		_aniViewer.ConnectFuntion(ref _aniViewer.AttackIsStart, DashAttackStart);
+		_dash.ChangeStep(EW_DASH_ACTION.START);
+		while (_inState)
+		{
+			_dash.UpdateLogic(0f);
+			yield return null;
+		}
+		_aniViewer.DisconnectFuntion(ref _aniViewer.AnimationOver, _dash.OnAniOver);
+		_aniViewer.DisconnectFuntion(ref _aniViewer.AttackIsStart, DashAttackStart);
+		WeaponHit(main, false);
+		if (splash != null)
+		{
+			WeaponHit(splash, false);
+		}
+		ChangeState(_nextState);
+	}
+
+	void DashAttackStart(int code)
+	{
+		if (code == _stateCode[(int)EW_STATE_LIST.STATE_DASH].code[(int)EW_DASH_ACTION.FIRE] && _currentWeapon.Count > 1)
+		{
+			WeaponHit((Attacker)_currentWeapon[0], false);
+			WeaponHit((Attacker)_currentWeapon[1], true);
+		}
+	}
+
+	/// <summary>
+	/// Turns one weapon's hit object on, with a new attack id, or off.
+	/// </summary>
+	void WeaponHit(Attacker weapon, bool on)
+	{
+		if (on)
+		{
+			EW_CONST.ATTACK_ID++;
+			weapon._attackID = EW_CONST.ATTACK_ID;
+			weapon.HitType = EW_HIT_TYPE.NORMAL;
+		}
+		weapon.InAttack = on;
+		weapon._hitObject.layer = on ? _attackColliLayer : _attackNoneLayer;
+		weapon._hitObject.collider.enabled = on;
 	}
 
 	#endregion

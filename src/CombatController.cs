@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -106,11 +107,15 @@ public class CombatController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The block button held during the block lesson.
+	/// The block button held during the block lesson, which drops the other presses: the lesson
+	/// is done, its arrow goes and the block it asked for begins.
 	/// </summary>
 	public void PressBlockButton()
 	{
-		throw new NotImplementedException();
+		TutorialManager.Instance.IsTutorialBlock = false;
+		TutorialManager.Instance.IsTutorialBlockFinish = true;
+		_buttonInput.DestroyBlockArrow();
+		_buttonInput.ButtonAction(true, ButtonInput.BUTTONID.SKILL2);
 	}
 
 	/// <summary>
@@ -118,7 +123,7 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	public void ShowFloatUpRageRecover(float rage)
 	{
-		throw new NotImplementedException();
+		StartCoroutine(FloatUpRageRecover(rage));
 	}
 
 	/// <summary>
@@ -180,5 +185,22 @@ public class CombatController : MonoBehaviour
 	public void Pause()
 	{
 		throw new NotImplementedException();
+	}
+
+	public SpriteText _rageRecoverText;
+
+	/// <summary>
+	/// The text "+rage" rises a metre over the player's head in a second, then hides.
+	/// </summary>
+	IEnumerator FloatUpRageRecover(float rage)
+	{
+		_rageRecoverText.Text = "+" + rage;
+		_rageRecoverText.Hide(false);
+		for (float time = 0f; time < 1f; time += Time.deltaTime)
+		{
+			_rageRecoverText.transform.position = Player.transform.position + Vector3.up * (2.5f + time);
+			yield return null;
+		}
+		_rageRecoverText.Hide(true);
 	}
 }

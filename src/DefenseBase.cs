@@ -67,4 +67,12 @@ public class DefenseBase : MonoBehaviour
 	public virtual void ForceFireParry(Vector3 pos)
 	{
 	}
+
+	/// <summary>
+	/// The step the guard is in.
+	/// </summary>
+	public EW_DEFENCE_ACTION DefenseStep
+	{
+		get { return _defenseStep; }
+	}
 }

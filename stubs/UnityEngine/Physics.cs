@@ -131,7 +131,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if (a._gameObject == b._gameObject) continue;
+                    // Colliders of one object, or of one rigidbody's parts, never touch each other.
+                    if (a._gameObject == b._gameObject || (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
                     long key = Key(a, b);
