@@ -433,8 +433,9 @@ namespace Host
 
         /// <summary>
         /// A bullet from data/NAME.json (its "$class" a BulletBase kind), one rigidbody: its hit box;
-        /// unless it goes through, a box that ends it on touching anything; a web's area and clips;
-        /// an emitter's box, which slides on the ground and ends it on touching a fighter.
+        /// unless it goes through, a box that ends it on touching anything; a web's area and clips.
+        /// An emitter slides on the ground with a solid body; its small ending box sits between the
+        /// shots it fires and its owner.
         /// </summary>
         static GameObject BulletPrefab(string name)
         {
@@ -447,11 +448,14 @@ namespace Host
                 GameData.Fill(bullet, name + ".json");
                 if (bullet is BulletChain)
                 {
-                    go.tag = "bt_emitter";
-                    BulletBox(go, new Vector3(0.5f, 0.5f, 0.5f));
-                    go.AddComponent<DestroyOnCollison>()._target = bullet;
+                    BulletBox(go, new Vector3(0.5f, 0.5f, 0.5f)).isTrigger = false;
                     go.AddComponent<PlaneCharController>();
                     bullet._attackBox = go;
+                    bullet._colliderBox = Child(go, "collider");
+                    bullet._colliderBox.tag = "bt_emitter";
+                    bullet._colliderBox.transform.localPosition = new Vector3(0, 0, -0.35f);
+                    BulletBox(bullet._colliderBox, new Vector3(0.1f, 0.1f, 0.1f));
+                    bullet._colliderBox.AddComponent<DestroyOnCollison>()._target = bullet;
                     return go;
                 }
                 bullet._attackBox = Child(go, "attack");
