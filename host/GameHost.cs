@@ -56,7 +56,7 @@ namespace Host
                     Engine.Step();
                     break;
                 case "tap":
-                    GameObject target = GameObject.Find(rest);
+                    GameObject target = Find(rest);
                     UIControl control = target == null ? null : target.GetComponent<UIControl>();
                     if (control == null) output.WriteLine("no control at " + rest);
                     else control.Tap();
@@ -105,6 +105,20 @@ namespace Host
                 if (source.isPlaying && source.clip != null) output.WriteLine("playing: " + source.clip.name);
         }
 
+        /// <summary>The object at PATH; PATH#N is the Nth shown object (from 1) of that path, where several share it.</summary>
+        static GameObject Find(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0) return GameObject.Find(path);
+            int n = int.Parse(path.Substring(hash + 1), CultureInfo.InvariantCulture);
+            path = path.Substring(0, hash);
+            GameObject parent = GameObject.Find(path.Substring(0, Math.Max(path.LastIndexOf('/'), 0)));
+            if (parent != null)
+                foreach (Transform child in parent.transform)
+                    if (child.name == path.Substring(path.LastIndexOf('/') + 1) && child.gameObject.activeInHierarchy && --n == 0) return child.gameObject;
+            return null;
+        }
+
         /// <summary>The names from the root down to t, joined by '/'.</summary>
         static string PathOf(Transform t)
         {
@@ -124,6 +138,8 @@ namespace Host
                 Console.Error.WriteLine("unknown scene " + args[0] + "; the scenes are: " + string.Join(", ", Scenes.Names));
                 return 1;
             }
+            string seed = Environment.GetEnvironmentVariable("RANDOM_SEED");
+            if (seed != null) UnityEngine.Random.seed = int.Parse(seed, CultureInfo.InvariantCulture);
             Boot(args.Length > 0 ? args[0] : Scenes.Boot);
             string line;
             while ((line = Console.ReadLine()) != null)

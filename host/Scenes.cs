@@ -108,6 +108,7 @@ namespace Host
             foreach (GameObject screen in sceneManager._loadingScreens) screen.SetActive(false);
             sceneManager._loadingTip = tip;
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
+            AppManager._isStageBuild = System.Environment.GetEnvironmentVariable("STAGE_BUILD") != null;
             BuildDownload(gameManager, appManager);
         }
 
@@ -162,7 +163,7 @@ namespace Host
             InventoryController inventory = Add<InventoryController>(Child(root, "Inventory"), null);
             GameObject inventoryPanel = (panels["_inventoryPanel"] = Panel(inventory.gameObject, "panel")).gameObject;
             Controls(inventory, inventoryPanel)._itemCardPrefab = Card<ItemCardBoxController>("ItemCard", "OnTap");
-            toHome.Add(On(inventory._upgradeButton, "Upgrade", null, "GoToEquipmentUpgrade"));
+            On(inventory._upgradeButton, "Upgrade", inventory, "Upgrade");
             UIPanelTab storeTab = On(Make<UIPanelTab>(inventoryPanel, "Store"), "Store", null, "DoGoToStore");
             toHome.Add(storeTab);
 
@@ -175,10 +176,24 @@ namespace Host
             DeconstructUIController deconstruct = Add<DeconstructUIController>((panels["_blackSmithPanel"] = Panel(root, "BlackSmith")).gameObject, "DeconstructUIController.json");
             On(Controls(deconstruct, deconstruct.gameObject)._deconstructButton, "Deconstruct", deconstruct, "Deconstruct");
 
-            foreach (string name in new[] { "EquipmentUpgrade", "EquipmentUpgradeSuccess", "LevelSelect", "StageSelect", "Skills", "Options", "Lobby", "Room" })
+            foreach (string name in new[] { "StageSelect", "Options", "Lobby", "Room" })
                 panels["_" + char.ToLower(name[0]) + name.Substring(1) + "Panel"] = Panel(root, name);
             foreach (UIPanelBase panel in panels.Values)
                 if (panel != panels["_homePanel"]) toHome.Add(On(Make<UIButton>(panel.gameObject, "Back"), "Back", null, "GoToHome"));
+            List<UIButton> towers = new List<UIButton>();
+            foreach (TowerData tower in GameData.Load<TowerDataBase>("towers.json")._dataTable)
+            {
+                towers.Add(On(Make<UIButton>(panels["_stageSelectPanel"].gameObject, tower._towerId), LanguageTextManager.GetString(tower._towerName), null, null));
+                towers[towers.Count - 1].Data = tower._towerId;
+            }
+            panels["_levelSelectPanel"] = LevelSelect(root);
+            panels["_equipmentUpgradePanel"] = EquipmentUpgrade(root);
+            panels["_equipmentUpgradeSuccessPanel"] = EquipmentUpgradeSuccess(root);
+            panels["_skillsPanel"] = Skills(root);
+            EquipCheat cheat = Controls(Add<EquipCheat>(Child(root, "EquipCheat"), null), null);
+            cheat._left.Text = "Left";
+            cheat._right.Text = "Right";
+            cheat._equip.Text = "Equip";
 
             ItemDetailController detail = Add<ItemDetailController>(Child(root, "ItemDetail"), "ItemDetailController.json");
             detail._panel = Panel(detail.gameObject, "_panel");
@@ -196,7 +211,73 @@ namespace Host
             foreach (UIControl control in toHome) control.scriptWithMethodToInvoke = ui;
             ui._storeTab = storeTab;
             ui._storeBack = storePanel.transform.Find("Back").GetComponent<UIButton>();
+            ui._towerButtons = towers.ToArray();
+            foreach (UIButton tower in towers) tower.AddInputDelegate(ui.OnTowerSelectButtonInput);
             deconstruct._homeUIController = ui;
+        }
+
+        /// <summary>The floor select: a button for each floor, the recommended weapon's card and the potions to buy.</summary>
+        static UIPanelBase LevelSelect(GameObject root)
+        {
+            LevelSelectController level = Add<LevelSelectController>(Child(root, "LevelSelect"), null);
+            level._panel = (UIPanel)Panel(level.gameObject, "panel");
+            level._flashEffect = Make<ParticleSystem>(level._panel.gameObject, "_flashEffect");
+            Controls(level, level._panel.gameObject)._backButton.Text = "Back";
+            return level._panel;
+        }
+
+        /// <summary>The upgrade of the selected item: its card, the element card, the costs and the success rate.</summary>
+        static UIPanelBase EquipmentUpgrade(GameObject root)
+        {
+            EquipmentUpgradeController upgrade = Add<EquipmentUpgradeController>(Child(root, "EquipmentUpgrade"), "EquipmentUpgradeController.json");
+            GameObject panel = Panel(upgrade.gameObject, "panel").gameObject;
+            upgrade._itemPanel = (UIPanel)Panel(panel, "_itemPanel");
+            upgrade._elementPanel = (UIPanel)Panel(panel, "_elementPanel");
+            upgrade._flashEffect = Make<ParticleSystem>(panel, "_flashEffect");
+            Controls(upgrade, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>The upgrade's result: the new and old values, the forge text and the success or failure pop.</summary>
+        static UIPanelBase EquipmentUpgradeSuccess(GameObject root)
+        {
+            EquipmentUpgradeSuccessUIController success = Add<EquipmentUpgradeSuccessUIController>(Child(root, "EquipmentUpgradeSuccess"), null);
+            GameObject panel = Panel(success.gameObject, "panel").gameObject;
+            success._SuccessFailPopPrefab = Engine.Prefab(() =>
+            {
+                GameObject pop = new GameObject("SuccessFailPop");
+                Controls(pop.AddComponent<TextPopController>(), pop);
+                return pop;
+            });
+            Controls(success, panel);
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>The skill screen: a tab for each skill and four nodes in each of its three routes.</summary>
+        static UIPanelBase Skills(GameObject root)
+        {
+            SkillUpgradeController skills = Add<SkillUpgradeController>(Child(root, "Skills"), "SkillUpgradeController.json");
+            GameObject panel = Panel(skills.gameObject, "panel").gameObject;
+            skills._descPanel = (UIPanel)Panel(panel, "_descPanel");
+            skills._upgradeDescription = Text(skills._descPanel.gameObject, "_upgradeDescription");
+            skills._animationInputBlocker = Make<BoxCollider>(panel, "_animationInputBlocker");
+            skills._itemDamageControllers = SkillNodes(panel, "_itemDamageControllers");
+            skills._itemRageControllers = SkillNodes(panel, "_itemRageControllers");
+            skills._itemSpecialControllers = SkillNodes(panel, "_itemSpecialControllers");
+            Controls(skills, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        static SkillUpgradeItemController[] SkillNodes(GameObject panel, string name)
+        {
+            SkillUpgradeItemController[] nodes = new SkillUpgradeItemController[4];
+            for (int i = 0; i < nodes.Length; i++)
+            {
+                nodes[i] = Add<SkillUpgradeItemController>(Child(panel, name + i), "SkillUpgradeItemController.json");
+                nodes[i]._upgradeFlashEffect = Make<ParticleSystem>(nodes[i].gameObject, "_upgradeFlashEffect");
+                Controls(nodes[i], null);
+            }
+            return nodes;
         }
 
         static UIPanelBase Panel(GameObject parent, string name) { return Make<UIPanel>(parent, name); }

@@ -21,6 +21,7 @@ public class HomeUIController : MonoBehaviour
 
 	public UIPanelTab _storeTab;
 	public UIButton _storeBack;
+	public UIButton[] _towerButtons;
 
 	public bool isShowingAnyPopUp = false;
 	public bool isShowingCompre = false;
@@ -128,14 +129,38 @@ public class HomeUIController : MonoBehaviour
 		ShowPanel(_equipmentUpgradeSuccessPanel);
 	}
 
+	/// <summary>
+	/// The floor select, set up for the selected tower.
+	/// </summary>
 	public void GoToLevelSelect()
 	{
 		ShowPanel(_levelSelectPanel);
+		LevelSelectController.Instance.Setup();
 	}
 
+	/// <summary>
+	/// The tower select: only the unlocked towers can be chosen.
+	/// </summary>
 	public void GoToStageSelect()
 	{
 		ShowPanel(_stageSelectPanel);
+		foreach (UIButton tower in _towerButtons)
+		{
+			tower.controlIsEnabled = GameManager.Instance.PlayerProfile.IsTowerUnLocked((string)tower.Data);
+		}
+	}
+
+	/// <summary>
+	/// A tower's button carries the tower's id: its tap sets the tower that the floor select reads,
+	/// and opens the floor select.
+	/// </summary>
+	public void OnTowerSelectButtonInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
+		{
+			GameManager.Instance.SelectedTowerId = (string)(ptr.targetObj as IEZDragDrop).Data;
+			GoToLevelSelect();
+		}
 	}
 
 	public void GoToSkills()

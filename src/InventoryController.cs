@@ -94,4 +94,13 @@ public class InventoryController : MonoBehaviour
 	{
 		_upgradeButton.controlIsEnabled = false;
 	}
+
+	/// <summary>
+	/// The upgrade button: the upgrade screen, set up for the selected item.
+	/// </summary>
+	public void Upgrade()
+	{
+		EquipmentUpgradeController.Instance.SetupPanel();
+		HomeUIController.Instance.GoToEquipmentUpgrade();
+	}
 }

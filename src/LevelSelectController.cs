@@ -719,7 +719,7 @@ public partial class LevelSelectController : MonoBehaviour {
 		
 		// Any mode other than PVE starts a server and opens a room instead of entering combat
 		// directly.
-		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.PVE) {
+		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.SinglePlay) {
 			SoundManager.Instance.PlaySoundEffect("ui_button_fight");
 			GameManager.Instance.GotoState(GameManager.State.COMBAT);
 		} else {

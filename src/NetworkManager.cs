@@ -39,4 +39,12 @@ public class NetworkManager : MonoBehaviour
 	{
 		throw new NotImplementedException();
 	}
+
+	/// <summary>
+	/// Hosts a room for the selected floor.
+	/// </summary>
+	public void LaunchServer()
+	{
+		throw new NotImplementedException();
+	}
 }

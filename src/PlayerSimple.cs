@@ -36,4 +36,17 @@ public class PlayerSimple : MonoBehaviour
 			}
 		}
 	}
+
+	/// <summary>
+	/// The preview's equipment is made from the items' prefabs, so the equipment cheat can refresh it.
+	/// </summary>
+	public static bool equipmentFormPrefab = true;
+
+	/// <summary>
+	/// Turns the preview about its vertical axis by angle degrees.
+	/// </summary>
+	public void Rotate(float angle)
+	{
+		transform.Rotate(0, angle, 0);
+	}
 }
