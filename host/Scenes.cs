@@ -178,7 +178,7 @@ namespace Host
             DeconstructUIController deconstruct = Add<DeconstructUIController>((panels["_blackSmithPanel"] = Panel(root, "BlackSmith")).gameObject, "DeconstructUIController.json");
             On(Controls(deconstruct, deconstruct.gameObject)._deconstructButton, "Deconstruct", deconstruct, "Deconstruct");
 
-            foreach (string name in new[] { "StageSelect", "Options", "Lobby", "Room" })
+            foreach (string name in new[] { "StageSelect", "Lobby", "Room" })
                 panels["_" + char.ToLower(name[0]) + name.Substring(1) + "Panel"] = Panel(root, name);
             foreach (UIPanelBase panel in panels.Values)
                 if (panel != panels["_homePanel"]) toHome.Add(On(Make<UIButton>(panel.gameObject, "Back"), "Back", null, "GoToHome"));
@@ -192,6 +192,7 @@ namespace Host
             panels["_equipmentUpgradePanel"] = EquipmentUpgrade(root);
             panels["_equipmentUpgradeSuccessPanel"] = EquipmentUpgradeSuccess(root);
             panels["_skillsPanel"] = Skills(root);
+            panels["_optionsPanel"] = Options(root);
             EquipCheat cheat = Controls(Add<EquipCheat>(Child(root, "EquipCheat"), null), null);
             cheat._left.Text = "Left";
             cheat._right.Text = "Right";
@@ -280,6 +281,30 @@ namespace Host
                 Controls(nodes[i], null);
             }
             return nodes;
+        }
+
+        /// <summary>
+        /// The options: the sound, server and about tabs, the music and sound toggles, a toggle for
+        /// each server region and the about text on its card in the scrolling list.
+        /// </summary>
+        static UIPanelBase Options(GameObject root)
+        {
+            OptionsController options = Add<OptionsController>(Child(root, "Options"), null);
+            GameObject panel = Panel(options.gameObject, "panel").gameObject;
+            options._itemCardPrefab = Child(panel, "_itemCardPrefab");
+            options._aboutText = Text(options._itemCardPrefab, "_aboutText");
+            ServerCfgController server = Add<ServerCfgController>(Child(panel, "Server"), null);
+            server._title = Text(server.gameObject, "_title");
+            server._message = Text(server.gameObject, "_message");
+            Make<UIScrollList>(server.gameObject, "list");
+            server._serverBtnPrefab = Engine.Prefab(() =>
+            {
+                GameObject button = new GameObject("ServerButton");
+                button.AddComponent<UIStateToggleBtn>();
+                return button;
+            });
+            Controls(options, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
         }
 
         static UIPanelBase Panel(GameObject parent, string name) { return Make<UIPanel>(parent, name); }

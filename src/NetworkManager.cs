@@ -62,4 +62,27 @@ public class NetworkManager : MonoBehaviour
 	{
 		throw new NotImplementedException();
 	}
+
+	/// <summary>
+	/// The keys of a room's properties, by their names.
+	/// </summary>
+	public enum RoomCustomPropertiesType
+	{
+		LevelID,
+	}
+
+	public bool IsPhotonEnabled
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public PhotonView PhotonView
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public void LeaveRoom()
+	{
+		throw new NotImplementedException();
+	}
 }

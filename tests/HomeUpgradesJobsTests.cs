@@ -216,5 +216,33 @@ namespace Game.Tests
             Run("frames 8");
             Assert.DoesNotContain("EquipCheat", Run("show"));
         }
+
+        [Fact]
+        public void OptionsTurnTheSoundOffAndOnShowTheVersionAndKeepTheChosenServer()
+        {
+            const string Options = "WorldMap/Options/panel/", Servers = Options + "Server/list/ServerButton(Clone)";
+            BootHome();
+            string screen = Run("tap WorldMap/Home/Options", "show");
+            Assert.Contains(Options + "_musicButton: On", screen);
+            Assert.Contains(Options + "_aboutList/_itemCardPrefab/_aboutText: Version " + AJavaTools.GetVersionName(), screen);
+            Assert.Contains(Servers + ": This machine, second port", screen);
+
+            screen = Run("tap " + Options + "_musicButton", "tap " + Options + "_soundButton", "frames 1", "show");
+            Assert.Contains(Options + "_musicButton: Off", screen);
+            Assert.DoesNotContain("playing: map_full", screen);
+            Assert.False(SoundManager.Instance.EnableSFX);
+            screen = Run("tap " + Options + "_musicButton", "tap " + Options + "_soundButton", "frames 5", "show");
+            Assert.Contains("playing: map_full", screen);
+            Assert.True(SoundManager.Instance.EnableSFX);
+
+            Run("tap " + Options + "_serverTab", "tap " + Servers + "#2");
+            Assert.Equal("127.0.0.1:5056", PhotonNetwork.PhotonServerSettings.ServerAddress);
+            Assert.Equal((int)ServerCfgController.TOGGLE_STATE.OFF, GameObject.Find(Options + "Server/list").transform.GetChild(0).GetComponent<UIStateToggleBtn>().ToggleState());
+            Run("quit");
+            GameHost.Boot();
+            Run("frames 8");
+            Assert.Equal(1, Profile.ServerAreaId);
+            Assert.Equal((int)ServerCfgController.TOGGLE_STATE.ON, GameObject.Find(Options + "Server/list").transform.GetChild(1).GetComponent<UIStateToggleBtn>().ToggleState());
+        }
     }
 }
