@@ -183,7 +183,7 @@ public class CraftManager : MonoBehaviour
 		}
 		System.Array.Resize(ref arrayRoll, index);
 		RollData rollResult = RollUtility.GetRollResult(arrayRoll);
-		_attStr = rollResult._value;
+		_attStr = _armorCraftData[rollResult._value]._displayNameId;
 		attribute.HitParames = ParseAttribute(rollResult._value);
 		ForgeAttributeData aData = _armorCraftData[rollResult._value];
 		attribute.HitValues = Random.Range(aData._contentList[itemStar -1]._min,aData._contentList[itemStar -1]._max);
