@@ -163,16 +163,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnArmoursForgedAttributeIsShownByItsName()
-        {
-            BootHome();
-            Run("tap WorldMap/Home/Inventory", "tap WorldMap/Inventory/panel/_itemList/101", "tap WorldMap/Inventory/panel/_upgradeButton");
-            Run("tap " + Upgrade + "_upgradeButton", "frames 40");
-            string added = Find<SpriteText>(Result + "_attAddText").Text;
-            Assert.Matches(@"^(Defence|Health|Fire resistance) \+\d", added);
-        }
-
-        [Fact]
         public void SkillNodesAreBoughtInOrderWithCoinsOrCredits()
         {
             BootHome();

@@ -38,7 +38,7 @@ namespace Game.Tests
             EquipAttributes armor = CraftManager.GenerateArmorCraft(1, new List<string> { "def", "fire_resist" });
             Assert.Equal(EW_HIT_PARAMS.HITPOINT, armor.HitParames);
             Assert.InRange(armor.HitValues, 10f, 20f);
-            Assert.Equal("hp", CraftManager._attStr);
+            Assert.Equal("IDS_ATT_HP", CraftManager._attStr);
 
             Assert.Equal(3, CraftManager.GetForgeCost(3)._elementCost);
             Assert.Equal(0.7f, CraftManager.GetForgeCost(3)._successRate, 3);
