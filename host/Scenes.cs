@@ -77,7 +77,9 @@ namespace Host
             Add<ParticleManager>(root, null);
             Add<GameObjectPool>(root, null);
             Add<PluginManager>(root, null);
-            Add<NetworkManager>(root, null);
+            Add<NetworkManager>(root, null)._networkComponentPrefab = Engine.Prefab(NetworkComponent);
+            root.AddComponent<PhotonView>();
+            root.AddComponent<NetworkView>();
             Add<StateMessagePopupManager>(root, null);
             Add<ArrowManager>(root, null)._arrowUp = Engine.Prefab(() => Sprite(new GameObject("ArrowUp")).AddComponent<Arrow>().gameObject);
             Add<BloodBarManager>(root, null).bars = new[] { Engine.Prefab(() => BloodBar("BloodBar")), Engine.Prefab(() => BloodBar("EliteBloodBar")) };
@@ -138,6 +140,32 @@ namespace Host
         }
 
         /// <summary>
+        /// A network object's views: an RPC, a reliable and an unreliable view of each transport, each
+        /// with its sync controller.
+        /// </summary>
+        static GameObject NetworkComponent()
+        {
+            GameObject go = new GameObject("NetworkComponent");
+            NetworkComponentController component = go.AddComponent<NetworkComponentController>();
+            component._photonSyncCom = Child(go, "PhotonSync");
+            component._thisPhotonViewRPC = Sync<PhotonView>(component._photonSyncCom, "RPC");
+            component._thisPhotonViewReliable = Sync<PhotonView>(component._photonSyncCom, "Reliable");
+            component._thisPhotonViewUnreliable = Sync<PhotonView>(component._photonSyncCom, "Unreliable");
+            component._networkSyncCom = Child(go, "NetworkSync");
+            component._thisNetworkViewRPC = Sync<NetworkView>(component._networkSyncCom, "RPC");
+            component._thisNetworkViewReliable = Sync<NetworkView>(component._networkSyncCom, "Reliable");
+            component._thisNetworkViewUnreliable = Sync<NetworkView>(component._networkSyncCom, "Unreliable");
+            return go;
+        }
+
+        static T Sync<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<NetworkSyncController>();
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>
         /// The world map: the status bar, the player's preview, the main menu and each home screen's
         /// panel (shown one at a time by HomeUIController), the item and pack details, and the cards
         /// the inventory and store lists are made of. The screens of later issues are bare panels.
@@ -178,10 +206,11 @@ namespace Host
             DeconstructUIController deconstruct = Add<DeconstructUIController>((panels["_blackSmithPanel"] = Panel(root, "BlackSmith")).gameObject, "DeconstructUIController.json");
             On(Controls(deconstruct, deconstruct.gameObject)._deconstructButton, "Deconstruct", deconstruct, "Deconstruct");
 
-            foreach (string name in new[] { "StageSelect", "Lobby", "Room" })
-                panels["_" + char.ToLower(name[0]) + name.Substring(1) + "Panel"] = Panel(root, name);
+            panels["_stageSelectPanel"] = Panel(root, "StageSelect");
+            panels["_lobbyPanel"] = Lobby(root);
             foreach (UIPanelBase panel in panels.Values)
                 if (panel != panels["_homePanel"]) toHome.Add(On(Make<UIButton>(panel.gameObject, "Back"), "Back", null, "GoToHome"));
+            panels["_roomPanel"] = Room(root);
             List<UIButton> towers = new List<UIButton>();
             foreach (TowerData tower in GameData.Load<TowerDataBase>("towers.json")._dataTable)
             {
@@ -305,6 +334,48 @@ namespace Host
             });
             Controls(options, panel)._backButton.Text = "Back";
             return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>
+        /// The lobby: the no-room message, the room list with its card prefab, and the button that
+        /// makes a room (its Back goes home).
+        /// </summary>
+        static UIPanelBase Lobby(GameObject root)
+        {
+            UIPanelBase panel = Panel(root, "Lobby");
+            LobbyController lobby = Controls(panel.gameObject.AddComponent<LobbyController>(), null);
+            GameObject list = Child(panel.gameObject, "_roomList");
+            list.AddComponent<UIPageScrollList>();
+            lobby._roomCardList = list.AddComponent<RoomCardListController>();
+            lobby._roomCardList._roomCardBoxPrefab = Engine.Prefab(() =>
+            {
+                GameObject card = new GameObject("RoomCard");
+                card.AddComponent<UIListItemContainer>();
+                RoomCardBoxController box = Controls(card.AddComponent<RoomCardBoxController>(), null);
+                On(box._joinButton, "", box, "OnJoin");
+                return card;
+            });
+            On(Make<UIButton>(panel.gameObject, "Create"), "Create", lobby, "CreateRoom");
+            return panel;
+        }
+
+        /// <summary>
+        /// The room: its name, level and stage, a card for each of its two players, the start button
+        /// and Back, which leaves the room for the lobby.
+        /// </summary>
+        static UIPanelBase Room(GameObject root)
+        {
+            UIPanelBase panel = Panel(root, "Room");
+            RoomController room = panel.gameObject.AddComponent<RoomController>();
+            room._startButton = On(Make<UIButton>(panel.gameObject, "_startButton"), "", room, "StartLevel").gameObject;
+            room._startButtonText = Text(room._startButton, "_startButtonText");
+            Controls(room, null);
+            PlayerCardListController players = room._playerListController = Make<PlayerCardListController>(panel.gameObject, "_playerList");
+            players._playerlist = new List<GameObject>();
+            for (int i = 0; i < 2; i++)
+                players._playerlist.Add(Controls(Make<PlayerCardBoxController>(players.gameObject, "card" + i), null).gameObject);
+            On(Make<UIButton>(panel.gameObject, "Back"), "Back", room, "BackToLobby");
+            return panel;
         }
 
         static UIPanelBase Panel(GameObject parent, string name) { return Make<UIPanel>(parent, name); }

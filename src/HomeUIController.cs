@@ -83,6 +83,9 @@ public class HomeUIController : MonoBehaviour
 		GoToHome(true);
 	}
 
+	/// <summary>
+	/// The main menu; its floors are single player again.
+	/// </summary>
 	public void GoToHome(bool playSound)
 	{
 		if (playSound)
@@ -90,6 +93,7 @@ public class HomeUIController : MonoBehaviour
 			SoundManager.Instance.PlaySoundEffect("ui_button_back");
 		}
 		ShowPanel(_homePanel);
+		GameManager.Instance.SelectedGameMode = GameManager.GameMode.SinglePlay;
 	}
 
 	public void DoGoToInventory()
@@ -181,11 +185,13 @@ public class HomeUIController : MonoBehaviour
 	public void DoGoToLobby()
 	{
 		ShowPanel(_lobbyPanel);
+		LobbyController.Instance.Show();
 	}
 
 	public void GoToRoom()
 	{
 		ShowPanel(_roomPanel);
+		RoomController.Instance.Show();
 	}
 
 	/// <summary>

@@ -33,9 +33,12 @@ public class IObjectEW : MonoBehaviour
 		set { _thisTransform = value; }
 	}
 
+	/// <summary>
+	/// Whether the object is bound to network views, which its RPCs go through.
+	/// </summary>
 	public bool IsNetworkSyncEnabled
 	{
-		get { throw new NotImplementedException(); }
+		get { return _networkcontroller != null; }
 	}
 
 	protected virtual void Awake()
@@ -44,8 +47,33 @@ public class IObjectEW : MonoBehaviour
 		_thisTransform = transform;
 	}
 
+	/// <summary>
+	/// Calls the method on each player's copy of the object through its RPC view, of the transport
+	/// in use.
+	/// </summary>
 	public void SendRPC(string method, RPCMode mode, params object[] args)
 	{
-		throw new NotImplementedException();
+		if (NetworkManager.Instance.IsPhotonEnabled)
+			_networkcontroller._thisPhotonViewRPC.RPC(method, (PhotonTargets)Enum.Parse(typeof(PhotonTargets), mode.ToString()), args);
+		else
+			_networkcontroller._thisNetworkViewRPC.RPC(method, mode, args);
+	}
+
+	NetworkComponentController _networkcontroller;
+
+	/// <summary>
+	/// The network component that binds the object to its views.
+	/// </summary>
+	public NetworkComponentController Networkcontroller
+	{
+		get { return _networkcontroller; }
+		set { _networkcontroller = value; }
+	}
+
+	/// <summary>
+	/// The object is bound to its views; the objects of this game need nothing more then.
+	/// </summary>
+	public virtual void OnNetworkInstance()
+	{
 	}
 }

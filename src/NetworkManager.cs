@@ -1,16 +1,23 @@
-using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Multiplayer: whether a room's game is on, this player's part in it and the binding of
-/// network objects. Rooms come with the multiplayer screens; until one is joined the game is
-/// single player.
+/// Multiplayer: the room this player hosts or joins, the start of the room's level on every player
+/// (OnRPCNetworkLoadedLevel), this player's part in the game, and the binding of the fight's network
+/// objects to their views. Until a room's level starts the game is single player.
 /// </summary>
 public class NetworkManager : MonoBehaviour
 {
+	/// <summary>
+	/// The HUD has a place for two players, and the enemy tables are for one or two.
+	/// </summary>
+	const int MAX_PLAYERS = 2;
+
 	public bool _isServer = false;
+	public GameObject _networkComponentPrefab;
 	bool _isMultiplayerEnabled = false;
 	int _playerCountStartLevel = 1;
+	bool _isShowDisconnectMsg = true;
 
 	static NetworkManager _instance;
 	public static NetworkManager Instance
@@ -35,9 +42,21 @@ public class NetworkManager : MonoBehaviour
 		get { return _playerCountStartLevel; }
 	}
 
+	void Start()
+	{
+		GameManager.Instance.EventOnEnterState += OnEnterState;
+	}
+
+	/// <summary>
+	/// Gives a new network object its views: a copy of the network component, bound to three new
+	/// view ids, goes under the object.
+	/// </summary>
 	public void BindNetworkComponent(GameObject go, string prefabName, Vector3 pos, Quaternion rot)
 	{
-		throw new NotImplementedException();
+		GameObject instance = Instantiate(_networkComponentPrefab, pos, rot) as GameObject;
+		NetworkComponentController component = instance.GetComponent<NetworkComponentController>();
+		component.BindNetworkViewByPhoton(go.GetComponent<IObjectEW>(), PhotonNetwork.AllocateViewID(), PhotonNetwork.AllocateViewID(), PhotonNetwork.AllocateViewID());
+		Logger.log(LOG_TYPE.Normal, "Network: " + prefabName + " bound to view " + component.strViewID);
 	}
 
 	/// <summary>
@@ -50,17 +69,24 @@ public class NetworkManager : MonoBehaviour
 	}
 	int _nid = 0;
 
+	/// <summary>
+	/// The name shown for a player's or a room's short name: the word for player before it.
+	/// </summary>
 	public string GetPlayerNameFull(string nickName)
 	{
-		throw new NotImplementedException();
+		return LanguageTextManager.GetString("IDS_PLAYER") + nickName;
 	}
 
 	/// <summary>
-	/// Hosts a room for the selected floor.
+	/// Hosts a room for the selected floor: a random number for its name, a place for each player,
+	/// and the floor and the transport in the room's properties.
 	/// </summary>
 	public void LaunchServer()
 	{
-		throw new NotImplementedException();
+		Hashtable properties = new Hashtable();
+		properties[RoomCustomPropertiesType.LevelID.ToString()] = GameManager.Instance.SelectedStageId;
+		properties[RoomCustomPropertiesType.PHOTON_FLG.ToString()] = IsPhotonEnabled.ToString();
+		_isServer = PhotonNetwork.CreateRoom(Random.Range(1000, 10000).ToString(), true, true, MAX_PLAYERS, properties);
 	}
 
 	/// <summary>
@@ -69,20 +95,78 @@ public class NetworkManager : MonoBehaviour
 	public enum RoomCustomPropertiesType
 	{
 		LevelID,
+		GUID,
+		PHOTON_FLG,
+		CONNECT_STATUS,
 	}
 
+	/// <summary>
+	/// Rooms go through Photon; the engine's own networking is the other transport the game knows.
+	/// </summary>
 	public bool IsPhotonEnabled
 	{
-		get { throw new NotImplementedException(); }
+		get { return true; }
 	}
 
 	public PhotonView PhotonView
 	{
-		get { throw new NotImplementedException(); }
+		get { return GetComponent<PhotonView>(); }
 	}
 
 	public void LeaveRoom()
 	{
-		throw new NotImplementedException();
+		PhotonNetwork.LeaveRoom();
+		_isServer = false;
+		_isMultiplayerEnabled = false;
+	}
+
+	/// <summary>
+	/// Joins a listed room. The guid names the host's own server for the engine's networking; a
+	/// room through Photon is found by its name.
+	/// </summary>
+	public void JoinRoom(string room, string guid)
+	{
+		_isServer = false;
+		PhotonNetwork.JoinRoom(room);
+	}
+
+	public bool IsShowDisconnectMsg
+	{
+		get { return _isShowDisconnectMsg; }
+		set { _isShowDisconnectMsg = value; }
+	}
+
+	/// <summary>
+	/// The room's owner started its level: every player takes the floor and the random seed, and the
+	/// multiplayer fight loads with the room's players.
+	/// </summary>
+	void OnRPCNetworkLoadedLevel(string stageId, float seed)
+	{
+		CombatController.BULLET_RANDOM_SEED = seed;
+		_isMultiplayerEnabled = true;
+		_playerCountStartLevel = PhotonNetwork.playerList.Length;
+		GameManager.Instance.SelectedGameMode = GameManager.GameMode.Multiplay;
+		GameManager.Instance.SelectedStageId = stageId;
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+	}
+
+	/// <summary>
+	/// In a multiplayer fight the player is bound to its views; back home, the room is left.
+	/// </summary>
+	void OnEnterState(GameManager.State state)
+	{
+		if (!_isMultiplayerEnabled)
+		{
+			return;
+		}
+		if (state == GameManager.State.COMBAT)
+		{
+			GameObject player = CombatController.Instance.Player;
+			BindNetworkComponent(player, player.name, player.transform.position, player.transform.rotation);
+		}
+		else
+		{
+			LeaveRoom();
+		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,11 +5,13 @@ using UnityEngine;
 /// </summary>
 public class PlayerCardBoxController : MonoBehaviour
 {
+	public SpriteText _playerName;
+
 	/// <summary>
 	/// Shows the player on the card; null shows an empty place.
 	/// </summary>
 	public void SetupPlayerCard(PhotonPlayer player)
 	{
-		throw new NotImplementedException();
+		_playerName.Text = player == null ? string.Empty : NetworkManager.Instance.GetPlayerNameFull(player.ID.ToString());
 	}
 }

@@ -57,12 +57,12 @@ public class RoomController : MonoBehaviour
 		NetworkManager.RoomCustomPropertiesType levelIDKey = NetworkManager.RoomCustomPropertiesType.LevelID;
 		string levelIDValue = string.Empty;
 		
-		// Only the LevelID property is read, so the last property value seen before the loop ends
-		// is the one kept.
+		// Only the LevelID property is read; the room's other properties are passed over.
 		foreach (string propKey in room.customProperties.Keys)
 		{
 			if (propKey == NetworkManager.RoomCustomPropertiesType.LevelID.ToString())
 				levelIDKey = NetworkManager.RoomCustomPropertiesType.LevelID;
+			else continue;
 			
 			string valueStr = room.customProperties[propKey].ToString();
 			

@@ -1,9 +1,11 @@
 // Stand-in for the multiplayer SDK (Photon): PhotonNetwork, PhotonPlayer, PhotonView, PhotonViewID,
 // PhotonTargets and RoomInfo. A game server is not rebuilt: rooms are made and listed on this
-// machine only, the local player is the only player, an RPC to all runs here, and the server
-// address is only kept, never contacted.
+// machine only (kept in a file in GAME_DATA_DIR, so each game started with that folder sees them),
+// the local player is the only player, an RPC to all runs here, and the server address is only
+// kept, never contacted.
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public enum PhotonTargets { All, Others, AllBuffered, OthersBuffered }
@@ -22,9 +24,20 @@ public class RoomInfo
     public int playerCount { get; internal set; }
     public int maxPlayers { get; internal set; }
     public Hashtable customProperties { get; internal set; }
-    /// <summary>A closed room takes no one else; a hidden one is not listed.</summary>
-    public bool open;
-    public bool visible;
+    internal bool _open, _visible;
+
+    /// <summary>A closed room takes no one else; a hidden one is not listed. A change is kept at once.</summary>
+    public bool open
+    {
+        get { return _open; }
+        set { _open = value; PhotonNetwork.KeepFlags(this); }
+    }
+
+    public bool visible
+    {
+        get { return _visible; }
+        set { _visible = value; PhotonNetwork.KeepFlags(this); }
+    }
 }
 
 public class ServerSettings
@@ -34,8 +47,8 @@ public class ServerSettings
 
 public static class PhotonNetwork
 {
-    static readonly List<RoomInfo> _rooms = new List<RoomInfo>();
     static readonly PhotonPlayer _player = new PhotonPlayer(1, true);
+    static int _lastViewID;
 
     public static ServerSettings PhotonServerSettings = new ServerSettings();
 
@@ -51,25 +64,28 @@ public static class PhotonNetwork
     /// <summary>The visible rooms made on this machine.</summary>
     public static RoomInfo[] GetRoomList()
     {
-        return _rooms.FindAll(r => r.visible).ToArray();
+        return LoadRooms().FindAll(r => r.visible).ToArray();
     }
 
     /// <summary>Makes a room and enters it; false when already in a room or the name is taken.</summary>
     public static bool CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties)
     {
-        if (room != null || _rooms.Exists(r => r.name == roomName)) return false;
-        RoomInfo made = new RoomInfo { name = roomName, maxPlayers = maxPlayers, visible = isVisible, open = isOpen,
-            customProperties = customRoomProperties ?? new Hashtable() };
-        _rooms.Add(made);
+        List<RoomInfo> rooms = LoadRooms();
+        if (room != null || rooms.Exists(r => r.name == roomName)) return false;
+        rooms.Add(new RoomInfo { name = roomName, maxPlayers = maxPlayers, _visible = isVisible, _open = isOpen,
+            customProperties = customRoomProperties ?? new Hashtable() });
+        SaveRooms(rooms);
         return JoinRoom(roomName);
     }
 
     /// <summary>Enters a room of that name if it exists, is open and has a free place.</summary>
     public static bool JoinRoom(string roomName)
     {
-        RoomInfo found = _rooms.Find(r => r.name == roomName);
+        List<RoomInfo> rooms = LoadRooms();
+        RoomInfo found = rooms.Find(r => r.name == roomName);
         if (room != null || found == null || !found.open || found.playerCount >= found.maxPlayers) return false;
         found.playerCount++;
+        SaveRooms(rooms);
         room = found;
         return true;
     }
@@ -78,8 +94,62 @@ public static class PhotonNetwork
     public static void LeaveRoom()
     {
         if (room == null) return;
-        if (--room.playerCount == 0) _rooms.Remove(room);
+        List<RoomInfo> rooms = LoadRooms();
+        RoomInfo kept = rooms.Find(r => r.name == room.name);
+        if (kept != null && --kept.playerCount == 0) rooms.Remove(kept);
         room = null;
+        SaveRooms(rooms);
+    }
+
+    /// <summary>The rooms' file: a line for each room (name, players, places, open, visible, then each property's key and value), tab-separated.</summary>
+    static string RoomsFile
+    {
+        get { return Path.Combine(Application.persistentDataPath, "photon_rooms.txt"); }
+    }
+
+    static List<RoomInfo> LoadRooms()
+    {
+        List<RoomInfo> rooms = new List<RoomInfo>();
+        if (!File.Exists(RoomsFile)) return rooms;
+        foreach (string line in File.ReadAllLines(RoomsFile))
+        {
+            string[] f = line.Split('\t');
+            RoomInfo r = new RoomInfo { name = f[0], playerCount = int.Parse(f[1]), maxPlayers = int.Parse(f[2]),
+                _open = bool.Parse(f[3]), _visible = bool.Parse(f[4]), customProperties = new Hashtable() };
+            for (int i = 5; i + 1 < f.Length; i += 2) r.customProperties[f[i]] = f[i + 1];
+            rooms.Add(r);
+        }
+        return rooms;
+    }
+
+    /// <summary>Keeps the rooms, and tells every behaviour that the room list changed, as the server does.</summary>
+    static void SaveRooms(List<RoomInfo> rooms)
+    {
+        List<string> lines = new List<string>();
+        foreach (RoomInfo r in rooms)
+        {
+            string line = string.Join("\t", r.name, r.playerCount, r.maxPlayers, r._open, r._visible);
+            foreach (DictionaryEntry p in r.customProperties) line += "\t" + p.Key + "\t" + p.Value;
+            lines.Add(line);
+        }
+        File.WriteAllLines(RoomsFile, lines);
+        Engine.SendToAll("OnReceivedRoomListUpdate", null, false);
+    }
+
+    internal static void KeepFlags(RoomInfo changed)
+    {
+        List<RoomInfo> rooms = LoadRooms();
+        RoomInfo kept = rooms.Find(r => r.name == changed.name);
+        if (kept == null) return;
+        kept._open = changed._open;
+        kept._visible = changed._visible;
+        SaveRooms(rooms);
+    }
+
+    /// <summary>A new view id, unique in this game.</summary>
+    public static PhotonViewID AllocateViewID()
+    {
+        return new PhotonViewID { _id = ++_lastViewID };
     }
 }
 
