@@ -82,6 +82,7 @@ namespace Host
             Add<ArrowManager>(root, null)._arrowUp = Engine.Prefab(() => Sprite(new GameObject("ArrowUp")).AddComponent<Arrow>().gameObject);
             Add<BloodBarManager>(root, null).bars = new[] { Engine.Prefab(() => BloodBar("BloodBar")), Engine.Prefab(() => BloodBar("EliteBloodBar")) };
             Add<MonsterNameManager>(root, null)._monsterName = Engine.Prefab(MonsterNameLabel);
+            root.GetComponent<ArrowManager>()._door = Engine.Prefab(() => Sprite(new GameObject("ArrowDoor")).AddComponent<Arrow>().gameObject);
 
             GameObject uiCamera = Child(root, "UICamera");
             uiCamera.AddComponent<Camera>().orthographic = true;
@@ -286,7 +287,54 @@ namespace Host
             CommonHitEffect hits = Child(root, "HitEffect").AddComponent<CommonHitEffect>();
             GameObject[] sparks = { ParticlePrefab("hit_spark"), ParticlePrefab("hit_spark_critical"), ParticlePrefab("hit_spark_mechanism") };
             hits._physicalHitEffect = hits._fireHitEffect = hits._iceHitEffect = hits._thunderHitEffect = hits._poisonHitEffect = sparks;
+            LevelScreens(root, combat, buttons);
 
+        }
+
+        /// <summary>
+        /// What a level adds to the fight: the player's pick-up box (the kind of object that
+        /// collects loot), the bag button, the pause window and the combat bag.
+        /// </summary>
+        static void LevelScreens(GameObject root, CombatController combat, ButtonInput buttons)
+        {
+            GameObject pickup = Child(combat.Player, "pickup");
+            BoxCollider box = pickup.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 1, 0);
+            box.size = new Vector3(1, 2, 1);
+            pickup.AddComponent<IObjectEW>().ObjectType = EW_OBJECT_TYPE.OBJ_ACTION;
+            On(Button(buttons.gameObject, "BagButton", "Bag"), "Bag", buttons, "OnReleaseInBagButton");
+
+            combat._pauseWindow = Controls(Add<PauseWindow>(Child(root, "PauseWindow"), null), null);
+            combat._pauseWindow.transform.position = new Vector3(0, 0, 10);
+
+            CombatBag bag = Add<CombatBag>(Child(root, "CombatBag"), null);
+            bag.transform.position = new Vector3(0, 0, 10);
+            bag._box = Engine.Prefab(() => Sprite(new GameObject("box")));
+            bag._resurgePanel = Engine.Prefab(() =>
+            {
+                GameObject panel = new GameObject("panel");
+                panel.AddComponent<UIListItem>().width = 120;
+                Child(panel, "Icon");
+                return panel;
+            });
+            bag._bgColor1 = Engine.Prefab(() => Sprite(new GameObject("bgYellow")));
+            bag._bgColor2 = Engine.Prefab(() => Sprite(new GameObject("bgBlue")));
+            bag._bgColor3 = Engine.Prefab(() => Sprite(new GameObject("bgWhite")));
+            bag._arrowUp = Engine.Prefab(() => Sprite(new GameObject("arrowUp")));
+            bag._arrowDown = Engine.Prefab(() => Sprite(new GameObject("arrowDown")));
+            bag._textNumber = Engine.Prefab(() => new GameObject("number").AddComponent<SpriteText>().gameObject);
+            combat._combatBag = Controls(bag, null);
+        }
+
+        /// <summary>A piece of loot on the ground: its pick-up box.</summary>
+        static GameObject LootPrefab()
+        {
+            GameObject go = new GameObject("loot");
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.5f, 0);
+            box.isTrigger = true;
+            go.AddComponent<LootObject>();
+            return go;
         }
 
         /// <summary>
@@ -332,6 +380,7 @@ namespace Host
             bool elite = data._type.Contains("elite");
             GameObject go = Actor<ActionController>(new GameObject(data._id), "Enemy.json", "EnemyAttack.json", elite ? "EliteWeapon.json" : "EnemyWeapon.json", "EnemyArmor.json");
             Add<AI>(Child(go, "AI"), elite ? "EliteAI.json" : "EnemyAI.json");
+            Add<LootTrigger>(go, "EnemyLoot.json")._lootPrefab = Engine.Prefab(LootPrefab);
             go.AddComponent<PathFind>();
             return go;
         }
@@ -474,6 +523,60 @@ namespace Host
                 points.AddComponent<ShowPointPos>();
                 foreach (JsonData spawn in each["spawns"])
                     Child(points, (string)spawn["enemy"]).transform.position = Vec(spawn["at"]);
+            }
+            LevelParts(root, layout);
+        }
+
+        /// <summary>
+        /// A map's level parts: under a trigger its doors (a door mesh and its open clip) and its
+        /// mechanism (a trap or heal spot with its timer AI, or a breakable with its loot, whose
+        /// weapon reaches the trigger's box with the map's damage), and the music zones.
+        /// </summary>
+        static void LevelParts(GameObject root, JsonData layout)
+        {
+            for (int i = 0; i < layout["triggers"].Count; i++)
+            {
+                JsonData each = layout["triggers"][i];
+                GameObject trigger = root.transform.Find("trigger" + i).gameObject;
+                if (each.Keys.Contains("doors"))
+                    foreach (JsonData at in each["doors"])
+                    {
+                        MechanismSimple door = Child(trigger, "door").AddComponent<MechanismSimple>();
+                        door.transform.position = Vec(at);
+                        door._normalModel = Child(door.gameObject, "model");
+                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(4, 3, 1);
+                        door.anim = Clips(door.gameObject.AddComponent<Animation>(), "open");
+                    }
+                if (!each.Keys.Contains("mechanism")) continue;
+                JsonData part = each["mechanism"];
+                GameObject go = Actor<Mechanism>(Child(trigger, "mechanism"), "Mechanism.json", "EnemyAttack.json", "EnemyWeapon.json", "EnemyArmor.json");
+                go.transform.position = Vec(part["at"]);
+                Mechanism mechanism = go.GetComponent<Mechanism>();
+                mechanism.MType = (Mechanism.MechanismType)Enum.Parse(typeof(Mechanism.MechanismType), (string)part["kind"]);
+                BoxCollider reach = go.transform.Find("weapon/hit").GetComponent<BoxCollider>();
+                reach.center = new Vector3(0, 1, 0);
+                reach.size = Vec(each["size"]);
+                if (part.Keys.Contains("type")) mechanism._type = (string)part["type"];
+                if (part.Keys.Contains("loot")) Add<LootTrigger>(go, (string)part["loot"])._lootPrefab = Engine.Prefab(LootPrefab);
+                if ((string)each["type"] != "MECHANISM_DESTROYABLE")
+                {
+                    go.GetComponent<BoxCollider>().enabled = false;
+                    Add<MechanismAI>(Child(go, "AI"), null);
+                }
+                EquipAttList damage = ScriptableObject.CreateInstance<EquipAttList>();
+                damage._equipAttributes = new[] { new EquipAttributes { HitParames = EW_HIT_PARAMS.PHYSICAL_DAMAGE, HitValues = (int)part["damage"] } };
+                trigger.GetComponent<Trigger>().AttributeListOverride = damage;
+            }
+            if (!layout.Keys.Contains("sounds")) return;
+            for (int i = 0; i < layout["sounds"].Count; i++)
+            {
+                JsonData each = layout["sounds"][i];
+                GameObject zone = Child(root, "sound" + i);
+                zone.transform.position = Vec(each["center"]);
+                BoxCollider box = zone.AddComponent<BoxCollider>();
+                box.size = Vec(each["size"]);
+                box.isTrigger = true;
+                zone.AddComponent<SoundTrigger>()._clipName = (string)each["clip"];
             }
         }
 

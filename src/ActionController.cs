@@ -200,6 +200,7 @@ public class ActionController : IObjectEW
 		{
 			_aniViewer._owner = this;
 		}
+		_lootTrigger = GetComponent<LootTrigger>();
 		if (_charController == null)
 		{
 			_charController = CharController.GetInstance(gameObject);
@@ -951,6 +952,11 @@ public class ActionController : IObjectEW
 		{
 			return;
 		}
+		if (attacker is Mechanism && ((Mechanism)attacker).MType == Mechanism.MechanismType.CURE)
+		{
+			Cure(weapon.BaseValue * attacker.Hit_Params[(int)EW_HIT_PARAMS.CURE_POINT]);
+			return;
+		}
 		if (_defense != null && _defense.CanBlock())
 		{
 			Vector3 direction = attacker.thisTransform.position - thisTransform.position;
@@ -1130,6 +1136,10 @@ public class ActionController : IObjectEW
 		{
 			TutorialManager.Instance.OnKillEnemy();
 		}
+		if (_lootTrigger != null)
+		{
+			_lootTrigger.Drop(thisTransform.position);
+		}
 		if (MaterialManager.Instance != null)
 		{
 			MaterialAnimUtil.FadeoutEffect(MaterialManager.Instance, thisObject, 0.5f, 1f);
@@ -1205,6 +1215,26 @@ public class ActionController : IObjectEW
 	{
 		_monsterName = monsterName;
 		monsterName.Anchor = HeadNode;
+	}
+
+	#endregion
+
+	#region level
+
+	/// <summary>
+	/// A heal spot's touch: hit points back, up to the full.
+	/// </summary>
+	void Cure(float value)
+	{
+		_hit_params[(int)EW_HIT_PARAMS.HP] = Mathf.Min(_charInfo._totalHp, HitPoint + value);
+	}
+
+	/// <summary>
+	/// Back on its feet with its stats, full hit points and no rage.
+	/// </summary>
+	public void Revive()
+	{
+		Spawn(_attributeList, _id);
 	}
 
 	#endregion

@@ -57,6 +57,7 @@ public class ComboCounter : MonoBehaviour
 	{
 		_comboCount++;
 		_lastHitTime = Time.time;
+		GameManager.Instance.MaxComboHit = Mathf.Max(GameManager.Instance.MaxComboHit, _comboCount);
 	}
 
 	void Update()

@@ -57,4 +57,30 @@ public class MessageController : MonoBehaviour
 	{
 		_text.Text = string.Join("\n", _messages.ToArray());
 	}
+
+	public float SHOW_INTERVAL = 3f;
+
+	/// <summary>
+	/// The colour tag of each equipment rarity, white first.
+	/// </summary>
+	public string[] _equipmentRareColorTags = { "[#FFFFFF]", "[#3399FF]", "[#FFCC00]" };
+
+	/// <summary>
+	/// A message shown once: a unique one is not added again while it is on screen.
+	/// </summary>
+	public void AddMessage(string message, float time, bool unique)
+	{
+		if (!unique || !_messages.Contains(message))
+		{
+			AddMessage(message, time);
+		}
+	}
+
+	/// <summary>
+	/// The text textId, filled with the name's text between its colour tags.
+	/// </summary>
+	public void ShowMessage(string textId, string colorTag, string name, string endTag)
+	{
+		AddMessage(string.Format(LanguageTextManager.GetString(textId), colorTag, LanguageTextManager.GetString(name), endTag), SHOW_INTERVAL);
+	}
 }

@@ -54,4 +54,9 @@ public class NetworkManager : MonoBehaviour
 	{
 		throw new NotImplementedException();
 	}
+
+	/// <summary>
+	/// Whether a lost connection is told to the player; a single-player fight has none to tell.
+	/// </summary>
+	public bool IsShowDisconnectMsg = false;
 }
