@@ -293,7 +293,8 @@ namespace Host
 
         /// <summary>
         /// What a level adds to the fight: the player's pick-up box (the kind of object that
-        /// collects loot), the bag button, the pause window and the combat bag.
+        /// collects loot), the bag button, the pause window and the combat bag, whose entries show
+        /// the items' icons and masks as sprites.
         /// </summary>
         static void LevelScreens(GameObject root, CombatController combat, ButtonInput buttons)
         {
@@ -323,6 +324,10 @@ namespace Host
             bag._arrowUp = Engine.Prefab(() => Sprite(new GameObject("arrowUp")));
             bag._arrowDown = Engine.Prefab(() => Sprite(new GameObject("arrowDown")));
             bag._textNumber = Engine.Prefab(() => new GameObject("number").AddComponent<SpriteText>().gameObject);
+            foreach (ItemData item in GameManager.Instance.ItemDatabase)
+                foreach (GameObject art in new[] { item.PicPrefab, item.MaskPrefab })
+                    if (art != null && art.GetComponent<PackedSprite>() == null)
+                        Engine.Prefab(() => { art.AddComponent<PackedSprite>(); return art; });
             combat._combatBag = Controls(bag, null);
         }
 

@@ -84,5 +84,119 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("map_forest/trigger6/mechanism"));
             Assert.Empty(Engine.Errors);
         }
+
+        /// <summary>Walks from the start to the chest and breaks it.</summary>
+        static void BreakTheChest()
+        {
+            Walk("Vertical", 1, 12);
+            Walk("Horizontal", -1, 55);
+            Run("frames 5", Attack, "frames 20");
+        }
+
+        [Fact]
+        public void LootIsPickedUpByWalkingOverItCoinsAreSavedAndEquipmentIsRolledIntoTheBag()
+        {
+            Run("frames 10");
+            BreakTheChest();
+            int coins = Profile.CurrentSoftCurrency - 500;
+            Assert.InRange(coins, 20, 30);
+            Assert.Contains("GameManager/CountPop: @ " + coins, Run("show"));
+            Run("frames 40");
+            ItemInventory sword = Assert.Single(Profile.TempInventory.Inventory);
+            Assert.Equal("sword_02", sword.ItemData._nameId);
+            EquipAttributes[] rolled = sword.EquipAttList._equipAttributes;
+            Assert.Equal(EW_HIT_PARAMS.PHYSICAL_DAMAGE, rolled[0].HitParames);
+            Assert.InRange(rolled[0].HitValues, 20f, 29f);
+            Assert.Equal(CraftManager.ParseAttribute("fire_att"), rolled[1].HitParames);
+            Assert.InRange(rolled[1].HitValues, 3f, 5f);
+            Assert.Contains("[#3399FF]Flame Sword[#FFFFFF] found", Run("show"));
+
+            Walk("Horizontal", 1, 55);
+            Walk("Vertical", 1, 18);
+            Run("frames 6");
+            ActionController goblin = CombatController.Instance.Enemys[0];
+            goblin.GetComponent<LootTrigger>()._itemIds = new[] { "armor_02" };
+            goblin.GetComponent<LootTrigger>()._itemRate = 1f;
+            goblin.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            goblin.transform.position = Player.transform.position + new Vector3(0, 0, 1.5f);
+            for (int i = 0; i < 10 && goblin.IsAlive; i++) Run(Attack, "frames 16");
+            Assert.Equal(2, Object.FindObjectsOfType(typeof(LootObject)).Length);
+            Walk("Vertical", 1, 9);
+            Run("frames 40");
+            Assert.Empty(Object.FindObjectsOfType(typeof(LootObject)));
+            Assert.Equal(2, Profile.TempInventory.Inventory.Count);
+
+            CombatBag bag = CombatController.Instance._combatBag;
+            Assert.False(bag.IsShowing());
+            Run("tap combatScene/HUD/BagButton", "frames 1");
+            Assert.True(bag.IsShowing());
+            List<ItemInventory> listed = Profile.TempInventory.Inventory;
+            Assert.Equal(2, bag._scollList.GetComponentsInChildren<UIListItem>().Length);
+            Assert.True(listed[0].GetScore() <= listed[1].GetScore());
+            Run("tap combatScene/CombatBag/_fullScreenButton");
+            Assert.False(bag.IsShowing());
+
+            int total = Profile.CurrentSoftCurrency;
+            Run("quit");
+            Assert.Contains("\"SoftCurrency\" : " + total, File.ReadAllText(Path.Combine(DataDir, "savegame")));
+        }
+
+        [Fact]
+        public void TheHitPointPotionFillsTheHitPointsAndCountsDownAndWithNoneLeftDoesNothing()
+        {
+            const string potion = "tap combatScene/HUD/Buttons(Clone)/potionButton";
+            Assert.Contains("potionButton/countText: 2", Run("frames 10", "show"));
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 100f;
+            Assert.Contains("potionButton/countText: 1", Run(potion, "frames 1", "show"));
+            Assert.Equal(300f, Player.HitPoint);
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 100f;
+            Run(potion, "frames 1");
+            Assert.Equal(0, Profile.PlayerInventory.GetDrugCount(0));
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 100f;
+            string screen = Run(potion, "frames 1", "show");
+            Assert.Equal(100f, Player.HitPoint);
+            Assert.Equal(0, Profile.PlayerInventory.GetDrugCount(0));
+            Assert.DoesNotContain("potionButton/countText", screen);
+        }
+
+        [Fact]
+        public void PauseStopsTheFightResumeGoesOnAndQuitToTheMenuGoesHome()
+        {
+            Run("frames 10", "axis Vertical 1", "frames 5");
+            PauseWindow window = CombatController.Instance._pauseWindow;
+            Assert.False(window.IsShowing());
+            Run("tap combatScene/HUD/PauseButton", "frames 1");
+            Assert.True(window.IsShowing());
+            Vector3 at = Player.transform.position;
+            string before = Run("show");
+            Run("frames 60");
+            Assert.Equal(at, Player.transform.position);
+            Assert.Equal(before, Run("show"));
+
+            Assert.Contains("_button3Text: Music Off", Run("tap combatScene/PauseWindow/_button3", "show"));
+            Run("tap combatScene/PauseWindow/_button3", "tap combatScene/PauseWindow/_button1", "frames 10");
+            Assert.False(window.IsShowing());
+            Assert.True(Player.transform.position.z > at.z);
+
+            Run("axis Vertical 0", "key Escape down", "frames 1", "key Escape up", "frames 1");
+            Assert.True(window.IsShowing());
+            Run("tap combatScene/PauseWindow/_button2");
+            Assert.Contains("GameManager/Popup/text: Leave the fight for the main menu?", Run("show"));
+            Run("tap GameManager/Popup/button4");
+            Assert.True(window.IsShowing());
+            Run("tap combatScene/PauseWindow/_button2", "tap GameManager/Popup/button2", "frames 30");
+            Assert.Equal(GameManager.State.HOME, GameManager.Instance.CurrentState);
+            Assert.NotNull(GameObject.Find("WorldMap"));
+        }
+
+        [Fact]
+        public void EnteringAMusicZoneChangesTheMusic()
+        {
+            Assert.Contains("playing: battle_01", Run("frames 10", "show"));
+            Walk("Vertical", -1, 36);
+            string screen = Run("frames 5", "show");
+            Assert.Contains("playing: peace_01", screen);
+            Assert.DoesNotContain("playing: battle_01", screen);
+        }
     }
 }
