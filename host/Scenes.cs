@@ -293,7 +293,7 @@ namespace Host
 
         /// <summary>
         /// What a level adds to the fight: the player's pick-up box (the kind of object that
-        /// collects loot), the bag button, the pause window and the combat bag, whose entries show
+        /// collects loot), the bag button, the block lesson's arrow, the pause window and the combat bag, whose entries show
         /// the items' icons and masks as sprites.
         /// </summary>
         static void LevelScreens(GameObject root, CombatController combat, ButtonInput buttons)
@@ -304,6 +304,7 @@ namespace Host
             box.size = new Vector3(1, 2, 1);
             pickup.AddComponent<IObjectEW>().ObjectType = EW_OBJECT_TYPE.OBJ_ACTION;
             On(Button(buttons.gameObject, "BagButton", "Bag"), "Bag", buttons, "OnReleaseInBagButton");
+            buttons._blockArrow = Engine.Prefab(() => Sprite(new GameObject("BlockArrow")));
 
             combat._pauseWindow = Controls(Add<PauseWindow>(Child(root, "PauseWindow"), null), null);
             combat._pauseWindow.transform.position = new Vector3(0, 0, 10);

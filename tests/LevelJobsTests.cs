@@ -198,5 +198,104 @@ namespace Game.Tests
             Assert.Contains("playing: peace_01", screen);
             Assert.DoesNotContain("playing: battle_01", screen);
         }
+
+        static void Kill(ActionController enemy)
+        {
+            enemy.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            enemy.OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
+        }
+
+        [Fact]
+        public void TheTutorialLessonsFollowThePlayersMovesAndTheLevelsEndMarksItFinishedInTheSave()
+        {
+            Assert.Contains("GameManager/Messages: Drag the stick to move.", Run("frames 10", "show"));
+            Walk("Vertical", 1, 30);
+            string screen = Run("frames 6", "show");
+            Assert.DoesNotContain("Drag the stick", screen);
+            Assert.Contains("GameManager/Messages: Tap the sword to attack.", screen);
+
+            List<ActionController> enemies = new List<ActionController>(CombatController.Instance.Enemys);
+            Kill(enemies[0]);
+            Assert.DoesNotContain("Tap the sword", Run("frames 2", "show"));
+            Walk("Vertical", 1, 12);
+            Walk("Horizontal", -1, 60);
+            Assert.Contains("GameManager/Messages: Hold the shield to block.", Run("frames 2", "show"));
+            Assert.True(TutorialManager.Instance.IsTutorialBlock);
+            Assert.NotNull(GameObject.Find("BlockArrow(Clone)"));
+
+            Kill(enemies[1]);
+            Kill(enemies[2]);
+            Run("frames 60");
+            Assert.True(TutorialManager.Instance.IsTutorialLevelFinish);
+            Run("frames 100");
+            Assert.NotNull(GameObject.Find("WorldMap"));
+            Run("quit");
+            Assert.Contains("\"TutorialLevelFinish\" : true", File.ReadAllText(Path.Combine(DataDir, "savegame")));
+        }
+
+        [Fact]
+        public void BeatingATowerLevelsLastWaveRanksItUnlocksTheNextFloorAndGoesHomeThroughItsDoor()
+        {
+            EnterTowerLevel();
+            Assert.Equal("tower_01_level_01_normal", GameManager.Instance.CombatConfig._level._levelId);
+            Walk("Vertical", 1, 30);
+            Run("frames 6");
+            BeatTheWave();
+            Run("frames 60");
+            Assert.NotNull(GameObject.Find("map_cave"));
+
+            Collider door = GameObject.Find("map_cave/trigger0/door/model/doorMesh").collider;
+            door.enabled = false;
+            Walk("Vertical", 1, 18);
+            Run("frames 6");
+            Assert.True(door.enabled);
+            Assert.Null(GameObject.Find("ArrowDoor(Clone)"));
+            BeatTheWave();
+            string screen = Run("frames 5", "show");
+            Assert.False(door.enabled);
+            Assert.NotNull(GameObject.Find("ArrowDoor(Clone)"));
+            Assert.Contains("GameManager/Messages: The door is open!", screen);
+            Assert.Contains("playing: door_open", screen);
+            Assert.DoesNotContain("HUD/Panel/time", screen);
+
+            Walk("Vertical", 1, 66);
+            Run("frames 6");
+            BeatTheWave();
+            Run("frames 5");
+            Assert.True(CombatController.Instance.MissionFinishInvoded);
+            Assert.True(CombatController.Instance._combatBag.IsShowing());
+            screen = "";
+            for (int i = 0; i < 8 && !screen.Contains("(SCORE)"); i++) screen = Run("gui NextChannel", "show");
+            Assert.Contains("(SCORE)rank = ", screen);
+            Assert.NotEqual(6, Profile.LevelUnlocked["tower_01_level_01_normal"]);
+            Assert.NotEqual(string.Empty, Profile.GetLevelRank("tower_01_level_01_normal"));
+            Assert.Equal(0, Profile.LevelUnlocked["tower_01_level_02_normal"]);
+            Run("frames 100");
+            Assert.Equal(GameManager.State.HOME, GameManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void DeathOffersAReviveForAPotionAndGivingUpEndsTheLevel()
+        {
+            Run("frames 10");
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            Walk("Horizontal", 1, 60);
+            Walk("Vertical", -1, 24);
+            string screen = Run("frames 5", "show");
+            Assert.False(Player.IsAlive);
+            Assert.True(CombatController.Instance.isShowingResurgeWindow);
+            Assert.Contains("GameManager/Popup/button2: Revive", screen);
+            Run("tap GameManager/Popup/button2", "frames 1");
+            Assert.True(Player.IsAlive);
+            Assert.Equal(300f, Player.HitPoint);
+            Assert.Equal(1, Profile.PlayerInventory.GetDrugCount(0));
+
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            Run("frames 200");
+            Assert.False(Player.IsAlive);
+            Run("tap GameManager/Popup/button4", "frames 30");
+            Assert.Equal(GameManager.State.HOME, GameManager.Instance.CurrentState);
+            Assert.False(TutorialManager.Instance.IsTutorialLevelFinish);
+        }
     }
 }
