@@ -56,6 +56,37 @@ public class NetworkManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Hosts a room for the selected floor.
+	/// </summary>
+	public void LaunchServer()
+	{
+		throw new NotImplementedException();
+	}
+
+	/// <summary>
+	/// The keys of a room's properties, by their names.
+	/// </summary>
+	public enum RoomCustomPropertiesType
+	{
+		LevelID,
+	}
+
+	public bool IsPhotonEnabled
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public PhotonView PhotonView
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public void LeaveRoom()
+	{
+		throw new NotImplementedException();
+	}
+
+	/// <summary>
 	/// Whether a lost connection is told to the player; a single-player fight has none to tell.
 	/// </summary>
 	public bool IsShowDisconnectMsg = false;

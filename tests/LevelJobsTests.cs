@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.Empty(CombatController.Instance.Enemys);
         }
 
-        /// <summary>A continued game, booted again, which enters the first floor of the tower as the floor select does.</summary>
+        /// <summary>A continued game, booted again, which enters the tower's first floor from the floor select.</summary>
         void EnterTowerLevel()
         {
             TutorialManager.Instance.IsTutorialLevelFinish = true;
@@ -36,10 +36,7 @@ namespace Game.Tests
             GameManager.Instance.Save();
             Run("frames 1");
             GameHost.Boot();
-            Run("frames 10");
-            GameManager.Instance.SelectedStageId = "tower_01_level_01_normal";
-            GameManager.Instance.GotoState(GameManager.State.COMBAT);
-            Run("frames 30");
+            Run("frames 10", "tap WorldMap/Home/Play", "tap WorldMap/StageSelect/tower_01", "tap WorldMap/LevelSelect/panel/_levelSelectButtons0", "frames 30");
         }
 
         [Fact]
