@@ -406,6 +406,7 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	public void BackHome()
 	{
+		PopupManager.Instance.Close();
 		_inPause = false;
 		Time.timeScale = 1f;
 		GameManager.Instance.GotoState(GameManager.State.HOME);
