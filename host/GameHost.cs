@@ -83,8 +83,11 @@ namespace Host
         /// </summary>
         static void Show(TextWriter output)
         {
+            Camera ui = UIManager.mainCamera;
             foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
             {
+                // A screen moved behind the UI camera (as the pause window and the bag hide) is not seen.
+                if (ui != null && Vector3.Dot(b.transform.position - ui.transform.position, ui.transform.forward) < 0) continue;
                 SpriteText text = b as SpriteText;
                 UIControl control = b as UIControl;
                 string shown = text != null && !text.IsHidden() ? text.Text : control != null && !control.IsHidden() ? control.Text : null;
