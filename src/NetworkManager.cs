@@ -17,7 +17,6 @@ public class NetworkManager : MonoBehaviour
 	public GameObject _networkComponentPrefab;
 	bool _isMultiplayerEnabled = false;
 	int _playerCountStartLevel = 1;
-	bool _isShowDisconnectMsg = true;
 
 	static NetworkManager _instance;
 	public static NetworkManager Instance
@@ -130,12 +129,6 @@ public class NetworkManager : MonoBehaviour
 		PhotonNetwork.JoinRoom(room);
 	}
 
-	public bool IsShowDisconnectMsg
-	{
-		get { return _isShowDisconnectMsg; }
-		set { _isShowDisconnectMsg = value; }
-	}
-
 	/// <summary>
 	/// The room's owner started its level: every player takes the floor and the random seed, and the
 	/// multiplayer fight loads with the room's players.
@@ -169,4 +162,9 @@ public class NetworkManager : MonoBehaviour
 			LeaveRoom();
 		}
 	}
+
+	/// <summary>
+	/// Whether a lost connection is told to the player; a single-player fight has none to tell.
+	/// </summary>
+	public bool IsShowDisconnectMsg = false;
 }
