@@ -568,7 +568,7 @@ namespace Host
             return go;
         }
 
-        /// <summary>The HUD's timer, level, flashes and currency panels, and the player's bars and head.</summary>
+        /// <summary>The HUD's timer, level, flashes and currency panels with the status bar, and the player's bars and head.</summary>
         static HUD PlayerHud(GameObject parent)
         {
             GameObject panel = Child(parent, "Panel");
@@ -597,6 +597,11 @@ namespace Host
             hud._energyFull = Sprite(Child(panel, "energyFull")).GetComponent<PackedSprite>();
             hud._sc = Child(panel, "sc");
             hud._hc = Child(panel, "hc");
+            HomeStatesBarController bar = Child(panel, "StatesBar").AddComponent<HomeStatesBarController>();
+            bar._textScCount = Text(hud._sc, "_textScCount");
+            bar._buyScButton = Button(hud._sc, "_buyScButton", "+");
+            bar._textElementCount = Text(hud._hc, "_textElementCount");
+            bar._buyHcButton = Button(hud._hc, "_buyHcButton", "+");
             return hud;
         }
 

@@ -60,13 +60,40 @@ public class IAPManager : MonoBehaviour
 		return string.Empty;
 	}
 
+	/// <summary>
+	/// In a fight, the status bar's buy button asks over the pause window: the popup offers the bank
+	/// entry that gives hard currency, bought through the platform's billing, or closes.
+	/// </summary>
 	public void ShowIapPurchaseConfirmHc()
 	{
-		throw new System.NotImplementedException();
+		ShowIapPurchaseConfirm(true);
 	}
 
 	public void ShowIapPurchaseConfirmSc()
 	{
-		throw new System.NotImplementedException();
+		ShowIapPurchaseConfirm(false);
+	}
+
+	string _confirmProductId;
+
+	void ShowIapPurchaseConfirm(bool hardCurrency)
+	{
+		foreach (StoreData data in _storeDataList._dataTable)
+		{
+			if (data._isIap && (hardCurrency ? data.IapCost._hcCount : data.IapCost._scCount) > 0)
+			{
+				_confirmProductId = data.IapCost.IapId;
+				ButtonConfig buy = new ButtonConfig { _text = LanguageTextManager.GetString("IDS_BUTTON_BUY"), script = this, _method = "OnConfirmPurchase" };
+				ButtonConfig close = new ButtonConfig { _text = LanguageTextManager.GetString("IDS_BUTTON_CLOSE"), script = PopupManager.Instance, _method = "Close" };
+				PopupManager.Instance.ShowPopup(string.Empty, LanguageTextManager.GetString(data._displayName), string.Empty, string.Empty, null, buy, null, close, null);
+				return;
+			}
+		}
+	}
+
+	void OnConfirmPurchase()
+	{
+		PopupManager.Instance.Close();
+		BuyProduct(_confirmProductId, true);
 	}
 }

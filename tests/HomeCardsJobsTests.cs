@@ -111,6 +111,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InAFightTheStatusBarOffersTheBankOverThePauseWindow()
+        {
+            BootHome(true);
+            Run("tap WorldMap/Home/Play", "tap WorldMap/StageSelect/tower_01", "tap WorldMap/LevelSelect/panel/_levelSelectButtons0", "frames 60");
+            string screen = Run("tap combatScene/HUD/Panel/hc/_buyHcButton", "show");
+            Assert.Contains("GameManager/Popup/text: Pile of Credits", screen);
+            Assert.Contains("combatScene/PauseWindow/_title: Paused", screen);
+            Run("tap GameManager/Popup/button2", "frames 1");
+            Assert.Equal(30, Profile.CurrentHardCurrency);
+            Assert.True(CombatController._inPause);
+        }
+
+        [Fact]
         public void StatusBarFollowsTheProfileAndOpensTheStoreTabs()
         {
             BootHome(true);
