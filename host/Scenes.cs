@@ -77,11 +77,14 @@ namespace Host
             Add<ParticleManager>(root, null);
             Add<GameObjectPool>(root, null);
             Add<PluginManager>(root, null);
-            Add<NetworkManager>(root, null);
+            Add<NetworkManager>(root, null)._networkComponentPrefab = Engine.Prefab(NetworkComponent);
+            root.AddComponent<PhotonView>();
+            root.AddComponent<NetworkView>();
             Add<StateMessagePopupManager>(root, null);
             Add<ArrowManager>(root, null)._arrowUp = Engine.Prefab(() => Sprite(new GameObject("ArrowUp")).AddComponent<Arrow>().gameObject);
             Add<BloodBarManager>(root, null).bars = new[] { Engine.Prefab(() => BloodBar("BloodBar")), Engine.Prefab(() => BloodBar("EliteBloodBar")) };
             Add<MonsterNameManager>(root, null)._monsterName = Engine.Prefab(MonsterNameLabel);
+            root.GetComponent<ArrowManager>()._door = Engine.Prefab(() => Sprite(new GameObject("ArrowDoor")).AddComponent<Arrow>().gameObject);
 
             GameObject uiCamera = Child(root, "UICamera");
             uiCamera.AddComponent<Camera>().orthographic = true;
@@ -110,6 +113,7 @@ namespace Host
             foreach (GameObject screen in sceneManager._loadingScreens) screen.SetActive(false);
             sceneManager._loadingTip = tip;
             sceneManager._tipManager = Add<TipManager>(root, "TipManager.json");
+            AppManager._isStageBuild = System.Environment.GetEnvironmentVariable("STAGE_BUILD") != null;
             BuildDownload(gameManager, appManager);
         }
 
@@ -134,6 +138,32 @@ namespace Host
             download._cancelButton.methodToInvoke = "OnDownloadCancelConfirm";
             gameManager.enabled = false;
             appManager.LoadingFinish += () => gameManager.enabled = true;
+        }
+
+        /// <summary>
+        /// A network object's views: an RPC, a reliable and an unreliable view of each transport, each
+        /// with its sync controller.
+        /// </summary>
+        static GameObject NetworkComponent()
+        {
+            GameObject go = new GameObject("NetworkComponent");
+            NetworkComponentController component = go.AddComponent<NetworkComponentController>();
+            component._photonSyncCom = Child(go, "PhotonSync");
+            component._thisPhotonViewRPC = Sync<PhotonView>(component._photonSyncCom, "RPC");
+            component._thisPhotonViewReliable = Sync<PhotonView>(component._photonSyncCom, "Reliable");
+            component._thisPhotonViewUnreliable = Sync<PhotonView>(component._photonSyncCom, "Unreliable");
+            component._networkSyncCom = Child(go, "NetworkSync");
+            component._thisNetworkViewRPC = Sync<NetworkView>(component._networkSyncCom, "RPC");
+            component._thisNetworkViewReliable = Sync<NetworkView>(component._networkSyncCom, "Reliable");
+            component._thisNetworkViewUnreliable = Sync<NetworkView>(component._networkSyncCom, "Unreliable");
+            return go;
+        }
+
+        static T Sync<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<NetworkSyncController>();
+            return go.AddComponent<T>();
         }
 
         /// <summary>
@@ -164,7 +194,7 @@ namespace Host
             InventoryController inventory = Add<InventoryController>(Child(root, "Inventory"), null);
             GameObject inventoryPanel = (panels["_inventoryPanel"] = Panel(inventory.gameObject, "panel")).gameObject;
             Controls(inventory, inventoryPanel)._itemCardPrefab = Card<ItemCardBoxController>("ItemCard", "OnTap");
-            toHome.Add(On(inventory._upgradeButton, "Upgrade", null, "GoToEquipmentUpgrade"));
+            On(inventory._upgradeButton, "Upgrade", inventory, "Upgrade");
             UIPanelTab storeTab = On(Make<UIPanelTab>(inventoryPanel, "Store"), "Store", null, "DoGoToStore");
             toHome.Add(storeTab);
 
@@ -177,10 +207,26 @@ namespace Host
             DeconstructUIController deconstruct = Add<DeconstructUIController>((panels["_blackSmithPanel"] = Panel(root, "BlackSmith")).gameObject, "DeconstructUIController.json");
             On(Controls(deconstruct, deconstruct.gameObject)._deconstructButton, "Deconstruct", deconstruct, "Deconstruct");
 
-            foreach (string name in new[] { "EquipmentUpgrade", "EquipmentUpgradeSuccess", "LevelSelect", "StageSelect", "Skills", "Options", "Lobby", "Room" })
-                panels["_" + char.ToLower(name[0]) + name.Substring(1) + "Panel"] = Panel(root, name);
+            panels["_stageSelectPanel"] = Panel(root, "StageSelect");
+            panels["_lobbyPanel"] = Lobby(root);
             foreach (UIPanelBase panel in panels.Values)
                 if (panel != panels["_homePanel"]) toHome.Add(On(Make<UIButton>(panel.gameObject, "Back"), "Back", null, "GoToHome"));
+            panels["_roomPanel"] = Room(root);
+            List<UIButton> towers = new List<UIButton>();
+            foreach (TowerData tower in GameData.Load<TowerDataBase>("towers.json")._dataTable)
+            {
+                towers.Add(On(Make<UIButton>(panels["_stageSelectPanel"].gameObject, tower._towerId), LanguageTextManager.GetString(tower._towerName), null, null));
+                towers[towers.Count - 1].Data = tower._towerId;
+            }
+            panels["_levelSelectPanel"] = LevelSelect(root);
+            panels["_equipmentUpgradePanel"] = EquipmentUpgrade(root);
+            panels["_equipmentUpgradeSuccessPanel"] = EquipmentUpgradeSuccess(root);
+            panels["_skillsPanel"] = Skills(root);
+            panels["_optionsPanel"] = Options(root);
+            EquipCheat cheat = Controls(Add<EquipCheat>(Child(root, "EquipCheat"), null), null);
+            cheat._left.Text = "Left";
+            cheat._right.Text = "Right";
+            cheat._equip.Text = "Equip";
 
             ItemDetailController detail = Add<ItemDetailController>(Child(root, "ItemDetail"), "ItemDetailController.json");
             detail._panel = Panel(detail.gameObject, "_panel");
@@ -198,7 +244,139 @@ namespace Host
             foreach (UIControl control in toHome) control.scriptWithMethodToInvoke = ui;
             ui._storeTab = storeTab;
             ui._storeBack = storePanel.transform.Find("Back").GetComponent<UIButton>();
+            ui._towerButtons = towers.ToArray();
+            foreach (UIButton tower in towers) tower.AddInputDelegate(ui.OnTowerSelectButtonInput);
             deconstruct._homeUIController = ui;
+        }
+
+        /// <summary>The floor select: a button for each floor, the recommended weapon's card and the potions to buy.</summary>
+        static UIPanelBase LevelSelect(GameObject root)
+        {
+            LevelSelectController level = Add<LevelSelectController>(Child(root, "LevelSelect"), null);
+            level._panel = (UIPanel)Panel(level.gameObject, "panel");
+            level._flashEffect = Make<ParticleSystem>(level._panel.gameObject, "_flashEffect");
+            Controls(level, level._panel.gameObject)._backButton.Text = "Back";
+            return level._panel;
+        }
+
+        /// <summary>The upgrade of the selected item: its card, the element card, the costs and the success rate.</summary>
+        static UIPanelBase EquipmentUpgrade(GameObject root)
+        {
+            EquipmentUpgradeController upgrade = Add<EquipmentUpgradeController>(Child(root, "EquipmentUpgrade"), "EquipmentUpgradeController.json");
+            GameObject panel = Panel(upgrade.gameObject, "panel").gameObject;
+            upgrade._itemPanel = (UIPanel)Panel(panel, "_itemPanel");
+            upgrade._elementPanel = (UIPanel)Panel(panel, "_elementPanel");
+            upgrade._flashEffect = Make<ParticleSystem>(panel, "_flashEffect");
+            Controls(upgrade, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>The upgrade's result: the new and old values, the forge text and the success or failure pop.</summary>
+        static UIPanelBase EquipmentUpgradeSuccess(GameObject root)
+        {
+            EquipmentUpgradeSuccessUIController success = Add<EquipmentUpgradeSuccessUIController>(Child(root, "EquipmentUpgradeSuccess"), null);
+            GameObject panel = Panel(success.gameObject, "panel").gameObject;
+            success._SuccessFailPopPrefab = Engine.Prefab(() =>
+            {
+                GameObject pop = new GameObject("SuccessFailPop");
+                Controls(pop.AddComponent<TextPopController>(), pop);
+                return pop;
+            });
+            Controls(success, panel);
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>The skill screen: a tab for each skill and four nodes in each of its three routes.</summary>
+        static UIPanelBase Skills(GameObject root)
+        {
+            SkillUpgradeController skills = Add<SkillUpgradeController>(Child(root, "Skills"), "SkillUpgradeController.json");
+            GameObject panel = Panel(skills.gameObject, "panel").gameObject;
+            skills._descPanel = (UIPanel)Panel(panel, "_descPanel");
+            skills._upgradeDescription = Text(skills._descPanel.gameObject, "_upgradeDescription");
+            skills._animationInputBlocker = Make<BoxCollider>(panel, "_animationInputBlocker");
+            skills._itemDamageControllers = SkillNodes(panel, "_itemDamageControllers");
+            skills._itemRageControllers = SkillNodes(panel, "_itemRageControllers");
+            skills._itemSpecialControllers = SkillNodes(panel, "_itemSpecialControllers");
+            Controls(skills, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        static SkillUpgradeItemController[] SkillNodes(GameObject panel, string name)
+        {
+            SkillUpgradeItemController[] nodes = new SkillUpgradeItemController[4];
+            for (int i = 0; i < nodes.Length; i++)
+            {
+                nodes[i] = Add<SkillUpgradeItemController>(Child(panel, name + i), "SkillUpgradeItemController.json");
+                nodes[i]._upgradeFlashEffect = Make<ParticleSystem>(nodes[i].gameObject, "_upgradeFlashEffect");
+                Controls(nodes[i], null);
+            }
+            return nodes;
+        }
+
+        /// <summary>
+        /// The options: the sound, server and about tabs, the music and sound toggles, a toggle for
+        /// each server region and the about text on its card in the scrolling list.
+        /// </summary>
+        static UIPanelBase Options(GameObject root)
+        {
+            OptionsController options = Add<OptionsController>(Child(root, "Options"), null);
+            GameObject panel = Panel(options.gameObject, "panel").gameObject;
+            options._itemCardPrefab = Child(panel, "_itemCardPrefab");
+            options._aboutText = Text(options._itemCardPrefab, "_aboutText");
+            ServerCfgController server = Add<ServerCfgController>(Child(panel, "Server"), null);
+            server._title = Text(server.gameObject, "_title");
+            server._message = Text(server.gameObject, "_message");
+            Make<UIScrollList>(server.gameObject, "list");
+            server._serverBtnPrefab = Engine.Prefab(() =>
+            {
+                GameObject button = new GameObject("ServerButton");
+                button.AddComponent<UIStateToggleBtn>();
+                return button;
+            });
+            Controls(options, panel)._backButton.Text = "Back";
+            return panel.GetComponent<UIPanelBase>();
+        }
+
+        /// <summary>
+        /// The lobby: the no-room message, the room list with its card prefab, and the button that
+        /// makes a room (its Back goes home).
+        /// </summary>
+        static UIPanelBase Lobby(GameObject root)
+        {
+            UIPanelBase panel = Panel(root, "Lobby");
+            LobbyController lobby = Controls(panel.gameObject.AddComponent<LobbyController>(), null);
+            GameObject list = Child(panel.gameObject, "_roomList");
+            list.AddComponent<UIPageScrollList>();
+            lobby._roomCardList = list.AddComponent<RoomCardListController>();
+            lobby._roomCardList._roomCardBoxPrefab = Engine.Prefab(() =>
+            {
+                GameObject card = new GameObject("RoomCard");
+                card.AddComponent<UIListItemContainer>();
+                RoomCardBoxController box = Controls(card.AddComponent<RoomCardBoxController>(), null);
+                On(box._joinButton, "", box, "OnJoin");
+                return card;
+            });
+            On(Make<UIButton>(panel.gameObject, "Create"), "Create", lobby, "CreateRoom");
+            return panel;
+        }
+
+        /// <summary>
+        /// The room: its name, level and stage, a card for each of its two players, the start button
+        /// and Back, which leaves the room for the lobby.
+        /// </summary>
+        static UIPanelBase Room(GameObject root)
+        {
+            UIPanelBase panel = Panel(root, "Room");
+            RoomController room = panel.gameObject.AddComponent<RoomController>();
+            room._startButton = On(Make<UIButton>(panel.gameObject, "_startButton"), "", room, "StartLevel").gameObject;
+            room._startButtonText = Text(room._startButton, "_startButtonText");
+            Controls(room, null);
+            PlayerCardListController players = room._playerListController = Make<PlayerCardListController>(panel.gameObject, "_playerList");
+            players._playerlist = new List<GameObject>();
+            for (int i = 0; i < 2; i++)
+                players._playerlist.Add(Controls(Make<PlayerCardBoxController>(players.gameObject, "card" + i), null).gameObject);
+            On(Make<UIButton>(panel.gameObject, "Back"), "Back", room, "BackToLobby");
+            return panel;
         }
 
         static UIPanelBase Panel(GameObject parent, string name) { return Make<UIPanel>(parent, name); }
@@ -287,7 +465,60 @@ namespace Host
             CommonHitEffect hits = Child(root, "HitEffect").AddComponent<CommonHitEffect>();
             GameObject[] sparks = { ParticlePrefab("hit_spark"), ParticlePrefab("hit_spark_critical"), ParticlePrefab("hit_spark_mechanism") };
             hits._physicalHitEffect = hits._fireHitEffect = hits._iceHitEffect = hits._thunderHitEffect = hits._poisonHitEffect = sparks;
+            LevelScreens(root, combat, buttons);
 
+        }
+
+        /// <summary>
+        /// What a level adds to the fight: the player's pick-up box (the kind of object that
+        /// collects loot), the bag button, the block lesson's arrow, the pause window and the combat bag, whose entries show
+        /// the items' icons and masks as sprites.
+        /// </summary>
+        static void LevelScreens(GameObject root, CombatController combat, ButtonInput buttons)
+        {
+            GameObject pickup = Child(combat.Player, "pickup");
+            BoxCollider box = pickup.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 1, 0);
+            box.size = new Vector3(1, 2, 1);
+            pickup.AddComponent<IObjectEW>().ObjectType = EW_OBJECT_TYPE.OBJ_ACTION;
+            On(Button(buttons.gameObject, "BagButton", "Bag"), "Bag", buttons, "OnReleaseInBagButton");
+            buttons._blockArrow = Engine.Prefab(() => Sprite(new GameObject("BlockArrow")));
+
+            combat._pauseWindow = Controls(Add<PauseWindow>(Child(root, "PauseWindow"), null), null);
+            combat._pauseWindow.transform.position = new Vector3(0, 0, 10);
+
+            CombatBag bag = Add<CombatBag>(Child(root, "CombatBag"), null);
+            bag.transform.position = new Vector3(0, 0, 10);
+            bag._box = Engine.Prefab(() => Sprite(new GameObject("box")));
+            bag._resurgePanel = Engine.Prefab(() =>
+            {
+                GameObject panel = new GameObject("panel");
+                panel.AddComponent<UIListItem>().width = 120;
+                Child(panel, "Icon");
+                return panel;
+            });
+            bag._bgColor1 = Engine.Prefab(() => Sprite(new GameObject("bgYellow")));
+            bag._bgColor2 = Engine.Prefab(() => Sprite(new GameObject("bgBlue")));
+            bag._bgColor3 = Engine.Prefab(() => Sprite(new GameObject("bgWhite")));
+            bag._arrowUp = Engine.Prefab(() => Sprite(new GameObject("arrowUp")));
+            bag._arrowDown = Engine.Prefab(() => Sprite(new GameObject("arrowDown")));
+            bag._textNumber = Engine.Prefab(() => new GameObject("number").AddComponent<SpriteText>().gameObject);
+            foreach (ItemData item in GameManager.Instance.ItemDatabase)
+                foreach (GameObject art in new[] { item.PicPrefab, item.MaskPrefab })
+                    if (art != null && art.GetComponent<PackedSprite>() == null)
+                        Engine.Prefab(() => { art.AddComponent<PackedSprite>(); return art; });
+            combat._combatBag = Controls(bag, null);
+        }
+
+        /// <summary>A piece of loot on the ground: its pick-up box.</summary>
+        static GameObject LootPrefab()
+        {
+            GameObject go = new GameObject("loot");
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.5f, 0);
+            box.isTrigger = true;
+            go.AddComponent<LootObject>();
+            return go;
         }
 
         /// <summary>
@@ -333,6 +564,7 @@ namespace Host
             bool elite = data._type.Contains("elite");
             GameObject go = Actor<ActionController>(new GameObject(data._id), "Enemy.json", "EnemyAttack.json", elite ? "EliteWeapon.json" : "EnemyWeapon.json", "EnemyArmor.json");
             Add<AI>(Child(go, "AI"), elite ? "EliteAI.json" : "EnemyAI.json");
+            Add<LootTrigger>(go, "EnemyLoot.json")._lootPrefab = Engine.Prefab(LootPrefab);
             go.AddComponent<PathFind>();
             EnemySkills(go, data._id);
             return go;
@@ -489,7 +721,7 @@ namespace Host
             return box;
         }
 
-        /// <summary>The HUD's timer, level, flashes and currency panels, and the player's bars and head.</summary>
+        /// <summary>The HUD's timer, level, flashes and currency panels with the status bar, and the player's bars and head.</summary>
         static HUD PlayerHud(GameObject parent)
         {
             GameObject panel = Child(parent, "Panel");
@@ -518,6 +750,11 @@ namespace Host
             hud._energyFull = Sprite(Child(panel, "energyFull")).GetComponent<PackedSprite>();
             hud._sc = Child(panel, "sc");
             hud._hc = Child(panel, "hc");
+            HomeStatesBarController bar = Child(panel, "StatesBar").AddComponent<HomeStatesBarController>();
+            bar._textScCount = Text(hud._sc, "_textScCount");
+            bar._buyScButton = Button(hud._sc, "_buyScButton", "+");
+            bar._textElementCount = Text(hud._hc, "_textElementCount");
+            bar._buyHcButton = Button(hud._hc, "_buyHcButton", "+");
             return hud;
         }
 
@@ -627,6 +864,60 @@ namespace Host
                 points.AddComponent<ShowPointPos>();
                 foreach (JsonData spawn in each["spawns"])
                     Child(points, (string)spawn["enemy"]).transform.position = Vec(spawn["at"]);
+            }
+            LevelParts(root, layout);
+        }
+
+        /// <summary>
+        /// A map's level parts: under a trigger its doors (a door mesh and its open clip) and its
+        /// mechanism (a trap or heal spot with its timer AI, or a breakable with its loot, whose
+        /// weapon reaches the trigger's box with the map's damage), and the music zones.
+        /// </summary>
+        static void LevelParts(GameObject root, JsonData layout)
+        {
+            for (int i = 0; i < layout["triggers"].Count; i++)
+            {
+                JsonData each = layout["triggers"][i];
+                GameObject trigger = root.transform.Find("trigger" + i).gameObject;
+                if (each.Keys.Contains("doors"))
+                    foreach (JsonData at in each["doors"])
+                    {
+                        MechanismSimple door = Child(trigger, "door").AddComponent<MechanismSimple>();
+                        door.transform.position = Vec(at);
+                        door._normalModel = Child(door.gameObject, "model");
+                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(4, 3, 1);
+                        door.anim = Clips(door.gameObject.AddComponent<Animation>(), "open");
+                    }
+                if (!each.Keys.Contains("mechanism")) continue;
+                JsonData part = each["mechanism"];
+                GameObject go = Actor<Mechanism>(Child(trigger, "mechanism"), "Mechanism.json", "EnemyAttack.json", "EnemyWeapon.json", "EnemyArmor.json");
+                go.transform.position = Vec(part["at"]);
+                Mechanism mechanism = go.GetComponent<Mechanism>();
+                mechanism.MType = (Mechanism.MechanismType)Enum.Parse(typeof(Mechanism.MechanismType), (string)part["kind"]);
+                BoxCollider reach = go.transform.Find("weapon/hit").GetComponent<BoxCollider>();
+                reach.center = new Vector3(0, 1, 0);
+                reach.size = Vec(each["size"]);
+                if (part.Keys.Contains("type")) mechanism._type = (string)part["type"];
+                if (part.Keys.Contains("loot")) Add<LootTrigger>(go, (string)part["loot"])._lootPrefab = Engine.Prefab(LootPrefab);
+                if ((string)each["type"] != "MECHANISM_DESTROYABLE")
+                {
+                    go.GetComponent<BoxCollider>().enabled = false;
+                    Add<MechanismAI>(Child(go, "AI"), null);
+                }
+                EquipAttList damage = ScriptableObject.CreateInstance<EquipAttList>();
+                damage._equipAttributes = new[] { new EquipAttributes { HitParames = EW_HIT_PARAMS.PHYSICAL_DAMAGE, HitValues = (int)part["damage"] } };
+                trigger.GetComponent<Trigger>().AttributeListOverride = damage;
+            }
+            if (!layout.Keys.Contains("sounds")) return;
+            for (int i = 0; i < layout["sounds"].Count; i++)
+            {
+                JsonData each = layout["sounds"][i];
+                GameObject zone = Child(root, "sound" + i);
+                zone.transform.position = Vec(each["center"]);
+                BoxCollider box = zone.AddComponent<BoxCollider>();
+                box.size = Vec(each["size"]);
+                box.isTrigger = true;
+                zone.AddComponent<SoundTrigger>()._clipName = (string)each["clip"];
             }
         }
 

@@ -14,10 +14,13 @@ namespace Game.Tests
 
         static EW_STATE_LIST State(ActionController actor) { return (EW_STATE_LIST)actor.CurrentState; }
 
-        /// <summary>A new game: the player walks on the pad (such as "Horizontal -1") into a side trigger; the enemy it spawns.</summary>
-        static ActionController Meet(string pad, int frames)
+        /// <summary>A new game: the player walks on the pad (such as "Horizontal -1") into a side road's trigger; the enemy it spawns.</summary>
+        static ActionController Meet(params string[] walks)
         {
-            Run("frames 6", "axis " + pad, "frames " + frames, "axis " + pad.Split(' ')[0] + " 0", "frames 1");
+            Run("frames 6");
+            for (int i = 0; i < walks.Length; i += 2)
+                Run("axis " + walks[i], "frames " + walks[i + 1], "axis " + walks[i].Split(' ')[0] + " 0");
+            Run("frames 1");
             ActionController enemy = CombatController.Instance.Enemys[0];
             enemy.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
             return enemy;
@@ -29,7 +32,7 @@ namespace Game.Tests
         /// </summary>
         static ActionController MeetTheGuard(int guardChance)
         {
-            ActionController guard = Meet("Horizontal -1", 66);
+            ActionController guard = Meet("Horizontal -1", "84");
             guard.GetComponentInChildren<AutoDefense>()._parryChance = guardChance;
             RunUntil(() => State(guard) == EW_STATE_LIST.STATE_ATTACK, 90);
             guard.AI_NPC._holdTimeInIdle = 100f;
@@ -164,7 +167,7 @@ namespace Game.Tests
         [Fact]
         public void ADashingEnemyHomesOnThePlayerHitsSplashesAtItsShareAndGoesBackToItsAI()
         {
-            ActionController boar = Meet("Horizontal 1", 66);
+            ActionController boar = Meet("Horizontal 1", "84");
             RunUntil(() => State(boar) == EW_STATE_LIST.STATE_DASH, 60);
             Assert.Equal(EW_STATE_LIST.STATE_DASH, State(boar));
             Assert.Equal(-1f, boar.transform.forward.x, 2);
@@ -252,11 +255,11 @@ namespace Game.Tests
             Assert.Equal(6, sparks.Count);
         }
 
-        /// <summary>Walks back into the spider's trigger, then steps forward for frames; the spider.</summary>
-        static ActionController MeetTheSpider(int forward)
+        /// <summary>Walks back and right into the spider's trigger, then steps back left for frames; the spider.</summary>
+        static ActionController MeetTheSpider(int back)
         {
-            ActionController spider = Meet("Vertical -1", 24);
-            Run("axis Vertical 1", "frames " + forward, "axis Vertical 0", "frames 1");
+            ActionController spider = Meet("Vertical -1", "42", "Horizontal 1", "84");
+            Run("axis Horizontal -1", "frames " + back, "axis Horizontal 0", "frames 1");
             return spider;
         }
 
@@ -279,8 +282,13 @@ namespace Game.Tests
             Run("frames 15");
             Assert.Equal(300f, Player.HitPoint);
             Assert.True(web.transform.position.y < 0.5f);
-            Run("axis Vertical -1", "frames 3", "axis Vertical 0", "frames 1");
+            Run("axis Horizontal 1");
+            RunUntil(() => Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN), 20);
+            Vector3 caught = Player.transform.position;
+            Run("frames 10", "axis Horizontal 0");
+            // caught: it cannot move on, and the web's 2 less armour 6 is at least 1
             Assert.True(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
+            Assert.Equal(caught, Player.transform.position);
             Assert.Equal(299f, Player.HitPoint);
             Run("frames 120");
             Assert.True(web);
