@@ -100,6 +100,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InTheBlockLessonOnlyTheGuardButtonWorksAndHoldingItEndsTheLesson()
+        {
+            Run("frames 6", "axis Vertical 1", "frames 42", "axis Vertical 0", "axis Horizontal -1", "frames 56", "axis Horizontal 0", "frames 2");
+            Assert.True(TutorialManager.Instance.IsTutorialBlock);
+            Run("tap " + Buttons + "AttackButton", "frames 3");
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, State(Player));
+            Run("tap " + Buttons + "Skill2Button", "frames 3");
+            Assert.Equal(EW_STATE_LIST.STATE_DEFENCE, State(Player));
+            Assert.True(TutorialManager.Instance.IsTutorialBlockFinish);
+            Assert.Null(GameObject.Find("BlockArrow(Clone)"));
+        }
+
+        [Fact]
         public void AGuardingEnemyBlocksThePlayersHitsAndAfterMoreThanItsLimitStrikesBackAllRound()
         {
             ActionController guard = MeetTheGuard(100);
