@@ -14,7 +14,7 @@ namespace Game.Tests
 
         static EW_STATE_LIST State(ActionController actor) { return (EW_STATE_LIST)actor.CurrentState; }
 
-        /// <summary>A new game: the player walks on the pad (such as "Horizontal -1") into a side road's trigger; the enemy it spawns.</summary>
+        /// <summary>A new game: the player walks (pad and frames, such as "Horizontal -1", "84") into a side road's trigger; the enemy it spawns.</summary>
         static ActionController Meet(params string[] walks)
         {
             Run("frames 6");
@@ -284,6 +284,24 @@ namespace Game.Tests
             Assert.Contains("playing: bomb_boom", Run("show"));
             // the bomb 5 less armour 6 is at least 1; the rings (20 and 10 less 6) each add the bomb's 5
             Assert.Equal(300f - 1f - 19f - 9f, Player.HitPoint);
+        }
+
+        [Fact]
+        public void AGuardBlocksADirectShotAndInTheWindowParriesItWithAShotOfItsOwn()
+        {
+            Meet("Vertical -1", "42", "Horizontal 1", "93");
+            RunUntil(() => Bullets("bullet_web(Clone)").Count > 0, 90);
+            BulletBase web = Bullets("bullet_web(Clone)")[0];
+            RunUntil(() => web.transform.position.x - Player.transform.position.x < 2.5f, 30);
+            WarriorDefense defense = Player.GetComponentInChildren<WarriorDefense>();
+            Run("key JoystickButton1 down");
+            RunUntil(() => Bullets("bullet_slash(Clone)").Count > 0, 20);
+            // the far shot of a parried shot; the web neither hurt nor caught the player
+            Assert.NotEmpty(Bullets("bullet_slash(Clone)"));
+            Assert.Equal(EW_DEFENCE_ACTION.PARRYATT1, defense.DefenseStep);
+            Assert.Equal(300f, Player.HitPoint);
+            Assert.False(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
+            Assert.Contains("combatScene/HUD/RageRecover: +5", Run("show"));
         }
 
         [Fact]
