@@ -545,17 +545,23 @@ namespace Host
             Child(go, "attack_offset").transform.localPosition = new Vector3(0, 1, 1);
             Child(go, "head").transform.localPosition = new Vector3(0, 2.2f, 0);
             Add<AttackBase>(Child(go, "attack"), attack);
-            Attacker attacker = Add<Attacker>(Child(go, "weapon"), weapon);
+            Weapon(go, "weapon", weapon, new Vector3(0, 1, 1), new Vector3(2, 2, 2));
+            Add<Defender>(Child(go, "armor"), armor);
+            return go;
+        }
+
+        /// <summary>A weapon whose hit box, the size given, turns on in a swing and reports what it touches.</summary>
+        static void Weapon(GameObject parent, string name, string data, Vector3 center, Vector3 size)
+        {
+            Attacker attacker = Add<Attacker>(Child(parent, name), data);
             attacker._hitObject = Child(attacker.gameObject, "hit");
             BoxCollider hit = attacker._hitObject.AddComponent<BoxCollider>();
-            hit.center = new Vector3(0, 1, 1);
-            hit.size = new Vector3(2, 2, 2);
+            hit.center = center;
+            hit.size = size;
             hit.isTrigger = true;
             hit.enabled = false;
             attacker._hitObject.AddComponent<MessageReciever>().parent = attacker;
             attacker._skillFireTransform = attacker._defenceRecoilTransform = attacker.transform;
-            Add<Defender>(Child(go, "armor"), armor);
-            return go;
         }
 
         /// <summary>An enemy kind: a fighter with its AI, its path finder and, for an elite, the elite's weapon.</summary>
@@ -616,15 +622,7 @@ namespace Host
             if (kind.Keys.Contains("dash")) Dash(go, (string)kind["dash"]);
             if (kind.Keys.Contains("splash"))
             {
-                Attacker splash = Add<Attacker>(Child(go, "splash"), (string)kind["splash"]);
-                splash._hitObject = Child(splash.gameObject, "hit");
-                BoxCollider hit = splash._hitObject.AddComponent<BoxCollider>();
-                hit.center = new Vector3(0, 1, 0.5f);
-                hit.size = new Vector3(4, 2, 4);
-                hit.isTrigger = true;
-                hit.enabled = false;
-                splash._hitObject.AddComponent<MessageReciever>().parent = splash;
-                splash._skillFireTransform = splash._defenceRecoilTransform = splash.transform;
+                Weapon(go, "splash", (string)kind["splash"], new Vector3(0, 1, 0.5f), new Vector3(4, 2, 4));
             }
             if (kind.Keys.Contains("bullets"))
             {
