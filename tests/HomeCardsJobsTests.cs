@@ -23,11 +23,7 @@ namespace Game.Tests
             AddItem("sword_02", EW_HIT_PARAMS.PHYSICAL_DAMAGE, 22f);
             AddItem("armor_02", EW_HIT_PARAMS.PHYSICAL_RESIST, 4f);
             LootBag._equipmentList["sword_01"] = 1;
-            TutorialManager.Instance.IsTutorialLevelFinish = true;
-            TutorialManager.Instance.IsTutorialUIFInish = uiTutorialFinished;
-            GameManager.Instance.Save();
-            Run("frames 1");
-            GameHost.Boot();
+            SaveAndBoot(uiTutorialFinished);
             Run("frames 8");
         }
 

@@ -22,11 +22,7 @@ namespace Game.Tests
             Profile.UnlockLevel("tower_01_level_01_normal", 3);
             Profile.UnlockLevel("tower_01_level_02_normal", 0);
             if (setup != null) setup();
-            TutorialManager.Instance.IsTutorialLevelFinish = true;
-            TutorialManager.Instance.IsTutorialUIFInish = true;
-            GameManager.Instance.Save();
-            Run("frames 1");
-            GameHost.Boot();
+            SaveAndBoot();
             Run("frames 8");
         }
 

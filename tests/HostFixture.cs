@@ -27,6 +27,16 @@ namespace Game.Tests
             return output.ToString();
         }
 
+        /// <summary>Saves the profile as a continued game (the tutorial level finished, the UI tutorial as given) and boots it again.</summary>
+        protected static void SaveAndBoot(bool uiTutorialFinished = true)
+        {
+            TutorialManager.Instance.IsTutorialLevelFinish = true;
+            TutorialManager.Instance.IsTutorialUIFInish = uiTutorialFinished;
+            GameManager.Instance.Save();
+            Run("frames 1");
+            GameHost.Boot();
+        }
+
         public virtual void Dispose()
         {
             Directory.Delete(DataDir, true);

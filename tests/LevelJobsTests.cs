@@ -30,12 +30,8 @@ namespace Game.Tests
         /// <summary>A continued game, booted again, which enters the tower's first floor from the floor select.</summary>
         void EnterTowerLevel()
         {
-            TutorialManager.Instance.IsTutorialLevelFinish = true;
-            TutorialManager.Instance.IsTutorialUIFInish = true;
             Profile.UnlockLevel("tower_01_level_01_normal", 6);
-            GameManager.Instance.Save();
-            Run("frames 1");
-            GameHost.Boot();
+            SaveAndBoot();
             Run("frames 10", "tap WorldMap/Home/Play", "tap WorldMap/StageSelect/tower_01", "tap WorldMap/LevelSelect/panel/_levelSelectButtons0", "frames 30");
         }
 
