@@ -717,7 +717,7 @@ public partial class LevelSelectController : MonoBehaviour {
 		// chosen floor.
 		GameManager.Instance.SelectedStageId = strLevel;
 		
-		// Any mode other than PVE starts a server and opens a room instead of entering combat
+		// Any mode other than single play starts a server and opens a room instead of entering combat
 		// directly.
 		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.SinglePlay) {
 			SoundManager.Instance.PlaySoundEffect("ui_button_fight");
