@@ -1108,7 +1108,8 @@ public class ActionController : IObjectEW
 	}
 
 	/// <summary>
-	/// A damage over time: valueTotal over time seconds in one-second ticks. A freeze also stops
+	/// A damage over time: valueTotal over time seconds in one-second ticks, the last one for the
+	/// part of a second left. A freeze also stops
 	/// the character while it lasts.
 	/// </summary>
 	public void AddDot(EW_HIT_DOT_TYPE_SET dotType, float time, float valueTotal)
@@ -1131,11 +1132,12 @@ public class ActionController : IObjectEW
 		{
 			HIT_DotSys dot = _dots[i];
 			dot._tickTimer += Time.deltaTime;
-			if (dot._tickTimer >= 1f)
+			float tick = Mathf.Min(1f, dot._timeLeft);
+			if (dot._tickTimer >= tick)
 			{
-				dot._tickTimer -= 1f;
-				dot._timeLeft -= 1f;
-				TakeDamage(dot._damagePerTick);
+				dot._tickTimer -= tick;
+				dot._timeLeft -= tick;
+				TakeDamage(dot._damagePerTick * tick);
 			}
 			if (dot._timeLeft <= 0f)
 			{

@@ -255,21 +255,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADotTicksEachSecondFreezesWhileItLastsAndEnds()
+        public void TheOrcChiefsFreezeTicksEachSecondHoldsThePlayerAndDealsItsTotalOverItsTime()
         {
-            Run("frames 6");
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            // the goblin and the wolf wait, so only the orc chief strikes
+            enemies[0].AI_NPC._holdTimeInIdle = enemies[1].AI_NPC._holdTimeInIdle = 100f;
+            for (int i = 0; i < 300 && !Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN); i++) Run("frames 1");
             float hp = Player.HitPoint;
-            Player.AddDot(EW_HIT_DOT_TYPE_SET.FREEZE, 2f, 20f);
-            Assert.True(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
+            Vector3 caught = Player.transform.position;
+            // data/EliteWeapon.json: 20 over 1.5 s, a tick a second and the rest as the time ends
             Run("axis Horizontal 1", "frames 31");
-            Assert.Equal(hp - 10f, Player.HitPoint);
-            Assert.Equal(new Vector3(0, 0, -20), Player.transform.position);
-            Run("frames 31");
-            Assert.Equal(hp - 20f, Player.HitPoint);
+            Assert.Equal(hp - 20f / 1.5f, Player.HitPoint, 3);
+            Assert.Equal(caught, Player.transform.position);
+            Run("frames 15");
+            Assert.Equal(hp - 20f, Player.HitPoint, 3);
             Assert.False(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
-            Run("frames 60");
-            Assert.Equal(hp - 20f, Player.HitPoint);
-            Assert.True(Player.transform.position.x > 0f);
+            Run("frames 30");
+            Assert.True(Player.transform.position.x > caught.x);
         }
     }
 }
