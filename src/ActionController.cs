@@ -308,6 +308,13 @@ public class ActionController : IObjectEW
 		_id = id;
 		_isDead = false;
 		_isSpawned = true;
+		if (MaterialManager.Instance != null)
+		{
+			// registered again as what it spawns as: GameManager sets IsElite after Start, just before
+			MaterialManager.Instance.UnregisterMaterial(thisObject);
+			MaterialAnimUtil.RegisterActor(MaterialManager.Instance, this);
+			MaterialAnimUtil.EnableActor(MaterialManager.Instance, thisObject, null, SceneSettings.g_lightInfo);
+		}
 
 		if (_AI)
 		{

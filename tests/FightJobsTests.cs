@@ -172,10 +172,15 @@ namespace Game.Tests
         public void ActorsRegisterTheirMaterialsFlashOnAHitFadeOnDeathAndTheMapStartsItsMusic()
         {
             Assert.Contains("playing: battle_01", Run("frames 6", "show"));
-            List<ActionController> enemies = EnterSpawnTrigger();
             MaterialManager materials = MaterialManager.Instance;
+            // the elite's group (1) reads the shader sets 4 to 7: given a look of its own
+            Shader eliteLook = Shader.Find("elite");
+            for (int i = 4; i < 8; i++) materials._shaderSets[i].shaderLib[0].mat = new Material(eliteLook);
+            List<ActionController> enemies = EnterSpawnTrigger();
             Assert.True(materials.IsRegistered(Player.gameObject));
             Assert.True(materials.IsRegistered(enemies[0].gameObject));
+            Assert.Same(eliteLook, materials.GetTopoMaterial(enemies[2].gameObject)[0].shader);
+            Assert.NotSame(eliteLook, materials.GetTopoMaterial(enemies[0].gameObject)[0].shader);
 
             Material body = materials.GetTopoMaterial(enemies[0].gameObject)[0];
             enemies[0].OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
