@@ -26,6 +26,9 @@ namespace Host
         public static void Boot(string scene = Scenes.Boot)
         {
             Engine.Reset();
+            // The project's layer matrix: the weapon layers, where bullets' boxes are, never touch each other.
+            for (int a = EW_CONST.LAYER_PLAYER_WEAPON; a <= EW_CONST.LAYER_NONE; a++)
+                for (int b = a; b <= EW_CONST.LAYER_NONE; b++) Physics.IgnoreLayerCollision(a, b);
             GameData.Reset();
             Application.streamingAssetsPath = Path.Combine(DataDir, "StreamingAssets");
             Scenes.Register();

@@ -694,6 +694,7 @@ namespace Host
                 if (!bullet._canPenetrate)
                 {
                     bullet._colliderBox = Child(go, "collider");
+                    bullet._colliderBox.layer = EW_CONST.LAYER_NONE;
                     BulletBox(bullet._colliderBox, new Vector3(0.5f, 0.5f, 0.5f));
                     bullet._colliderBox.AddComponent<DestroyOnCollison>()._target = bullet;
                 }

@@ -289,7 +289,7 @@ namespace Game.Tests
         [Fact]
         public void AGuardBlocksADirectShotAndInTheWindowParriesItWithAShotOfItsOwn()
         {
-            Meet("Vertical -1", "42", "Horizontal 1", "93");
+            ActionController spider = Meet("Vertical -1", "42", "Horizontal 1", "93");
             RunUntil(() => Bullets("bullet_web(Clone)").Count > 0, 90);
             BulletBase web = Bullets("bullet_web(Clone)")[0];
             RunUntil(() => web.transform.position.x - Player.transform.position.x < 2.5f, 30);
@@ -297,11 +297,13 @@ namespace Game.Tests
             Run("key JoystickButton1 down");
             RunUntil(() => Bullets("bullet_slash(Clone)").Count > 0, 20);
             // the far shot of a parried shot; the web neither hurt nor caught the player
-            Assert.NotEmpty(Bullets("bullet_slash(Clone)"));
             Assert.Equal(EW_DEFENCE_ACTION.PARRYATT1, defense.DefenseStep);
             Assert.Equal(300f, Player.HitPoint);
             Assert.False(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
             Assert.Contains("combatScene/HUD/RageRecover: +5", Run("show"));
+            // the shot flies on past the parried web to the spider
+            Run("frames 20");
+            Assert.Equal(65f, spider.HitPoint);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the engine's physics, plainly: colliders are world boxes; each frame overlapping
 // pairs where one is a trigger get OnTriggerEnter once and OnTriggerExit when they part, two solid
-// colliders with a Rigidbody get OnCollisionEnter; Linecast tests the boxes. No solver.
+// colliders with a Rigidbody get OnCollisionEnter, except on layers the project sets apart; Linecast
+// tests the boxes. No solver.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -112,6 +113,10 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~4;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly HashSet<long> _touching = new HashSet<long>();
+        static readonly HashSet<int> _apart = new HashSet<int>();
+
+        /// <summary>The project's layer collision matrix: colliders on two layers set apart never touch.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2) { _apart.Add(System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2)); }
 
         internal static void Reset() { _touching.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
@@ -133,6 +138,7 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     // Colliders of one object, or of one rigidbody's parts, never touch each other.
                     if (a._gameObject == b._gameObject || (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody)) continue;
+                    if (_apart.Contains(System.Math.Min(a._gameObject.layer, b._gameObject.layer) * 32 + System.Math.Max(a._gameObject.layer, b._gameObject.layer))) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
                     long key = Key(a, b);
