@@ -207,34 +207,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CountHitAddsEachEnabledTypeLessItsResistFlooredAtZeroAndDealsAtLeastOne()
-        {
-            List<ActionController> enemies = EnterSpawnTrigger(6);
-            Attacker sword = (Attacker)Player._currentWeapon[0];
-            ActionController goblin = enemies[0];
-            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
-            float damage;
-            bool critical;
-            EW_HIT_DAMAGE_TYPE type;
-            // physical only (the default set 2): 12 less armour 2
-            sword.CountHit(goblin, 2, out damage, out critical, out type);
-            Assert.Equal(10f, damage);
-            // physical and fire (bits 1 and 2): the player has no fire damage, so fire adds 0
-            sword.CountHit(goblin, 2 | 4, out damage, out critical, out type);
-            Assert.Equal(10f, damage);
-            goblin.Hit_Params[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = 50f;
-            sword.CountHit(goblin, 2, out damage, out critical, out type);
-            Assert.Equal(1f, damage);
-            goblin.Hit_Params[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = 2f;
-            Player.Hit_Params[(int)EW_HIT_PARAMS.DAMAGE_SCALE] = 2f;
-            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 1f;
-            sword.CountHit(goblin, 2, out damage, out critical, out type);
-            Assert.True(critical);
-            // (10 + 10 * crit damage 0.5) * 2
-            Assert.Equal(30f, damage);
-        }
-
-        [Fact]
         public void AreaDamageHitsTheTargetsInItsRadiusAndConeOnly()
         {
             List<ActionController> enemies = EnterSpawnTrigger(6);

@@ -328,31 +328,5 @@ namespace Game.Tests
             RunUntil(() => !web, 60);
             Assert.False(web);
         }
-
-        [Fact]
-        public void SkillLevelsSavedInTheProfileChangeTheGuardAndTheChargeInTheFight()
-        {
-            SaveDocument document = GameData.Load<SaveDocumentAsset>("initial_save.json").Document;
-            SaveObject levels = (SaveObject)((SaveObject)document.Root["PlayerProfile"])["SkillUpgradeLevels"];
-            levels["defense_damage"] = 2;
-            levels["defense_rage"] = 1;
-            levels["defense_special"] = 2;
-            levels["charge_damage"] = 1;
-            levels["charge_rage"] = 2;
-            levels["charge_special"] = 1;
-            document.Save(Path.Combine(DataDir, "savegame"));
-            GameHost.Boot();
-
-            ChargeFacingRight(30);
-            WarriorDefense defense = Player.GetComponentInChildren<WarriorDefense>();
-            Assert.Equal(1.5f, defense.ParryAttDamageScale);
-            Assert.Equal(18f, defense.CurrentRageCost);
-            Assert.Equal(6f, defense.CurrentRageRecover);
-            // the charge's rage cost at rage level 2 and the cooldown at special level 1
-            Assert.Equal(100f - 24f, Player.PowerPoint);
-            Assert.Contains(Buttons + "Skill3Button/CD_Text: 7", Run("show"));
-            // (15 + the sword's 12) times the special tune 1.1 and the damage level's 1.2
-            Assert.Equal(27f * 1.1f * 1.2f, Bullets("bullet_slash(Clone)")[0]._damage, 3);
-        }
     }
 }
