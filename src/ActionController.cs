@@ -1324,6 +1324,7 @@ public class ActionController : IObjectEW
 		_moveSpeed = Vector3.zero;
 		_defense.InitStateAni(ref _stateCode, ref _aniViewer);
 		_aniViewer.ConnectFuntion(ref _aniViewer.AttackIsStart, DefenseAttackStart);
+		_aniViewer.ConnectFuntion(ref _aniViewer.AttackIsEnd, AttackEnd);
 		_defense.ChangeStep(_defense is AutoDefense ? EW_DEFENCE_ACTION.READY : EW_DEFENCE_ACTION.PREPARE);
 		while (_inState)
 		{
@@ -1331,6 +1332,8 @@ public class ActionController : IObjectEW
 			yield return null;
 		}
 		_aniViewer.DisconnectFuntion(ref _aniViewer.AttackIsStart, DefenseAttackStart);
+		_aniViewer.DisconnectFuntion(ref _aniViewer.AttackIsEnd, AttackEnd);
+		AttackEnd(0);
 		_defense.ChangeStep(EW_DEFENCE_ACTION.DISABLE);
 		ClearActionSwitchFlag(ACTION_SWITCH_DATA.IMMUNE_TO_HIT);
 		ChangeState(_nextState);
@@ -1342,6 +1345,12 @@ public class ActionController : IObjectEW
 		{
 			_defense.FireBullet();
 			_defense.FireCapsuleDamage(_currentWeapon[0] as Attacker);
+			// an enemy's guard strikes back with its range hit above, the warrior's guard with the
+			// parry's swing: the weapon hits at the guard's damage scale until the clip ends
+			if (_defense is WarriorDefense)
+			{
+				WeaponHit((Attacker)_currentWeapon[0], true);
+			}
 		}
 	}
 

@@ -70,16 +70,16 @@ namespace Game.Tests
             Assert.Equal(EW_STATE_LIST.STATE_HURT, State(guard));
             Run("frames 3");
             Assert.NotNull(GameObject.Find("bullet_wave(Clone)"));
-            // (10 + the sword's 12) less the orc's armour 3
-            Assert.Equal(150f - 19f, guard.HitPoint);
-            // the rage given back and the player's own hit of the strike back
-            Assert.Equal(60f, Player.PowerPoint);
+            // the shot's (10 + the sword's 12) less the orc's armour 3; the swing's 12 less 3 at the guard's scale 1
+            Assert.Equal(150f - 19f - 9f, guard.HitPoint);
+            // the rage given back and the player's own hits of the strike back, its stagger and its swing
+            Assert.Equal(65f, Player.PowerPoint);
 
             // past the window a block costs the rage and recoils
             Run("key JoystickButton1 up", "frames 30", "key JoystickButton1 down", "frames 20");
             Strike(guard);
             Assert.Equal(EW_DEFENCE_ACTION.RECOIL, defense.DefenseStep);
-            Assert.Equal(40f, Player.PowerPoint);
+            Assert.Equal(45f, Player.PowerPoint);
             Assert.Equal(hp, Player.HitPoint);
 
             // with too little rage the block fails: no rage left, the button locked for 5 s
@@ -327,6 +327,26 @@ namespace Game.Tests
             Assert.True(web);
             RunUntil(() => !web, 60);
             Assert.False(web);
+        }
+
+        [Fact]
+        public void TheGuardsLevelsSavedInTheProfileRaiseTheRageGivenBackAndTheStrikeBacksDamage()
+        {
+            SaveDocument document = GameData.Load<SaveDocumentAsset>("initial_save.json").Document;
+            SaveObject levels = (SaveObject)((SaveObject)document.Root["PlayerProfile"])["SkillUpgradeLevels"];
+            levels["defense_damage"] = 4;
+            levels["defense_rage"] = 1;
+            document.Save(Path.Combine(DataDir, "savegame"));
+            GameHost.Boot();
+
+            ActionController guard = MeetTheGuard(0);
+            Player.PowerPoint = 50f;
+            Run("key JoystickButton1 down", "frames 2");
+            Strike(guard);
+            Assert.Contains("combatScene/HUD/RageRecover: +6", Run("show"));
+            Run("frames 3");
+            // the shot's 19; the swing's 12 less 3 at the damage level's scale 2
+            Assert.Equal(150f - 19f - 18f, guard.HitPoint);
         }
     }
 }
