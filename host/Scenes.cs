@@ -462,6 +462,7 @@ namespace Host
             Add<ComboCounter>(root, "ComboCounter.json");
             GameObject badge = Child(root, "CriticalBar");
             Add<EZCriticalBar>(badge, "CriticalBar.json")._criticalPanel = Child(badge, "panel").AddComponent<PackedSprite>();
+            badge.GetComponentInChildren<PackedSprite>().Hide(true);
             CommonHitEffect hits = Child(root, "HitEffect").AddComponent<CommonHitEffect>();
             GameObject[] sparks = { ParticlePrefab("hit_spark"), ParticlePrefab("hit_spark_critical"), ParticlePrefab("hit_spark_mechanism") };
             hits._physicalHitEffect = hits._fireHitEffect = hits._iceHitEffect = hits._thunderHitEffect = hits._poisonHitEffect = sparks;

@@ -81,6 +81,8 @@ namespace Game.Tests
         {
             List<ActionController> enemies = EnterSpawnTrigger(6);
             Run("frames 90");
+            PackedSprite badge = EZCriticalBar.Instance._criticalPanel;
+            Assert.True(badge.IsHidden());
             Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
             Dictionary<ActionController, float> hit = SwingUntilAHit(enemies);
             Assert.NotEmpty(hit);
@@ -88,10 +90,9 @@ namespace Game.Tests
             foreach (KeyValuePair<ActionController, float> enemy in hit) Assert.Equal(enemy.Value - 10f, enemy.Key.HitPoint);
             Assert.NotNull(GameObject.Find("hit_spark(Clone)"));
             Assert.Contains("playing: hit_normal", Run("show"));
+            Assert.True(badge.IsHidden());
 
             Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 1f;
-            PackedSprite badge = EZCriticalBar.Instance._criticalPanel;
-            badge.Hide(true);
             Assert.NotEmpty(SwingUntilAHit(enemies));
             Assert.False(badge.IsHidden());
             Assert.True(Camera.main.GetComponent<Animation>().IsPlaying("shake1"));
