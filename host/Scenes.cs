@@ -65,6 +65,8 @@ namespace Host
             SceneManager sceneManager = Add<SceneManager>(root, null);
             gameManager._sceneManager = sceneManager;
             Add<TutorialManager>(root, "TutorialManager.json");
+            foreach (TutorialUI step in GameData.Load<TutorialDataUI>("tutorial_ui.json").Tutorials)
+                if (step._textPrefab.GetComponent<SpriteText>() == null) Engine.Prefab(() => { step._textPrefab.AddComponent<SpriteText>(); return step._textPrefab; });
             Add<LanguageTextManager>(root, "LanguageTextManager.json");
             Add<SoundManager>(root, "SoundManager.json");
             Add<ConsoleManager>(root, null)._output = Child(root, "Console").AddComponent<GUIText>();

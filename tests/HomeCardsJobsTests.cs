@@ -159,6 +159,7 @@ namespace Game.Tests
             BootHome(false);
             Run("tap WorldMap/Inventory/panel/Store", "tap WorldMap/Store/panel/Back", "tap " + Offers + "sword_01/_buyButton");
             Assert.Equal("show_store_100", TutorialManager.Instance.CurTutorialUIId);
+            Assert.Contains("tutorial_text(Clone): Buy a health potion.", Run("frames 5", "show"));
             Assert.Equal(1000, Profile.CurrentSoftCurrency);
             Assert.NotNull(GameObject.Find(Offers + "sword_01"));
 
@@ -167,7 +168,7 @@ namespace Game.Tests
             Assert.Equal("after_buy_110", TutorialManager.Instance.CurTutorialUIId);
             Assert.True(HomeUIController.Instance._storeBack.controlIsEnabled);
 
-            Run("tap " + Offers + "sword_01/_buyButton", "frames 1");
+            Assert.DoesNotContain("tutorial_text", Run("tap " + Offers + "sword_01/_buyButton", "frames 1", "show"));
             Assert.Equal(950, Profile.CurrentSoftCurrency);
             GameHost.Boot();
             Assert.True(TutorialManager.Instance.IsTutorialUIFInish);
