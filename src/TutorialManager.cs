@@ -49,9 +49,7 @@ public class TutorialManager : MonoBehaviour
 	}
 	public bool IsTutorialUpgradeFailFinish
 	{
-		// Always reports finished, so the upgrade-fail lesson never blocks the all-finished check
-		// in callers that use this getter; the setter still updates the static flag.
-		get { return true;	}
+		get { return _isTutorialUpgradeFailFinish;	}
 		set { _isTutorialUpgradeFailFinish = value; }
 	}
     
@@ -545,8 +543,7 @@ public class TutorialManager : MonoBehaviour
         if (!_enable)
             return;
 
-		// Skips all overlays once these three lessons are finished. Two of the getters always
-		// report finished, but these fields are read directly.
+		// Skips all overlays once these three lessons are finished.
 		if(_isTutorialUIFinish && _isTutorialSkillFinish && _isTutorialUpgradeFailFinish)
 			return;
 

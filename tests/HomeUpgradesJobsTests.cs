@@ -159,6 +159,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFirstFailedForgeRunsTheUpgradeFailLessonBackToTheForgeOnce()
+        {
+            BootHome(() => { Sword.EquipAttList.AddParam(EW_HIT_PARAMS.FIRE_DAMAGE, 3f, false); Profile.PlayerInventory.ChangeElementCount(1, 9); });
+            Run("tap WorldMap/Home/Inventory", "tap WorldMap/Inventory/panel/_itemList/100", "tap WorldMap/Inventory/panel/_upgradeButton");
+            UnityEngine.Random.seed = 6;
+            Assert.Contains("tutorial_text(Clone): A forge can fail. Tap OK to try again.", Run("tap " + Upgrade + "_upgradeButton", "frames 40", "show"));
+            string screen = Run("tap " + Result + "_okButton", "frames 5", "show");
+            Assert.Contains("tutorial_text(Clone): Forge with credits to be sure it succeeds.", screen);
+            Assert.Contains(Upgrade + "_successNumber: 85%", screen);
+            Assert.DoesNotContain("tutorial_text", Run("tap " + Upgrade + "_backButton", "frames 1", "show"));
+            Run("quit");
+            GameHost.Boot();
+            Assert.True(TutorialManager.Instance.IsTutorialUpgradeFailFinish);
+        }
+
+        [Fact]
         public void SkillNodesAreBoughtInOrderWithCoinsOrCredits()
         {
             BootHome();
