@@ -73,7 +73,7 @@ public class InventoryController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only a selected weapon or armour can be upgraded.
+	/// Only a selected weapon or armour below its forge limit (its level + 2 forges) can be upgraded.
 	/// </summary>
 	public void RefreshButtons()
 	{
@@ -81,7 +81,7 @@ public class InventoryController : MonoBehaviour
 		if (_selectItemInventory != null)
 		{
 			ItemData.ItemType type = ItemData.GetItemType(_selectItemInventory.ItemData);
-			equipment = type == ItemData.ItemType.Weapon || type == ItemData.ItemType.Armor;
+			equipment = (type == ItemData.ItemType.Weapon || type == ItemData.ItemType.Armor) && _selectItemInventory.GetForgedTime() < _selectItemInventory.ItemData._level + 2;
 		}
 		_upgradeButton.controlIsEnabled = equipment;
 	}

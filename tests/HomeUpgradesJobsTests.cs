@@ -156,6 +156,7 @@ namespace Game.Tests
             Run("tap " + Result + "_okButton", "tap " + Upgrade + "_buyMoreElementButton", "frames 6", "tap " + Upgrade + "_upgradeHcButton", "frames 40");
             Assert.Equal(3, Sword.GetForgedTime());
             Assert.Contains("WorldMap/Inventory/panel/_itemList/100", Run("tap " + Result + "_okButton", "show"));
+            Assert.DoesNotContain(Upgrade, Run("tap WorldMap/Inventory/panel/_upgradeButton", "show"));
         }
 
         [Fact]
