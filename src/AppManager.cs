@@ -62,6 +62,7 @@ public class AppManager : MonoBehaviour
 	public event Action DownloadingFinish;
 	public event Action LoadingStart;
 	public event Action LoadingFinish;
+	public event Action WaitingUserConfirmation;
 
 	/// <summary>
 	/// True when bundles from an earlier download are kept, so the game can go on with them.
@@ -100,6 +101,7 @@ public class AppManager : MonoBehaviour
 		{
 			// The server's database is older than the one kept here: the user says which stays.
 			IsWaitingUserConfirmation = true;
+			if (WaitingUserConfirmation != null) WaitingUserConfirmation();
 			while (IsWaitingUserConfirmation)
 			{
 				yield return null;

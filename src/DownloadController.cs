@@ -47,6 +47,7 @@ public class DownloadController : MonoBehaviour
         AppManager.Instance.DownloadProgress += DownloadProgress;
         AppManager.Instance.LoadStart += LoadStart;
         AppManager.Instance.LoadProgress += LoadProgress;
+        AppManager.Instance.WaitingUserConfirmation += AskOverwrite;
 
         // Only the layer holding the UI camera's own object is drawn while downloading.
         UIManager.mainCamera.cullingMask = (1 << UIManager.mainCamera.gameObject.layer);
@@ -73,17 +74,34 @@ public class DownloadController : MonoBehaviour
             AppManager.Instance.DownloadProgress -= DownloadProgress;
             AppManager.Instance.LoadStart -= LoadStart;
             AppManager.Instance.LoadProgress -= LoadProgress;
+            AppManager.Instance.WaitingUserConfirmation -= AskOverwrite;
         }
     }
 
     private void ShowPopup(string title, string message, string buttonOneLabel, string buttonOneAction, string buttonTwoLabel, string buttonTwoAction)
     {
-
+        ButtonConfig buttonOne = new ButtonConfig();
+        buttonOne._text = buttonOneLabel;
+        buttonOne.script = this;
+        buttonOne._method = buttonOneAction;
+        ButtonConfig buttonTwo = new ButtonConfig();
+        buttonTwo._text = buttonTwoLabel;
+        buttonTwo.script = this;
+        buttonTwo._method = buttonTwoAction;
+        PopupManager.Instance.ShowPopup(title, message, string.Empty, string.Empty, null, buttonOne, null, buttonTwo, null);
     }
 
     private void ClosePopup()
     {
+        PopupManager.Instance.Close();
+    }
 
+    /// <summary>
+    /// The server's database is older than the kept one: OK takes the server's, Cancel keeps this one.
+    /// </summary>
+    private void AskOverwrite()
+    {
+        ShowPopup(string.Empty, LanguageTextManager.GetString("IDS_OLDER_CONTENT"), LanguageTextManager.GetString("IDS_BUTTON_OK"), "OnOK", LanguageTextManager.GetString("IDS_BUTTON_CANCEL"), "OnCancel");
     }
 
     private void OnOK()

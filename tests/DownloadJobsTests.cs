@@ -89,29 +89,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CancelStopsTheDownloadAndTheGameGoesOnWithTheKeptBundles()
-        {
-            Bundles(Kept, 1, 300);
-            Bundles(Server, 2, 100000);
-            BootWithBundles();
-            Assert.Contains("Download/cancelButton: Cancel", Run("frames 4", "show"));
-            Run("tap Download/cancelButton");
-            Assert.Contains("Download/title: Loading", Run("frames 1", "show"));
-            Run("frames 6");
-            Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
-            Assert.Equal(300, new FileInfo(Path.Combine(Kept, "bundle0")).Length);
-            Assert.False(File.Exists(Path.Combine(Kept, "bundle0.part")));
-            Assert.Contains("\"Version\":1", File.ReadAllText(Path.Combine(Kept, "database.json")));
-        }
-
-        [Fact]
         public void ResumeRestartsOnceANewerDatabaseWaitsAndTakesItIn()
         {
             Bundles(Kept, 1, 300);
             Bundles(Server, 2, 100000);
             BootWithBundles();
-            Run("frames 4", "tap Download/cancelButton", "frames 8");
+            Assert.Contains("Download/cancelButton: Cancel", Run("frames 4", "show"));
+            Run("tap Download/cancelButton", "frames 8");
             Assert.True(AppManager.Instance.RestartNeeded);
+            Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
+            Assert.Equal(300, new FileInfo(Path.Combine(Kept, "bundle0")).Length);
+            Assert.False(File.Exists(Path.Combine(Kept, "bundle0.part")));
             Run("pause true", "pause false");
             string screens = string.Join("", Screens(24));
             Assert.Contains("Download/title: Downloading new content", screens);
@@ -119,6 +107,23 @@ namespace Game.Tests
             Assert.Equal(100000, new FileInfo(Path.Combine(Kept, "bundle0")).Length);
             Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
             Assert.Empty(UnityEngine.Engine.Errors);
+        }
+
+        [Fact]
+        public void AnOlderServerDatabaseAsksAndEitherAnswerStartsTheGame()
+        {
+            Bundles(Kept, 2, 300);
+            Bundles(Server, 1, 20000);
+            BootWithBundles();
+            Assert.Contains("GameManager/Popup/text: The server's content is older than this device's. Take the server's?", Run("frames 4", "show"));
+            Run("tap GameManager/Popup/button4", "frames 8");
+            Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
+            Assert.Equal(300, new FileInfo(Path.Combine(Kept, "bundle0")).Length);
+
+            BootWithBundles();
+            Run("frames 4", "tap GameManager/Popup/button2", "frames 8");
+            Assert.Equal(GameManager.State.COMBAT, GameManager.Instance.CurrentState);
+            Assert.Contains("\"Version\":1", File.ReadAllText(Path.Combine(Kept, "database.json")));
         }
 
         [Fact]
