@@ -108,17 +108,23 @@ namespace Host
                 if (source.isPlaying && source.clip != null) output.WriteLine("playing: " + source.clip.name);
         }
 
-        /// <summary>The object at PATH; PATH#N is the Nth shown object (from 1) of that path, where several share it.</summary>
+        /// <summary>The object at PATH; NAME#N in PATH is the Nth shown object (from 1) of that name under its parent, where several share it.</summary>
         static GameObject Find(string path)
         {
             int hash = path.LastIndexOf('#');
             if (hash < 0) return GameObject.Find(path);
-            int n = int.Parse(path.Substring(hash + 1), CultureInfo.InvariantCulture);
+            int end = path.IndexOf('/', hash) < 0 ? path.Length : path.IndexOf('/', hash);
+            int n = int.Parse(path.Substring(hash + 1, end - hash - 1), CultureInfo.InvariantCulture);
+            string rest = path.Substring(end);
             path = path.Substring(0, hash);
-            GameObject parent = GameObject.Find(path.Substring(0, Math.Max(path.LastIndexOf('/'), 0)));
+            GameObject parent = Find(path.Substring(0, Math.Max(path.LastIndexOf('/'), 0)));
             if (parent != null)
                 foreach (Transform child in parent.transform)
-                    if (child.name == path.Substring(path.LastIndexOf('/') + 1) && child.gameObject.activeInHierarchy && --n == 0) return child.gameObject;
+                    if (child.name == path.Substring(path.LastIndexOf('/') + 1) && child.gameObject.activeInHierarchy && --n == 0)
+                    {
+                        Transform found = rest == "" ? child : child.Find(rest.Substring(1));
+                        return found == null ? null : found.gameObject;
+                    }
             return null;
         }
 

@@ -99,9 +99,9 @@ namespace Game.Tests
         public void JoiningARoomOpensItAndBackLeavesItForTheLobby()
         {
             BootHome();
-            OtherGamesRooms(OpenRoom);
+            OtherGamesRooms(OpenRoom.Replace("7001", "7000"), OpenRoom);
             Run("tap WorldMap/Home/Multiplayer", "frames 2");
-            string screen = Run("tap " + Card + "/_joinButton", "show");
+            string screen = Run("tap " + Card + "#2/_joinButton", "show");
             Assert.Contains(Room + "_roomNameText: Player 7001's Room", screen);
             Assert.Contains(Room + "_waitingText: Waiting for the host...", screen);
             Assert.Equal("7001", PhotonNetwork.room.name);
