@@ -156,6 +156,23 @@ namespace Game.Tests
             Run("tap " + Result + "_okButton", "tap " + Upgrade + "_buyMoreElementButton", "frames 6", "tap " + Upgrade + "_upgradeHcButton", "frames 40");
             Assert.Equal(3, Sword.GetForgedTime());
             Assert.Contains("WorldMap/Inventory/panel/_itemList/100", Run("tap " + Result + "_okButton", "show"));
+            Assert.DoesNotContain(Upgrade, Run("tap WorldMap/Inventory/panel/_upgradeButton", "show"));
+        }
+
+        [Fact]
+        public void AFirstFailedForgeRunsTheUpgradeFailLessonBackToTheForgeOnce()
+        {
+            BootHome(() => { Sword.EquipAttList.AddParam(EW_HIT_PARAMS.FIRE_DAMAGE, 3f, false); Profile.PlayerInventory.ChangeElementCount(1, 9); });
+            Run("tap WorldMap/Home/Inventory", "tap WorldMap/Inventory/panel/_itemList/100", "tap WorldMap/Inventory/panel/_upgradeButton");
+            UnityEngine.Random.seed = 6;
+            Assert.Contains("tutorial_text(Clone): A forge can fail. Tap OK to try again.", Run("tap " + Upgrade + "_upgradeButton", "frames 40", "show"));
+            string screen = Run("tap " + Result + "_okButton", "frames 5", "show");
+            Assert.Contains("tutorial_text(Clone): Forge with credits to be sure it succeeds.", screen);
+            Assert.Contains(Upgrade + "_successNumber: 85%", screen);
+            Assert.DoesNotContain("tutorial_text", Run("tap " + Upgrade + "_backButton", "frames 1", "show"));
+            Run("quit");
+            GameHost.Boot();
+            Assert.True(TutorialManager.Instance.IsTutorialUpgradeFailFinish);
         }
 
         [Fact]
