@@ -867,7 +867,7 @@ namespace Host
         }
 
         /// <summary>
-        /// A map's level parts: under a trigger its doors (a door mesh and its open clip) and its
+        /// A map's level parts: under a trigger its doors (a door mesh across the ground and its open clip) and its
         /// mechanism (a trap or heal spot with its timer AI, or a breakable with its loot, whose
         /// weapon reaches the trigger's box with the map's damage), and the music zones.
         /// </summary>
@@ -881,9 +881,9 @@ namespace Host
                     foreach (JsonData at in each["doors"])
                     {
                         MechanismSimple door = Child(trigger, "door").AddComponent<MechanismSimple>();
-                        door.transform.position = Vec(at);
                         door._normalModel = Child(door.gameObject, "model");
-                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(4, 3, 1);
+                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(Num(layout["ground"]["size"][0]), 3, 1);
+                        door.transform.position = Vec(at);
                         door.anim = Clips(door.gameObject.AddComponent<Animation>(), "open");
                     }
                 if (!each.Keys.Contains("mechanism")) continue;

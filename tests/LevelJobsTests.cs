@@ -243,6 +243,10 @@ namespace Game.Tests
             Run("frames 6");
             Assert.True(door.enabled);
             Assert.Null(GameObject.Find("ArrowDoor(Clone)"));
+            Walk("Vertical", 1, 90);
+            Assert.InRange(Player.transform.position.z, -6f, -5.5f);
+            Assert.Single(CombatController.Instance.Enemys);
+            Walk("Vertical", -1, 12);
             BeatTheWave();
             string screen = Run("frames 5", "show");
             Assert.False(door.enabled);

@@ -439,6 +439,11 @@ namespace UnityEngine
             Vector3 a0 = min, a1 = max, b0 = o.min, b1 = o.max;
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
+        public bool Contains(Vector3 p)
+        {
+            Vector3 lo = min, hi = max;
+            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
+        }
 
         // Slab test of the segment a..b against the box; the fraction along the segment where it enters.
         internal bool SegmentHit(Vector3 a, Vector3 b, out float enter)
