@@ -488,7 +488,6 @@ namespace Host
             combat._pauseWindow.transform.position = new Vector3(0, 0, 10);
 
             CombatBag bag = Add<CombatBag>(Child(root, "CombatBag"), null);
-            bag.transform.position = new Vector3(0, 0, 10);
             bag._box = Engine.Prefab(() => Sprite(new GameObject("box")));
             bag._resurgePanel = Engine.Prefab(() =>
             {
@@ -508,6 +507,7 @@ namespace Host
                     if (art != null && art.GetComponent<PackedSprite>() == null)
                         Engine.Prefab(() => { art.AddComponent<PackedSprite>(); return art; });
             combat._combatBag = Controls(bag, null);
+            bag.transform.position = new Vector3(0, 0, 10);
         }
 
         /// <summary>A piece of loot on the ground: its pick-up box.</summary>

@@ -108,7 +108,7 @@ namespace Game.Tests
             Walk("Vertical", 1, 18);
             Run("frames 6");
             ActionController goblin = CombatController.Instance.Enemys[0];
-            goblin.GetComponent<LootTrigger>()._itemIds = new[] { "armor_02" };
+            goblin.GetComponent<LootTrigger>()._itemIds = new[] { "element_01" };
             goblin.GetComponent<LootTrigger>()._itemRate = 1f;
             goblin.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
             goblin.transform.position = Player.transform.position + new Vector3(0, 0, 1.5f);
@@ -121,7 +121,7 @@ namespace Game.Tests
 
             CombatBag bag = CombatController.Instance._combatBag;
             Assert.False(bag.IsShowing());
-            Run("tap combatScene/HUD/BagButton", "frames 1");
+            Assert.Contains("combatScene/CombatBag/_scollList/panel(Clone)/Icon/number(Clone): x1", Run("tap combatScene/HUD/BagButton", "frames 1", "show"));
             Assert.True(bag.IsShowing());
             List<ItemInventory> listed = Profile.TempInventory.Inventory;
             Assert.Equal(2, bag._scollList.GetComponentsInChildren<UIListItem>().Length);

@@ -1,4 +1,4 @@
-// Stand-in for the UI kit's lists: UIScrollList keeps the items added, in order, under itself;
+// Stand-in for the UI kit's lists: UIScrollList keeps the items added, in order, under itself, standing in it;
 // UIPageScrollList makes its items from a prefab and asks its owner to fill and free them.
 using System;
 using System.Collections.Generic;
@@ -16,6 +16,7 @@ public class UIScrollList : MonoBehaviour
     public void AddItem(GameObject item)
     {
         item.transform.parent = transform;
+        item.transform.localPosition = Vector3.zero;
         m_items.Add(item);
     }
 
