@@ -272,6 +272,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAReviveTheEnemiesAttackThePlayerAgain()
+        {
+            EnterTowerLevel();
+            Walk("Vertical", 1, 36);
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            Run("frames 150");
+            Assert.False(Player.IsAlive);
+            Run("tap GameManager/Popup/button2", "frames 300");
+            Assert.True(Player.HitPoint < 300f);
+        }
+
+        [Fact]
         public void DeathOffersAReviveForAPotionAndGivingUpEndsTheLevel()
         {
             Run("frames 10");
