@@ -288,8 +288,9 @@ public class CombatController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Whether each wave of the map has come: a trigger with spawn points turns itself off when
-	/// entered, and the branches of a road share an id.
+	/// Whether each wave of the map's trunk has come: a trigger with spawn points turns itself off
+	/// when entered. A side road's branches (which share an id) are not waited for; the enemies
+	/// of one entered are beaten as any.
 	/// </summary>
 	bool AllWavesSpawned()
 	{
@@ -298,7 +299,7 @@ public class CombatController : MonoBehaviour
 		foreach (ShowPointPos points in FindObjectsOfType(typeof(ShowPointPos)))
 		{
 			Trigger trigger = points.transform.parent.GetComponent<Trigger>();
-			if (trigger != null && points.GetComponentsInChildren<Transform>(true).Length > 1)
+			if (trigger != null && trigger.Type != Trigger.TYPE.BRANCH_ENEMY_SPAWN && points.GetComponentsInChildren<Transform>(true).Length > 1)
 			{
 				(trigger.collider.enabled ? waiting : spawned).Add(trigger.TriggerId);
 			}

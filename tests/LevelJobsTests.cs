@@ -227,6 +227,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASideRoadTakenFirstKeepsItsEnemyButDoesNotEndTheTutorialLevel()
+        {
+            Run("frames 10");
+            Walk("Horizontal", -1, 90);
+            Run("frames 6");
+            Assert.Equal("orc_guard", Assert.Single(CombatController.Instance.Enemys).name.Replace("(Clone)", ""));
+            BeatTheWave();
+            Run("frames 60");
+            Assert.False(CombatController.Instance.MissionFinishInvoded);
+            Assert.False(TutorialManager.Instance.IsTutorialLevelFinish);
+        }
+
+        [Fact]
         public void BeatingATowerLevelsLastWaveRanksItUnlocksTheNextFloorAndGoesHomeThroughItsDoor()
         {
             EnterTowerLevel();
