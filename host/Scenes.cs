@@ -491,7 +491,6 @@ namespace Host
             combat._pauseWindow.transform.position = new Vector3(0, 0, 10);
 
             CombatBag bag = Add<CombatBag>(Child(root, "CombatBag"), null);
-            bag.transform.position = new Vector3(0, 0, 10);
             bag._box = Engine.Prefab(() => Sprite(new GameObject("box")));
             bag._resurgePanel = Engine.Prefab(() =>
             {
@@ -511,6 +510,7 @@ namespace Host
                     if (art != null && art.GetComponent<PackedSprite>() == null)
                         Engine.Prefab(() => { art.AddComponent<PackedSprite>(); return art; });
             combat._combatBag = Controls(bag, null);
+            bag.transform.position = new Vector3(0, 0, 10);
         }
 
         /// <summary>A piece of loot on the ground: its pick-up box.</summary>
@@ -871,7 +871,7 @@ namespace Host
         }
 
         /// <summary>
-        /// A map's level parts: under a trigger its doors (a door mesh and its open clip) and its
+        /// A map's level parts: under a trigger its doors (a door mesh across the ground and its open clip) and its
         /// mechanism (a trap or heal spot with its timer AI, or a breakable with its loot, whose
         /// weapon reaches the trigger's box with the map's damage), and the music zones.
         /// </summary>
@@ -885,9 +885,9 @@ namespace Host
                     foreach (JsonData at in each["doors"])
                     {
                         MechanismSimple door = Child(trigger, "door").AddComponent<MechanismSimple>();
-                        door.transform.position = Vec(at);
                         door._normalModel = Child(door.gameObject, "model");
-                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(4, 3, 1);
+                        Child(door._normalModel, "doorMesh").AddComponent<BoxCollider>().size = new Vector3(Num(layout["ground"]["size"][0]), 3, 1);
+                        door.transform.position = Vec(at);
                         door.anim = Clips(door.gameObject.AddComponent<Animation>(), "open");
                     }
                 if (!each.Keys.Contains("mechanism")) continue;

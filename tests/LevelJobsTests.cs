@@ -108,7 +108,7 @@ namespace Game.Tests
             Walk("Vertical", 1, 18);
             Run("frames 6");
             ActionController goblin = CombatController.Instance.Enemys[0];
-            goblin.GetComponent<LootTrigger>()._itemIds = new[] { "armor_02" };
+            goblin.GetComponent<LootTrigger>()._itemIds = new[] { "element_01" };
             goblin.GetComponent<LootTrigger>()._itemRate = 1f;
             goblin.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
             goblin.transform.position = Player.transform.position + new Vector3(0, 0, 1.5f);
@@ -121,7 +121,7 @@ namespace Game.Tests
 
             CombatBag bag = CombatController.Instance._combatBag;
             Assert.False(bag.IsShowing());
-            Run("tap combatScene/HUD/BagButton", "frames 1");
+            Assert.Contains("combatScene/CombatBag/_scollList/panel(Clone)/Icon/number(Clone): x1", Run("tap combatScene/HUD/BagButton", "frames 1", "show"));
             Assert.True(bag.IsShowing());
             List<ItemInventory> listed = Profile.TempInventory.Inventory;
             Assert.Equal(2, bag._scollList.GetComponentsInChildren<UIListItem>().Length);
@@ -227,6 +227,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASideRoadTakenFirstKeepsItsEnemyButDoesNotEndTheTutorialLevel()
+        {
+            Run("frames 10");
+            Walk("Horizontal", -1, 90);
+            Run("frames 6");
+            Assert.Equal("orc_guard", Assert.Single(CombatController.Instance.Enemys).name.Replace("(Clone)", ""));
+            BeatTheWave();
+            Run("frames 60");
+            Assert.False(CombatController.Instance.MissionFinishInvoded);
+            Assert.False(TutorialManager.Instance.IsTutorialLevelFinish);
+        }
+
+        [Fact]
         public void BeatingATowerLevelsLastWaveRanksItUnlocksTheNextFloorAndGoesHomeThroughItsDoor()
         {
             EnterTowerLevel();
@@ -243,6 +256,10 @@ namespace Game.Tests
             Run("frames 6");
             Assert.True(door.enabled);
             Assert.Null(GameObject.Find("ArrowDoor(Clone)"));
+            Walk("Vertical", 1, 90);
+            Assert.InRange(Player.transform.position.z, -6f, -5.5f);
+            Assert.Single(CombatController.Instance.Enemys);
+            Walk("Vertical", -1, 12);
             BeatTheWave();
             string screen = Run("frames 5", "show");
             Assert.False(door.enabled);
@@ -265,6 +282,18 @@ namespace Game.Tests
             Assert.Equal(0, Profile.LevelUnlocked["tower_01_level_02_normal"]);
             Run("frames 100");
             Assert.Equal(GameManager.State.HOME, GameManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void AfterAReviveTheEnemiesAttackThePlayerAgain()
+        {
+            EnterTowerLevel();
+            Walk("Vertical", 1, 36);
+            Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
+            Run("frames 150");
+            Assert.False(Player.IsAlive);
+            Run("tap GameManager/Popup/button2", "frames 300");
+            Assert.True(Player.HitPoint < 300f);
         }
 
         [Fact]
