@@ -33,6 +33,7 @@ namespace Game.Tests
         static ActionController MeetTheGuard(int guardChance)
         {
             ActionController guard = Meet("Horizontal -1", "84");
+            Player.Hit_Params[(int)EW_HIT_PARAMS.CRITICAL_STRIKE_CHANCE] = 0f;
             guard.GetComponentInChildren<AutoDefense>()._parryChance = guardChance;
             RunUntil(() => State(guard) == EW_STATE_LIST.STATE_ATTACK, 90);
             guard.AI_NPC._holdTimeInIdle = 100f;
