@@ -99,7 +99,7 @@ public class CraftManager : MonoBehaviour
 		_attributeParseData["fire_resist"]         =  EW_HIT_PARAMS.FIRE_RESIST;
 		_attributeParseData["posion_resist"]       =  EW_HIT_PARAMS.POISON_RESIST;
 		_attributeParseData["thunder_resist"]      =  EW_HIT_PARAMS.THUNDER_RESIST;
-		_attributeParseData["ice_resist"]          =  EW_HIT_PARAMS.THUNDER_RESIST;
+		_attributeParseData["ice_resist"]          =  EW_HIT_PARAMS.ICE_RESIST;
 		_attributeParseData["def"]                 =  EW_HIT_PARAMS.PHYSICAL_RESIST;
 	}
 	private void GenerateReverseAttributeParseData()
@@ -122,7 +122,7 @@ public class CraftManager : MonoBehaviour
 		_attReverseParseData[EW_HIT_PARAMS.FIRE_RESIST]                = "fire_resist";
 		_attReverseParseData[EW_HIT_PARAMS.POISON_RESIST]              = "posion_resist";
 		_attReverseParseData[EW_HIT_PARAMS.THUNDER_RESIST]             = "thunder_resist";
-		_attReverseParseData[EW_HIT_PARAMS.THUNDER_RESIST]             = "ice_resist";
+		_attReverseParseData[EW_HIT_PARAMS.ICE_RESIST]                 = "ice_resist";
 		_attReverseParseData[EW_HIT_PARAMS.PHYSICAL_RESIST]            = "def";
 	}
 	
@@ -256,7 +256,7 @@ public class CraftManager : MonoBehaviour
 	/// </summary>
 	public static float GetForgeEffect(int level)
 	{
-		if (level -1 < _forgeSuccessAddCostDataList.Length && level > 0)
+		if (level -1 < _forgeEffectDataList.Length && level > 0)
 		{
 			return _forgeEffectDataList[level-1]._basicEffect;
 		}
@@ -265,7 +265,7 @@ public class CraftManager : MonoBehaviour
 	
 	public static float GetForgeExtraAttack(int level)
 	{
-		if (level -1 < _forgeSuccessAddCostDataList.Length && level > 0)
+		if (level -1 < _forgeEffectDataList.Length && level > 0)
 		{
 			return _forgeEffectDataList[level-1]._extraAttack;
 		}
@@ -274,7 +274,7 @@ public class CraftManager : MonoBehaviour
 	
 	public static bool GetForgeHasNewAttribute(int level)
 	{
-		if (level -1 < _forgeSuccessAddCostDataList.Length && level > 0)
+		if (level -1 < _forgeEffectDataList.Length && level > 0)
 		{
 			return _forgeEffectDataList[level-1]._hasNewAttribute;
 		}

@@ -176,6 +176,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ForgeTablesKeepIceResistApartAndReadEveryEffectRow()
+        {
+            Run("frames 1");
+            Assert.Equal((int)ATTRIBUTE_INDEX.T3_RESIST, (int)CraftManager.ParseAttribute("ice_resist"));
+            Assert.Equal("ice_resist", CraftManager.ReverseParseAttribute((EW_HIT_PARAMS)ATTRIBUTE_INDEX.T3_RESIST));
+            Assert.Equal("thunder_resist", CraftManager.ReverseParseAttribute(EW_HIT_PARAMS.THUNDER_RESIST));
+
+            CraftManager forge = UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<CraftManager>());
+            ForgeEffectData[] rows = forge._forgeEffectDataBase._dataTable;
+            Array.Resize(ref rows, 6);
+            rows[5] = new ForgeEffectData { _basicEffect = 0.6f, _extraAttack = 12f, _hasNewAttribute = true };
+            forge._forgeEffectDataBase._dataTable = rows;
+            Run("frames 1");
+            Assert.Equal(0.6f, CraftManager.GetForgeEffect(6));
+            Assert.Equal(12f, CraftManager.GetForgeExtraAttack(6));
+            Assert.True(CraftManager.GetForgeHasNewAttribute(6));
+        }
+
+        [Fact]
         public void SkillNodesAreBoughtInOrderWithCoinsOrCredits()
         {
             BootHome();
