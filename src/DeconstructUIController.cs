@@ -46,7 +46,7 @@ public class DeconstructUIController : MonoBehaviour {
     public void Deconstruct()
     {
         // There is no balance or count check here. It relies on Refresh having disabled the button
-        // when nothing can be broken down.
+        // when nothing can be broken down or the coins do not cover the cost.
         LootBag.DeconstructEquipment(_currentItemId);
         LootBag.AddMoney(-_cost);
 
@@ -84,7 +84,7 @@ public class DeconstructUIController : MonoBehaviour {
             // icon.
             if (LootBag._equipmentList[_currentItemId] > 0)
             {
-                _deconstructButton.controlIsEnabled = true;
+                _deconstructButton.controlIsEnabled = GameManager.Instance.PlayerProfile.CurrentSoftCurrency >= _cost;
 
                 if (null != _fakeWeaponIcon)
                 {

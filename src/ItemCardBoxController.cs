@@ -651,13 +651,20 @@ public class ItemCardBoxController : MonoBehaviour {
 				Logger.logError (LOG_TYPE.ItemCardController,"Store Data Error");
 			}
 			
+			// The old icon is detached and destroyed as in SetupInventory, and the new one is named
+			// "icon" and placed after parenting, so the offset is relative to the anchor.
+			Transform originalItemIcon = _itemIconAnchor.Find("icon");
+			if (null != originalItemIcon)
+			{
+				originalItemIcon.parent = null;
+				UnityEngine.Object.Destroy(originalItemIcon.gameObject);
+			}
 			if (null != picPrefab)
 			{
 				GameObject itemPic = UnityEngine.Object.Instantiate(picPrefab) as GameObject;
-				// The position is set before parenting, so the offset is in world space, and the
-				// icon is never named "icon". SetupInventory will not remove it.
-				itemPic.transform.localPosition = new Vector3(0f, 0f, -1f);
+				itemPic.name = "icon";
 				itemPic.transform.parent = _itemIconAnchor;
+				itemPic.transform.localPosition = new Vector3(0f, 0f, -1f);
 			}
 		}
 	}

@@ -188,6 +188,7 @@ public class PlayerInventory
                         AddItem(itemData, count);
                         return true;
                     }
+                    return count == 0;
                 }
             }
         }
@@ -242,6 +243,7 @@ public class PlayerInventory
                         AddItem(itemData, count);
                         return true;
                     }
+                    return count == 0;
                 }
             }
         }

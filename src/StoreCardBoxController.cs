@@ -121,7 +121,7 @@ public class StoreCardBoxController : MonoBehaviour
 		{
 			// OnDisable stops all coroutines, so the countdowns must be restarted whenever the
 			// card is shown again.
-			StartCoroutine(CountDownVisibleLimit());
+			StartCoroutine("CountDownVisibleLimit");
 		}
 		
 		if (_isSaleOffLimit)
@@ -550,12 +550,13 @@ public class StoreCardBoxController : MonoBehaviour
 		SetAttributeCount();
 		
 		// visible limit
+		StopCoroutine("CountDownVisibleLimit");
 		if (_storeData._visibleStartTime != "0")
 		{
 			_isVisibleLimit = true;
 			_visibleStartTime = TimeUtils.ConvertFromStringWithSplit(_storeData._visibleStartTime, ",");
 			_visibleEndTime = TimeUtils.ConvertFromStringWithSplit(_storeData._visibleEndTime, ",");
-			StartCoroutine(CountDownVisibleLimit());
+			StartCoroutine("CountDownVisibleLimit");
 		}
 		else
 		{
@@ -797,7 +798,7 @@ public class StoreCardBoxController : MonoBehaviour
 		}
 
 		// item pack icon anchor three
-		iconPrefab = GameManager.Instance.ItemDatabase[_storeData.Items[2].ItemID].PicPrefab;
+		iconPrefab = _storeData.Items.Length > 2 ? GameManager.Instance.ItemDatabase[_storeData.Items[2].ItemID].PicPrefab : null;
 		if (iconPrefab != null)
 		{
 			iconGameObject = Instantiate(iconPrefab) as GameObject;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Host;
 using UnityEngine;
@@ -96,6 +97,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APackOfTwoItemsAndAStoreItemCardFilledTwiceShowTheirIcons()
+        {
+            BootHome(true);
+            Run("tap WorldMap/Home/Inventory");
+            ItemCardBoxController card = Find<ItemCardBoxController>(Cards + "100");
+            card.transform.localPosition = new Vector3(0f, -50f, 0f); // as a lower row of the list
+            card.FillData(ItemCardBoxController.CardMode.STORE, Profile.PlayerInventory.Inventory[0], StoreUIController.Instance.GetStoreData("sword_01"));
+            card.FillData(ItemCardBoxController.CardMode.STORE, Profile.PlayerInventory.Inventory[0], StoreUIController.Instance.GetStoreData("sword_02"));
+            Assert.Equal(new Vector3(0f, 0f, -1f), card._itemIconAnchor.Find("icon").localPosition);
+            Assert.Equal(2, card._itemIconAnchor.Cast<Transform>().Count());
+
+            StoreData pack = StoreUIController.Instance.GetStoreData("pack_starter");
+            pack._items = new[] { pack._items[0], pack._items[1] };
+            string screen = Run("tap WorldMap/Inventory/panel/Store", "show");
+            Assert.Contains(Offers + "pack_starter/_itemPackCountTextTwo: x3", screen);
+            Assert.Contains(Offers + "armor_02/_sellPrice", screen);
+        }
+
+        [Fact]
         public void BankCardIsRefusedByTheUnpaidBilling()
         {
             BootHome(true);
@@ -151,6 +171,19 @@ namespace Game.Tests
             Assert.DoesNotContain("Popup", screen);
             Assert.Contains("WorldMap/BlackSmith/_deconstructButton: Deconstruct", screen);
             Assert.False(Find<UIButton>("WorldMap/BlackSmith/_deconstructButton").controlIsEnabled);
+
+            LootBag._equipmentList["sword_01"] = 1;
+            Profile.AddSoftCurrency(-850);
+            Run("tap WorldMap/BlackSmith/Back", "tap WorldMap/Home/Blacksmith", "tap WorldMap/BlackSmith/_deconstructButton");
+            Assert.Equal(50, Profile.CurrentSoftCurrency);
+            Assert.Equal(1, LootBag._equipmentList["sword_01"]);
+        }
+
+        [Fact]
+        public void RemovingPotionsOrElementsThatAreNotHeldFails()
+        {
+            Assert.False(Profile.TempInventory.ChangeDrugCount(0, -1));
+            Assert.False(Profile.PlayerInventory.ChangeElementCount(2, -1));
         }
 
         [Fact]
