@@ -169,7 +169,7 @@ public class HomeStatesBarController : MonoBehaviour {
 	
 	private void RefreshLevel()
 	{
-		if (null != _playerLevel)
+		if (null != _playerLevel && null != GameManager.Instance)
 		{
 			string levelStr = LanguageTextManager.GetString("IDS_LEVEL");
 			_playerLevel.Text = string.Format(levelStr, GameManager.Instance.PlayerProfile.CurrentLevel);

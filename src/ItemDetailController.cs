@@ -433,9 +433,9 @@ public class ItemDetailController : MonoBehaviour
         // succeeds. On failure the popup matches the currency shown on the price label.
         if (GameManager.Instance.PlayerProfile.TryApplyCost(
                     _storeData.BuyCost,
-                    "Equip " + _equippedName.PlainText,
+                    "Equip " + _currentName.PlainText,
                     "DEBIT_IN_APP_PURCHASE",
-                    "Equip " + _equippedName.PlainText))
+                    "Equip " + _currentName.PlainText))
         {
             // The compare flag is cleared only on a successful purchase. Hide is still called on
             // both outcomes.

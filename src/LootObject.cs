@@ -216,7 +216,7 @@ public class LootObject : MonoBehaviour
 			if (attrAutoRandom != null)
 			{
 				attList.Add(attrAutoRandom);
-				attStrList.Add(wd._attrId3);
+				attStrList.Add(CraftManager.ReverseParseAttribute(attrAutoRandom.HitParames));
 			}
 		}
 
@@ -226,7 +226,7 @@ public class LootObject : MonoBehaviour
 			if (attrAutoRandom != null)
 			{
 				attList.Add(attrAutoRandom);
-				attStrList.Add(wd._attrId3);
+				attStrList.Add(CraftManager.ReverseParseAttribute(attrAutoRandom.HitParames));
 			}
 		}
 
@@ -313,7 +313,7 @@ public class LootObject : MonoBehaviour
 			if (attrAutoRandom != null)
 			{
 				attList.Add(attrAutoRandom);
-				attStrList.Add(ad._attrId3);
+				attStrList.Add(CraftManager.ReverseParseAttribute(attrAutoRandom.HitParames));
 			}
 		}
 		
@@ -323,7 +323,7 @@ public class LootObject : MonoBehaviour
 			if (attrAutoRandom != null)
 			{
 				attList.Add(attrAutoRandom);
-				attStrList.Add(ad._attrId3);
+				attStrList.Add(CraftManager.ReverseParseAttribute(attrAutoRandom.HitParames));
 			}
 		}
 		
