@@ -71,10 +71,11 @@ public class SoundManager : MonoBehaviour
                 {
                     _bgmSource.Stop();
                 }
+                _currentMusicName = null;
             }
             else if(!_enableBGM && value)
             {
-                if (_bgmSource != null)
+                if (_bgmSource != null && _lastMusicName != null)
                 {
 					PlayBGMWithFade(_lastMusicName, 0.1f);
                 }
@@ -170,7 +171,7 @@ public class SoundManager : MonoBehaviour
             Debug.Log("PlayBGM: [" + clipName + "]");
         }
 
-		// Recorded before the null check, so EnableBGM may later replay null.
+		// Recorded before the null check; EnableBGM does not replay a null name.
 		_lastMusicName = clipName;
 
         if (clipName == null)
@@ -219,6 +220,7 @@ public class SoundManager : MonoBehaviour
         }
 
         this._loadingMusicName = null;
+        this._currentMusicName = null;
     }
 
     /// <summary>
@@ -285,6 +287,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
+            _fadeTime = fadeTime;
             StartCoroutine(StreamPlay(this._loadingMusicName));
         }
     }
@@ -447,6 +450,7 @@ public class SoundManager : MonoBehaviour
                         if (!_sfxChannel[i].isPlaying)
                         {
                             _sfxChannel[i].volume = volume;
+                            _sfxChannel[i].loop = loop;
                             _sfxChannel[i].Play();
                         }
                         return _sfxChannel[i];
@@ -456,6 +460,7 @@ public class SoundManager : MonoBehaviour
                         if (!_sfxChannel[i].isPlaying)
                         {
                             _sfxChannel[i].volume = volume;
+                            _sfxChannel[i].loop = loop;
                             _sfxChannel[i].Play();
                             return _sfxChannel[i];
                         }

@@ -57,6 +57,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MusicStartsAgainWhenAskedForAfterAStopOrWhenTurnedBackOn()
+        {
+            const string Music = "tap WorldMap/Options/panel/_musicButton";
+            SaveAndBoot();
+            Run("frames 8", "tap WorldMap/Home/Options");
+            SoundManager sound = SoundManager.Instance;
+            sound.StopBGM(0.1f);
+            Assert.DoesNotContain("playing: map_full", Run("frames 5", "show"));
+            sound.PlayBGM("map_full.mp3", 0.5f);
+            Assert.Contains("playing: map_full", Run("frames 1", "show"));
+
+            Run(Music);
+            sound.PlayBGM("map_full.mp3", 0.5f);
+            Assert.Contains("playing: map_full", Run(Music, "show"));
+
+            sound.PlayBGM(null, 0.5f);
+            Run(Music, Music);
+            Assert.True(sound.EnableBGM);
+        }
+
+        [Fact]
         public void UnreadableSaveStartsANewGame()
         {
             File.WriteAllText(SaveFile, "");
