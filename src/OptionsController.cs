@@ -165,14 +165,15 @@ public class OptionsController : MonoBehaviour
         {
             _soundButton.SetToggleState((int)ServerCfgController.TOGGLE_STATE.ON);
             SoundManager.Instance.EnableSFX = true;
+			SoundManager.Instance.PlaySoundEffect("ui_button_normal01");
         }
         else
         {
             _soundButton.SetToggleState((int)ServerCfgController.TOGGLE_STATE.OFF);
-            SoundManager.Instance.EnableSFX = false;
-			// The click sound plays only when sound effects are being turned off, since it is
-			// played just after the setting changes.
+			// The click sound plays while sound effects are still on, just before they are turned
+			// off.
 			SoundManager.Instance.PlaySoundEffect("ui_button_normal01");
+            SoundManager.Instance.EnableSFX = false;
         }
 	}
 
