@@ -75,7 +75,8 @@ public class BackSoundManager : MonoBehaviour
 
     void OnDestroy()
     {
-        _instant = null;
+        if (_instant == this)
+            _instant = null;
     }
 
     public void Play(SfxPlayer player)
@@ -126,11 +127,12 @@ public class BackSoundManager : MonoBehaviour
 
     /// <summary>
     /// Runs at most once per frame; _isUpdated is cleared in LateUpdate. Removal swaps the last
-    /// live slot into the gap, so order is not kept.
+    /// live slot into the gap, so order is not kept. While paused nothing is removed, so ResumeAll
+    /// finds the paused players.
     /// </summary>
     protected void UpdateList()
     {
-        if (!_isUpdated)
+        if (!_isUpdated && !_isPauced)
         {
             for (int i = _activeCount - 1; i >= 0; i--)
             {
@@ -157,6 +159,10 @@ public class BackSoundManager : MonoBehaviour
     public  void PauseAll()
     {
         UpdateList();
+        for (int i = 0; i < _activeCount; i++)
+        {
+            playingArray[i].Audio.Pause();
+        }
         _isPauced = true;
     }
 

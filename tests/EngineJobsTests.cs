@@ -127,5 +127,34 @@ namespace Game.Tests
             Assert.Contains("camera: position (0.0, 9.0, -10.0) rotation (38.7, 0.0, 0.0) fov 49.5", Run("frames 60", "show"));
             Assert.Empty(Engine.Errors);
         }
+
+        [Fact]
+        public void ASoundOnceLoopedPlaysOnceWhenAskedWithoutTheLoop()
+        {
+            Run("frames 1");
+            SoundManager.Instance.PlaySoundEffect("charging_loop", true);
+            Assert.Contains("playing: charging_loop", Run("frames 40", "show"));
+            SoundManager.Instance.StopSoundEffect("charging_loop");
+            SoundManager.Instance.PlaySoundEffect("charging_loop", false);
+            Assert.DoesNotContain("playing: charging_loop", Run("frames 40", "show"));
+        }
+
+        [Fact]
+        public void BackSoundManagerOutlivesADuplicateAndPausesItsSounds()
+        {
+            BackSoundManager manager = new GameObject("BackSound").AddComponent<BackSoundManager>();
+            UnityEngine.Object.Destroy(new GameObject("BackSound").AddComponent<BackSoundManager>().gameObject);
+            Run("frames 1");
+            Assert.Same(manager, BackSoundManager.Instant);
+
+            GameObject sfx = new GameObject("sfx");
+            AudioSource audio = sfx.AddComponent<AudioSource>();
+            audio.clip = new AudioClip { length = 5f };
+            sfx.AddComponent<SfxPlayer>().Play();
+            manager.PauseAll();
+            Assert.False(audio.isPlaying);
+            manager.ResumeAll();
+            Assert.True(audio.isPlaying);
+        }
     }
 }
