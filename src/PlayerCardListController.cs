@@ -110,8 +110,8 @@ public class PlayerCardListController : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1f);
-        // Repeats every second by nesting a new run of itself. StopCoroutine by name in Hide is
-        // what ends the chain.
-        yield return StartCoroutine(UpdatePlayerCardList());
+        // Repeats every second by starting a new run of itself by name, then ending, so no runs
+        // nest and StopCoroutine by name in Hide ends the chain.
+        StartCoroutine("UpdatePlayerCardList");
     }
 }

@@ -122,6 +122,12 @@ namespace Game.Tests
             Assert.Contains(Room + "_playerList/card0/_playerName: Player 1", screen);
             Assert.DoesNotContain(Room + "_playerList/card1/_playerName", screen);
             Assert.Equal(0, NetworkManager.Instance.NID);
+
+            Run("frames 45");
+            RoomController.Instance.Hide();
+            NetworkManager.Instance.NID = 1;
+            Run("frames 60");
+            Assert.Equal(1, NetworkManager.Instance.NID);
         }
 
         [Fact]
