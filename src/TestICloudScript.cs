@@ -24,7 +24,7 @@ public class TestICloudScript : MonoBehaviour
             }
             if (GUILayout.Button("Save", GUILayout.Height(64)))
             {
-                ICloudSave();
+                StartCoroutine(ICloudSave());
             }
         }
 
@@ -149,7 +149,7 @@ public class TestICloudScript : MonoBehaviour
     #region ICloud_Save
     // iCloud save. Should be hooked to save button for iCloud. We load the local save
     // file and then upload its data to ICloud
-    private void ICloudSave()
+    IEnumerator ICloudSave()
     {
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
@@ -166,8 +166,14 @@ public class TestICloudScript : MonoBehaviour
                     loadComplete = true;
                 });
 
-                // The buffer is only non-null here if LoadFile invoked its callback before
-                // returning; otherwise nothing is written to the cloud.
+                // wait until load is complete
+                while (!loadComplete)
+                {
+                    yield return null;
+                }
+
+                // The buffer is null when there is no local save; then nothing is written to the
+                // cloud.
                 if (fileBuffer != null)
                 {
                     FileManager.SaveFile(_cloudPath, fileBuffer);
