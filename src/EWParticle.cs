@@ -79,3 +79,40 @@ public class EWSystemParticle : EWParticle
 		return esp;
 	}
 }
+
+/// <summary>
+/// Wraps a custom Animation: it plays its default clip, is alive while that plays and loops when
+/// its wrap mode does; pause, resume, reset and duration are the base's.
+/// </summary>
+[System.Serializable]
+public class EWAnimationParticle : EWParticle
+{
+	Animation anim = null;
+
+	public override void Play()
+	{
+		anim.Play();
+	}
+
+	public override void Stop()
+	{
+		anim.Stop();
+	}
+
+	public override bool IsAlive()
+	{
+		return anim.isPlaying;
+	}
+
+	public override bool IsLoop()
+	{
+		return anim.wrapMode == WrapMode.Loop;
+	}
+
+	public static EWAnimationParticle GenerateEWAnimationParticle(Animation a)
+	{
+		EWAnimationParticle eap = new EWAnimationParticle();
+		eap.anim = a;
+		return eap;
+	}
+}

@@ -100,8 +100,8 @@ public class ParticlePlayer : MonoBehaviour
     {
         _pManager = pm;
         bool isLoopParticle = false;
-        // Wrappers are built only on first use; a pooled player reuses and resets them. Only the
-        // system particles are wrapped here, so the slots after them stay null.
+        // Wrappers are built only on first use; a pooled player reuses and resets them. The
+        // system particles come first, then the custom animations.
         if (_internalParticles == null || _internalParticles.Length == 0)
         {
             _internalParticles = new EWParticle[_systemParticles.Length + _customParticles.Length];
@@ -110,6 +110,10 @@ public class ParticlePlayer : MonoBehaviour
             for (int i = 0; i < _systemParticles.Length; i++)
             {
                 _internalParticles[i] = EWSystemParticle.GenerateEWSystemParticle(_systemParticles[i]);
+            }
+            for (int i = 0; i < _customParticles.Length; i++)
+            {
+                _internalParticles[_systemParticles.Length + i] = EWAnimationParticle.GenerateEWAnimationParticle(_customParticles[i]);
             }
         }
         else

@@ -251,5 +251,43 @@ namespace Game.Tests
             Run("frames 30");
             Assert.True(Player.transform.position.x > caught.x);
         }
+
+        /// <summary>An effect of a particle system (1 s) and a custom animation that plays for seconds.</summary>
+        static GameObject EffectWithAnimation(float seconds)
+        {
+            return Engine.Prefab(() =>
+            {
+                GameObject go = new GameObject("glow");
+                ParticlePlayer player = go.AddComponent<ParticlePlayer>();
+                player._systemParticles = new[] { go.AddComponent<ParticleSystem>() };
+                Animation animation = go.AddComponent<Animation>();
+                animation.AddClip(new AnimationClip { name = "glow", length = seconds }, "glow");
+                player._customParticles = new[] { animation };
+                return go;
+            });
+        }
+
+        [Fact]
+        public void AnEffectLastsWhileItsAnimationPlaysAndANamedEffectOnceOverLetsGoOfItsSlot()
+        {
+            Run("frames 6");
+            Vector3 at = Vector3.zero;
+            int pid;
+            ParticleManager.Instance.PlayDirectly(EffectWithAnimation(2f), -1, ref at, out pid, null);
+            Run("frames 45");
+            Assert.True(ParticleManager.Instance.IsElemPlaying(pid));
+            Run("frames 20");
+            Assert.False(ParticleManager.Instance.IsElemPlaying(pid));
+
+            // the player's charge effects, by name: the first is over and its slot goes to the second
+            ParticleListArray effects = Player.AniViewer._particleListArray;
+            string[] names = Player.GetComponentInChildren<ChargeBase>()._chargingEffectNames;
+            effects.PlayParticle(names[0]);
+            Run("frames 40");
+            effects.PlayParticle(names[1]);
+            Assert.False(effects.IsParticlePlaying(names[0]));
+            effects.StopParticle(names[0]);
+            Assert.True(effects.IsParticlePlaying(names[1]));
+        }
     }
 }
