@@ -44,9 +44,8 @@ public class VertColorAnimation : MonoBehaviour
             float normalTime = animState.time / animState.length;
             if (normalTime <= fadeIn)
             {
-                // Lerp uses normalTime itself, so with fadeIn below 1 the blend stops short of
-                // play; e.g. fadeIn 0.2 reaches 20% of the way.
-                final = Color.Lerp(start, play, normalTime);
+                // The blend runs over the fadeIn span; e.g. fadeIn 0.2 at time 0.1 is half way.
+                final = Color.Lerp(start, play, Mathf.InverseLerp(0f, fadeIn, normalTime));
                 for (int i = 0; i < colors.Length; i++)
                 {
                     colors[i] = final;
@@ -55,8 +54,8 @@ public class VertColorAnimation : MonoBehaviour
             }
             else if (normalTime >= fadeOut)
             {
-                // Blend runs from fadeOut; e.g. fadeOut 0.8 at time 0.9 uses t = 0.1.
-                final = Color.Lerp(play, end, normalTime - fadeOut);
+                // Blend runs from fadeOut to the end; e.g. fadeOut 0.8 at time 0.9 uses t = 0.5.
+                final = Color.Lerp(play, end, Mathf.InverseLerp(fadeOut, 1f, normalTime));
                 for (int i = 0; i < colors.Length; i++)
                 {
                     colors[i] = final;

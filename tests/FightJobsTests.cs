@@ -289,5 +289,28 @@ namespace Game.Tests
             effects.StopParticle(names[0]);
             Assert.True(effects.IsParticlePlaying(names[1]));
         }
+
+        [Fact]
+        public void AVertexColourBlendsInOverItsFadeInAndOutOverTheRestAfterItsFadeOut()
+        {
+            Run("frames 6");
+            GameObject go = new GameObject("tinted");
+            MeshFilter filter = go.AddComponent<MeshFilter>();
+            filter.mesh = new Mesh { colors = new Color[2] };
+            Animation animation = go.AddComponent<Animation>();
+            animation.AddClip(new AnimationClip { name = "start", length = 1f }, "start");
+            VertColorAnimation tint = go.AddComponent<VertColorAnimation>();
+            tint.mesh = filter;
+            tint.start = tint.end = Color.black;
+            tint.play = Color.white;
+            tint.fadeIn = 0.2f;
+            tint.fadeOut = 0.8f;
+            animation.Play("start");
+            // a tenth of the clip is half the fade in; nine tenths half the fade out
+            Run("frames 3");
+            Assert.Equal(0.5f, filter.mesh.colors[1].r, 2);
+            Run("frames 24");
+            Assert.Equal(0.5f, filter.mesh.colors[1].r, 2);
+        }
     }
 }
