@@ -446,26 +446,26 @@ public class ButtonInput : MonoBehaviour {
             _button0.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.ATTACK);
         }
-        else if (bool7 && _button1 != null && _button1.gameObject.active)
+        if (bool7 && _button1 != null && _button1.gameObject.active)
         {
             _button1.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL1);
         }
-        else if (bool8 && _button2 != null && _button2.gameObject.active)
+        if (bool8 && _button2 != null && _button2.gameObject.active)
         {
             _button2.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL2);
         }
-        else if (bool9 && _button3 != null && _button3.gameObject.active)
+        if (bool9 && _button3 != null && _button3.gameObject.active)
         {
             _button3.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL3);
         }
-        else if (bool10 && _button4 != null && _button4.gameObject.active)
+        if (bool10 && _button4 != null && _button4.gameObject.active)
         {
             _button4.SetControlState(UIButton.CONTROL_STATE.NORMAL);
         }
-        else if (bool11 && _button5 != null && _button5.gameObject.active)
+        if (bool11 && _button5 != null && _button5.gameObject.active)
         {
             _button5.SetControlState(UIButton.CONTROL_STATE.NORMAL);
         }

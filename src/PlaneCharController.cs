@@ -51,6 +51,8 @@ public class PlaneCharController : CharController
 		_motion = pos - lastPos;
 		
 		_thisTransform.position = pos;
+		// Kept up to date, so a move with collision enabled again starts from here.
+		_lastPos = pos;
 	}
 
 	public override bool isGrounded()

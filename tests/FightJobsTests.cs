@@ -252,6 +252,21 @@ namespace Game.Tests
             Assert.True(Player.transform.position.x > caught.x);
         }
 
+        [Fact]
+        public void TwoGamepadButtonsLetGoTogetherAreBothReleasedAndAMoveWithCollisionStartsWhereThePlayerIs()
+        {
+            Run("frames 6", "key JoystickButton0 down", "frames 2", "key JoystickButton1 down", "frames 2");
+            Run("key JoystickButton0 up", "key JoystickButton1 up", "frames 30");
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, (EW_STATE_LIST)Player.CurrentState);
+
+            Run("axis Horizontal 1", "frames 15", "axis Horizontal 0", "frames 10");
+            Vector3 walked = Player.transform.position;
+            CharController mover = Player.GetComponent<CharController>();
+            mover.EnableCollision(true);
+            mover.Move(Vector3.zero);
+            Assert.Equal(walked, Player.transform.position);
+        }
+
         /// <summary>An effect of a particle system (1 s) and a custom animation that plays for seconds.</summary>
         static GameObject EffectWithAnimation(float seconds)
         {
