@@ -457,9 +457,9 @@ public class AI : MonoBehaviour
 			{
 				if (hitPlayer)
 				{
-					// After a hit, idle is excluded: rolls fall between the run-random and
-					// provocate thresholds.
-					int weight = UnityEngine.Random.Range(_specialActionWeight[1], _specialActionWeight[_specialActionWeight.Length - 1]);
+					// After a hit, idle is excluded: rolls fall between the idle and provocate
+					// thresholds, choosing run random or provocate.
+					int weight = UnityEngine.Random.Range(_specialActionWeight[0], _specialActionWeight[_specialActionWeight.Length - 1]);
 					int index = 1;
 					for (int i = 1; i < _specialActionWeight.Length; i++)
 					{

@@ -67,15 +67,15 @@ public class THREAT_ACTOR
 	    }else{		
             if (targ == _currentThreatTarget.Target ){		
                 int ttValue = 0;								
-                // The predicate raises ttValue as it scans, but FindIndex stops at the first entry
-                // above 0, so this returns the first positive-threat entry, not the largest.
-                int maxIndex = _threatList.FindIndex(delegate(THREAT tt) {
+                // The predicate raises ttValue as it scans the whole list, so the last entry it
+                // keeps is the first one with the largest positive threat.
+                List<THREAT> larger = _threatList.FindAll(delegate(THREAT tt) {
                                                 bool isLarge = (tt.Threat > ttValue);
 												if (isLarge)
 													ttValue = tt.Threat;
 												return isLarge; });
-				if (maxIndex >= 0){
-                    _currentThreatTarget = _threatList[maxIndex];
+				if (larger.Count > 0){
+                    _currentThreatTarget = larger[larger.Count - 1];
 				}else{
                     // Reached when every remaining threat is 0 or less.
                     _currentThreatTarget = _threatList[0];

@@ -253,6 +253,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAHitAnEnemyRunsAboutOrTauntsAndWhenItsTargetGoesItTakesTheHighestThreat()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            AI ai = enemies[0].AI_NPC;
+            // chances of idle 20, running about 30 and taunting 50; after a hit idle is left out
+            ai._hasSpecialAction = true;
+            ai._chanceForIdle = 20;
+            ai._chanceForRunRandom = 30;
+            ai._chanceForProvocate = 50;
+            AttackBase[] none = new AttackBase[0];
+            ai.InitAttackModule(ref none);
+            UnityEngine.Random.seed = 5;
+            HashSet<EW_STATE_LIST> next = new HashSet<EW_STATE_LIST>();
+            for (int i = 0; i < 40; i++) next.Add(ai.GetNextState(EW_STATE_LIST.STATE_ATTACK, true));
+            Assert.Equal(new[] { EW_STATE_LIST.STATE_RUNRANDOM, EW_STATE_LIST.STATE_PROVOCATE }, new SortedSet<EW_STATE_LIST>(next));
+
+            // the player starts at 10; the wolf passes it, the elite passes the wolf and then goes
+            ai.SetThreat(15f, enemies[1]);
+            ai.SetThreat(40f, enemies[2]);
+            Assert.Same(enemies[2], ai.TargetActor);
+            ai.RemoveThreatTarget(enemies[2]);
+            Assert.Same(enemies[1], ai.TargetActor);
+        }
+
+        [Fact]
         public void TwoGamepadButtonsLetGoTogetherAreBothReleasedAndAMoveWithCollisionStartsWhereThePlayerIs()
         {
             Run("frames 6", "key JoystickButton0 down", "frames 2", "key JoystickButton1 down", "frames 2");
