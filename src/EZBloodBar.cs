@@ -58,7 +58,7 @@ public class EZBloodBar : MonoBehaviour
 
     /// <summary>
     /// Clamps to [0,1] and moves only the target, so _center animates. SetValue also snaps
-    /// _current, so nothing animates.
+    /// _current and _center, so nothing animates.
     /// </summary>
     public void ChangeValue(float toTarget)
     {
@@ -73,6 +73,7 @@ public class EZBloodBar : MonoBehaviour
         if (toTarget > 1) toTarget = 1;
         _current = _target = toTarget;
         ReCalUp();
+        _center.SetSize(_centerSize.x * _current, _centerSize.y);
     }
 
     public void ReCalUp()

@@ -117,6 +117,9 @@ namespace Game.Tests
             Assert.True(Player.HitPoint < 300f);
 
             ActionController elite = enemies[2];
+            // a hit first, so the elite's bar eases down
+            elite.OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
+            Run("frames 10");
             foreach (ActionController enemy in enemies) enemy.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
             Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 300f;
             elite.transform.position = Player.transform.position + Player.transform.forward * 1.5f;
@@ -129,6 +132,11 @@ namespace Game.Tests
             Run("frames 50");
             Assert.DoesNotContain(elite, CombatController.Instance.Enemys);
             Assert.DoesNotContain("orc_elite", Run("show"));
+            // a new elite takes the fallen one's bar from the pool, drawn full
+            GameManager.Instance.SpawnEnemy("orc_elite", Vector3.zero, Quaternion.identity);
+            Run("frames 1");
+            EZBloodBar bar = (EZBloodBar)System.Array.Find(Object.FindObjectsOfType(typeof(EZBloodBar)), b => b.name == "EliteBloodBar(Clone)");
+            Assert.Equal(bar._up.width, bar._center.width);
             Assert.Empty(Engine.Errors);
         }
 
