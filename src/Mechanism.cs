@@ -392,6 +392,7 @@ public class Mechanism : ActionController
 		if(AniViewer)
 		{
 			AniViewer.DisconnectFuntion(ref AniViewer.AnimationOver, AttackAniOver);
+			AniViewer.DisconnectFuntion(ref AniViewer.AttackIsStart, AttackStart);
 			AniViewer.DisconnectFuntion(ref AniViewer.AttackIsEnd, AttackEnd);
 		}
 

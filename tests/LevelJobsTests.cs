@@ -78,6 +78,22 @@ namespace Game.Tests
             Assert.Empty(Engine.Errors);
         }
 
+        [Fact]
+        public void ATrapOnItsTimerStartsEachOfItsAttacksAlike()
+        {
+            Run("frames 10");
+            Mechanism trap = GameObject.Find("map_forest/trigger3/mechanism").GetComponent<Mechanism>();
+            List<int> starts = new List<int>();
+            for (int attack = 0; attack < 3; attack++)
+            {
+                for (int i = 0; i < 200 && (EW_STATE_LIST)trap.CurrentState != EW_STATE_LIST.STATE_ATTACK; i++) Run("frames 1");
+                int before = EW_CONST.ATTACK_ID;
+                for (int i = 0; i < 200 && (EW_STATE_LIST)trap.CurrentState == EW_STATE_LIST.STATE_ATTACK; i++) Run("frames 1");
+                starts.Add(EW_CONST.ATTACK_ID - before);
+            }
+            Assert.Equal(new[] { starts[0], starts[0], starts[0] }, starts.ToArray());
+        }
+
         /// <summary>Walks from the start to the chest and breaks it.</summary>
         static void BreakTheChest()
         {
