@@ -30,8 +30,8 @@ public class AI : MonoBehaviour
     public float _defenseDistanceMax;
 	
 	/// <summary>
-	/// Range(0,_attackWeight) on ints excludes the upper bound, so 1 always rolls 0 and loses ties
-	/// to the skill roll.
+	/// Rolls 0.._attackWeight inclusive against the skill's 0.._skillWeight, and the skill wins
+	/// ties.
 	/// </summary>
 	public int _attackWeight=1;             //暂定为大于等于1的数，值越大，出现的概率越大   
 
@@ -379,7 +379,7 @@ public class AI : MonoBehaviour
 				// the highest roll wins and ties keep the earlier index.
 				if (disSqrt >= amin[i] && disSqrt <= amax[i])
 				{
-					if (actionWeight == 0){
+					if (actionID == -1){
 						actionID = i;
 						actionWeight = UnityEngine.Random.Range(0, weight[i] + 1);						
 					}else{
@@ -404,8 +404,8 @@ public class AI : MonoBehaviour
 		
 		// When both an attack and a skill fit, the skill wins ties, and a non-positive weight
 		// hands the choice to the other side.
-		int attackWeight = UnityEngine.Random.Range(0,_attackWeight);
-		int skillWeight = UnityEngine.Random.Range(0,_skillWeight);
+		int attackWeight = UnityEngine.Random.Range(0,_attackWeight + 1);
+		int skillWeight = UnityEngine.Random.Range(0,_skillWeight + 1);
 		
 		if (attackID == -1 && skillID == -1){
 			hasRightAction = false;

@@ -221,7 +221,6 @@ public class AutoDefense : DefenseBase
             if (_aniViewer.AllOver())
             {
                 ChangeStep(EW_DEFENCE_ACTION.HOLD);
-                _inBlock = false;
             }
             else
             {

@@ -564,7 +564,8 @@ public class BulletBase : IObjectEW
             else if (owner != null && owner.AI_NPC != null)
             {
                 // Keeps the owner's horizontal facing and sets the vertical part so the bullet
-                // climbs or drops toward the target's hit point.
+                // climbs or drops toward the target's hit point; a hit point straight above or
+                // below gives no vertical part.
                 Vector3 direction = owner.AI_NPC.TargetActor._bulletHitPoint.position - bi._firePort[i].position;
 
                 Vector3 bulletDirection = owner.thisTransform.forward;
@@ -573,7 +574,7 @@ public class BulletBase : IObjectEW
 
                 float secondXZ = ((bulletDirection.x) * (bulletDirection.x)) + ((bulletDirection.z) * (bulletDirection.z));
 
-                bulletDirection.y = direction.y * Mathf.Sqrt(secondXZ / firstXZ);
+                bulletDirection.y = firstXZ > 0 ? direction.y * Mathf.Sqrt(secondXZ / firstXZ) : 0;
 
                 bulletDirection.Normalize();
 

@@ -237,7 +237,7 @@ public class DashBase : MonoBehaviour
         if (ddi._stepLastTime > 0 && _stepLastTime > 0)
         {
             _stepLastTime -= Time.deltaTime;
-            if(_stepLastTime <= 0 && _dashStep <= EW_DASH_ACTION.OVER)
+            if(_stepLastTime <= 0 && _dashStep < EW_DASH_ACTION.OVER)
             {
                 ChangeStep(_dashStep + 1);
             }

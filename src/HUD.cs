@@ -127,7 +127,7 @@ public class HUD : MonoBehaviour {
       _frameRed.Color = v;
 
       // reset speed
-      _frameSpeed = _headAlpha / _headTimer;
+      _frameSpeed = _headAlpha / _frameTimer;
     }
   }
 

@@ -28,6 +28,7 @@ public class ShowPointPos : MonoBehaviour
         foreach (Transform child in transform)
         {
             Gizmos.color = new Color(1, 1, 1, 1);
+            _spawnType = SpawnPointType.NORMAL_ENEMY;
 
             //If name contain "enemy", change the color to white,  contain "special" change color to cyan
             //contain "boss" change color to red
@@ -48,8 +49,8 @@ public class ShowPointPos : MonoBehaviour
                 _spawnType = SpawnPointType.PLAYER;
             }
 
-            // _spawnType is not reset per child, so a child whose name matches none of the words
-            // takes the previous child's colour.
+            // _spawnType is reset per child, so a child whose name matches none of the words
+            // is drawn white.
             switch (_spawnType)
             {
                 case SpawnPointType.NORMAL_ENEMY:

@@ -64,4 +64,11 @@ public class VertColorAnimation : MonoBehaviour
             }
         }
     }
+
+    // The mesh copy that Start made is this object's own, so it goes with it.
+    void OnDestroy()
+    {
+        if (colors != null)
+            Destroy(mesh.mesh);
+    }
 }
