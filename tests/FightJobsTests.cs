@@ -117,6 +117,9 @@ namespace Game.Tests
             Assert.True(Player.HitPoint < 300f);
 
             ActionController elite = enemies[2];
+            // a hit first, so the elite's bar eases down
+            elite.OnHurtRegion((Attacker)Player._currentWeapon[0], EW_HIT_TYPE.NORMAL);
+            Run("frames 10");
             foreach (ActionController enemy in enemies) enemy.Hit_Params[(int)EW_HIT_PARAMS.HP] = 1f;
             Player.Hit_Params[(int)EW_HIT_PARAMS.HP] = 300f;
             elite.transform.position = Player.transform.position + Player.transform.forward * 1.5f;
@@ -129,6 +132,11 @@ namespace Game.Tests
             Run("frames 50");
             Assert.DoesNotContain(elite, CombatController.Instance.Enemys);
             Assert.DoesNotContain("orc_elite", Run("show"));
+            // a new elite takes the fallen one's bar from the pool, drawn full
+            GameManager.Instance.SpawnEnemy("orc_elite", Vector3.zero, Quaternion.identity);
+            Run("frames 1");
+            EZBloodBar bar = (EZBloodBar)System.Array.Find(Object.FindObjectsOfType(typeof(EZBloodBar)), b => b.name == "EliteBloodBar(Clone)");
+            Assert.Equal(bar._up.width, bar._center.width);
             Assert.Empty(Engine.Errors);
         }
 
@@ -250,6 +258,107 @@ namespace Game.Tests
             Assert.False(Player.HasActionSwitchFlag(ACTION_SWITCH_FLAG.FROZEN));
             Run("frames 30");
             Assert.True(Player.transform.position.x > caught.x);
+        }
+
+        [Fact]
+        public void AfterAHitAnEnemyRunsAboutOrTauntsAndWhenItsTargetGoesItTakesTheHighestThreat()
+        {
+            List<ActionController> enemies = EnterSpawnTrigger(6);
+            AI ai = enemies[0].AI_NPC;
+            // chances of idle 20, running about 30 and taunting 50; after a hit idle is left out
+            ai._hasSpecialAction = true;
+            ai._chanceForIdle = 20;
+            ai._chanceForRunRandom = 30;
+            ai._chanceForProvocate = 50;
+            AttackBase[] none = new AttackBase[0];
+            ai.InitAttackModule(ref none);
+            UnityEngine.Random.seed = 5;
+            HashSet<EW_STATE_LIST> next = new HashSet<EW_STATE_LIST>();
+            for (int i = 0; i < 40; i++) next.Add(ai.GetNextState(EW_STATE_LIST.STATE_ATTACK, true));
+            Assert.Equal(new[] { EW_STATE_LIST.STATE_RUNRANDOM, EW_STATE_LIST.STATE_PROVOCATE }, new SortedSet<EW_STATE_LIST>(next));
+
+            // the player starts at 10; the wolf passes it, the elite passes the wolf and then goes
+            ai.SetThreat(15f, enemies[1]);
+            ai.SetThreat(40f, enemies[2]);
+            Assert.Same(enemies[2], ai.TargetActor);
+            ai.RemoveThreatTarget(enemies[2]);
+            Assert.Same(enemies[1], ai.TargetActor);
+        }
+
+        [Fact]
+        public void TwoGamepadButtonsLetGoTogetherAreBothReleasedAndAMoveWithCollisionStartsWhereThePlayerIs()
+        {
+            Run("frames 6", "key JoystickButton0 down", "frames 2", "key JoystickButton1 down", "frames 2");
+            Run("key JoystickButton0 up", "key JoystickButton1 up", "frames 30");
+            Assert.Equal(EW_STATE_LIST.STATE_IDLE, (EW_STATE_LIST)Player.CurrentState);
+
+            Run("axis Horizontal 1", "frames 15", "axis Horizontal 0", "frames 10");
+            Vector3 walked = Player.transform.position;
+            CharController mover = Player.GetComponent<CharController>();
+            mover.EnableCollision(true);
+            mover.Move(Vector3.zero);
+            Assert.Equal(walked, Player.transform.position);
+        }
+
+        /// <summary>An effect of a particle system (1 s) and a custom animation that plays for seconds.</summary>
+        static GameObject EffectWithAnimation(float seconds)
+        {
+            return Engine.Prefab(() =>
+            {
+                GameObject go = new GameObject("glow");
+                ParticlePlayer player = go.AddComponent<ParticlePlayer>();
+                player._systemParticles = new[] { go.AddComponent<ParticleSystem>() };
+                Animation animation = go.AddComponent<Animation>();
+                animation.AddClip(new AnimationClip { name = "glow", length = seconds }, "glow");
+                player._customParticles = new[] { animation };
+                return go;
+            });
+        }
+
+        [Fact]
+        public void AnEffectLastsWhileItsAnimationPlaysAndANamedEffectOnceOverLetsGoOfItsSlot()
+        {
+            Run("frames 6");
+            Vector3 at = Vector3.zero;
+            int pid;
+            ParticleManager.Instance.PlayDirectly(EffectWithAnimation(2f), -1, ref at, out pid, null);
+            Run("frames 45");
+            Assert.True(ParticleManager.Instance.IsElemPlaying(pid));
+            Run("frames 20");
+            Assert.False(ParticleManager.Instance.IsElemPlaying(pid));
+
+            // the player's charge effects, by name: the first is over and its slot goes to the second
+            ParticleListArray effects = Player.AniViewer._particleListArray;
+            string[] names = Player.GetComponentInChildren<ChargeBase>()._chargingEffectNames;
+            effects.PlayParticle(names[0]);
+            Run("frames 40");
+            effects.PlayParticle(names[1]);
+            Assert.False(effects.IsParticlePlaying(names[0]));
+            effects.StopParticle(names[0]);
+            Assert.True(effects.IsParticlePlaying(names[1]));
+        }
+
+        [Fact]
+        public void AVertexColourBlendsInOverItsFadeInAndOutOverTheRestAfterItsFadeOut()
+        {
+            Run("frames 6");
+            GameObject go = new GameObject("tinted");
+            MeshFilter filter = go.AddComponent<MeshFilter>();
+            filter.mesh = new Mesh { colors = new Color[2] };
+            Animation animation = go.AddComponent<Animation>();
+            animation.AddClip(new AnimationClip { name = "start", length = 1f }, "start");
+            VertColorAnimation tint = go.AddComponent<VertColorAnimation>();
+            tint.mesh = filter;
+            tint.start = tint.end = Color.black;
+            tint.play = Color.white;
+            tint.fadeIn = 0.2f;
+            tint.fadeOut = 0.8f;
+            animation.Play("start");
+            // a tenth of the clip is half the fade in; nine tenths half the fade out
+            Run("frames 3");
+            Assert.Equal(0.5f, filter.mesh.colors[1].r, 2);
+            Run("frames 24");
+            Assert.Equal(0.5f, filter.mesh.colors[1].r, 2);
         }
     }
 }
