@@ -80,7 +80,7 @@ public class AI : MonoBehaviour
 	
 	protected bool _TraceDirectly;   //转向targ
 	
-	protected THREAT_ACTOR _threadManager;
+	protected THREAT_ACTOR _threatManager;
 	protected PathFind _pathFinder = null;
 	
 	protected bool _inAttackPre;
@@ -100,8 +100,8 @@ public class AI : MonoBehaviour
 	
 	public Transform TargetTransform {
         get {
-            if (_threadManager != null && _threadManager.CurrentTarget != null){
-                return _threadManager.CurrentTarget;
+            if (_threatManager != null && _threatManager.CurrentTarget != null){
+                return _threatManager.CurrentTarget;
             }else{
                 return null;
             }
@@ -112,9 +112,9 @@ public class AI : MonoBehaviour
 	{
 		get
 		{
-            if (_threadManager != null && _threadManager.CurrentTarget != null)
+            if (_threatManager != null && _threatManager.CurrentTarget != null)
 			{
-                return _threadManager.CurrentActor;
+                return _threatManager.CurrentActor;
             }
 			else
 			{
@@ -154,12 +154,12 @@ public class AI : MonoBehaviour
 		
 		// The AI component sits on a child object; the character's root is its parent.
 		ThisTransform = transform.parent.transform;	
-		_threadManager = new THREAT_ACTOR();
+		_threatManager = new THREAT_ACTOR();
 	}
 	
 	public void Reset()
 	{
-        _threadManager.Clear();
+        _threatManager.Clear();
 		KeyPress = null;
 		StickPress = null;
 	}
@@ -189,12 +189,12 @@ public class AI : MonoBehaviour
 	
 	public void SetThreat(float damage,ActionController targ)
 	{
-        _threadManager.SetThreat(damage, targ);
+        _threatManager.SetThreat(damage, targ);
 	}
 		
 	public void RemoveThreatTarget(ActionController targ)
 	{
-        _threadManager.RemoveThreatTarget(targ);
+        _threatManager.RemoveThreatTarget(targ);
 		if (TargetTransform == null){
 			EndToRotateToTarget();
 			CommandEvent(COMMAND_TYPE.STICK_RELEASE,ThisTransform.forward);      //若此时不Release是因为attack键被release，那么角色的方向将会被锁定
@@ -510,9 +510,9 @@ public class AI : MonoBehaviour
 		return result;
 	}
 	
-	public void InitThreadManager()
+	public void InitThreatManager()
 	{
-		_threadManager.Clear();
+		_threatManager.Clear();
 		
 		List<ActionController> vActionList = new List<ActionController>();
 		
@@ -535,11 +535,11 @@ public class AI : MonoBehaviour
                 ActionController tmp = vActionList[i];
                 if (target == i)
                 {
-                    _threadManager.SetThreat(10, tmp);
+                    _threatManager.SetThreat(10, tmp);
                 }
                 else
                 {
-                    _threadManager.SetThreat(1, tmp);
+                    _threatManager.SetThreat(1, tmp);
                 }                
             }
         }

@@ -323,7 +323,7 @@ public class ActionController : IObjectEW
 			_AI.ConnectFuntion(ref _AI.StickPress, PadAction);
 			_AI.InitAttackModule(ref _allAttack);
 			_AI.InitSkillModule(GetComponentsInChildren<SkillBase>(), _dash);
-			_AI.InitThreadManager();
+			_AI.InitThreatManager();
 			_targetTransform = _AI.TargetTransform;
 			_currentAttackIdx = 0;
 		}

@@ -565,7 +565,7 @@ public class CombatController : MonoBehaviour
 		GameManager.Instance.PlayerProfile.PlayerInventory.ChangeDrugCount(0, -1);
 		ShowPotionCount(0);
 		_playerControllers[0].Revive();
-		foreach (ActionController enemy in _enemys) enemy.AI_NPC.InitThreadManager();
+		foreach (ActionController enemy in _enemys) enemy.AI_NPC.InitThreatManager();
 	}
 
 	/// <summary>
