@@ -52,10 +52,10 @@ public class AI : MonoBehaviour
 	/// Distances are kept squared so they can be compared with squared distances without a square
 	/// root.
 	/// </summary>
-	protected float[] _attackDistanceSqrtMin;     //平方后的最小值
-    protected float[] _attackDistanceSqrtMax;     //平方后的最大值
-    protected float[] _skillDistanceSqrtMin;      //平方后的最小值
-    protected float[] _skillDistanceSqrtMax;      //平方后的最大值
+	protected float[] _attackDistanceSqrMin;     //平方后的最小值
+    protected float[] _attackDistanceSqrMax;     //平方后的最大值
+    protected float[] _skillDistanceSqrMin;      //平方后的最小值
+    protected float[] _skillDistanceSqrMax;      //平方后的最大值
 
 	protected int[] _attackWeightArray;
 	protected int[] _skillWeightArray;
@@ -253,16 +253,16 @@ public class AI : MonoBehaviour
 		if (sbCount > 0){
 			_skillWeightArray = new int[sbCount];
 			_skillName = new string[sbCount];
-            _skillDistanceSqrtMin = new float[sbCount];
-            _skillDistanceSqrtMax = new float[sbCount];
+            _skillDistanceSqrMin = new float[sbCount];
+            _skillDistanceSqrMax = new float[sbCount];
 			
 			int i=0;
 			if (sb != null){
 				for (i=0 ; i < sb.Length ; i++)
 				{
 					_skillWeightArray[i] = sb[i]._attackWeight;
-                    _skillDistanceSqrtMin[i] = sb[i]._attackDistanceMin * sb[i]._attackDistanceMin;
-                    _skillDistanceSqrtMax[i] = sb[i]._attackDistanceMax * sb[i]._attackDistanceMax;
+                    _skillDistanceSqrMin[i] = sb[i]._attackDistanceMin * sb[i]._attackDistanceMin;
+                    _skillDistanceSqrMax[i] = sb[i]._attackDistanceMax * sb[i]._attackDistanceMax;
 					_skillName[i] = "SkillBase";
 				}
 			}
@@ -272,8 +272,8 @@ public class AI : MonoBehaviour
 				_skillWeightArray[i] =db._attackWeight;
 				_skillName[i] = "DashBase";
 				
-                _skillDistanceSqrtMin[i] = db._attackDistanceMin * db._attackDistanceMin;
-                _skillDistanceSqrtMax[i] = db._attackDistanceMax * db._attackDistanceMax;
+                _skillDistanceSqrMin[i] = db._attackDistanceMin * db._attackDistanceMin;
+                _skillDistanceSqrMax[i] = db._attackDistanceMax * db._attackDistanceMax;
                 i++;
 			}
 			
@@ -281,10 +281,10 @@ public class AI : MonoBehaviour
 			float minValue = 65535.0f;
 			
 			_minSkillID = -1;
-			for (i=0 ; i < _skillDistanceSqrtMin.Length ; i++){
+			for (i=0 ; i < _skillDistanceSqrMin.Length ; i++){
 
-                if (minValue > _skillDistanceSqrtMin[i]){
-                    minValue = _skillDistanceSqrtMin[i];
+                if (minValue > _skillDistanceSqrMin[i]){
+                    minValue = _skillDistanceSqrMin[i];
 					_minSkillID = i;
 				}
 			}
@@ -321,20 +321,20 @@ public class AI : MonoBehaviour
             }
 
 
-            _attackDistanceSqrtMin = new float[ab.Length];
-            _attackDistanceSqrtMax = new float[ab.Length];
+            _attackDistanceSqrMin = new float[ab.Length];
+            _attackDistanceSqrMax = new float[ab.Length];
             _minAttackID = -1;
             float minValue = 65535.0f;
 
-            for (int i = 0; i < _attackDistanceSqrtMin.Length; i++)
+            for (int i = 0; i < _attackDistanceSqrMin.Length; i++)
             {
-                _attackDistanceSqrtMin[i] = ab[i]._attackDistanceMin * ab[i]._attackDistanceMin;
-                _attackDistanceSqrtMax[i] = ab[i]._attackDistanceMax * ab[i]._attackDistanceMax;
+                _attackDistanceSqrMin[i] = ab[i]._attackDistanceMin * ab[i]._attackDistanceMin;
+                _attackDistanceSqrMax[i] = ab[i]._attackDistanceMax * ab[i]._attackDistanceMax;
 
             
-                if (minValue > _attackDistanceSqrtMin[i])
+                if (minValue > _attackDistanceSqrMin[i])
                 {
-                    minValue = _attackDistanceSqrtMin[i];
+                    minValue = _attackDistanceSqrMin[i];
                     _minAttackID = i;
                 }
             }
@@ -358,7 +358,7 @@ public class AI : MonoBehaviour
 		
 	}
 	
-	protected int GetActionID(float[] amin ,float[] amax,int[] weight,float disSqrt,int minid)
+	protected int GetActionID(float[] amin ,float[] amax,int[] weight,float disSqr,int minid)
 	{
 		int actionID = -1;
 		if (amin == null || amin.Length <= 0)
@@ -366,7 +366,7 @@ public class AI : MonoBehaviour
 		
         // When closer than the shortest-range action, that action is used anyway so the enemy
         // still acts up close. minid must be a valid index when amin is non-empty.
-        if (disSqrt < amin[minid])
+        if (disSqr < amin[minid])
         {
 			actionID = minid;
         }
@@ -377,7 +377,7 @@ public class AI : MonoBehaviour
 			{
 				// Every action whose squared range covers the distance rolls 0..weight inclusive;
 				// the highest roll wins and ties keep the earlier index.
-				if (disSqrt >= amin[i] && disSqrt <= amax[i])
+				if (disSqr >= amin[i] && disSqr <= amax[i])
 				{
 					if (actionID == -1){
 						actionID = i;
@@ -396,11 +396,11 @@ public class AI : MonoBehaviour
 		return actionID;
 	}
 	
-    public bool GetRightDistance(float disSqrt, out int attackID, out int skillID)
+    public bool GetRightDistance(float disSqr, out int attackID, out int skillID)
     {
 		bool hasRightAction=false;
-        attackID = GetActionID(_attackDistanceSqrtMin, _attackDistanceSqrtMax, _attackWeightArray, disSqrt, _minAttackID);
-        skillID = GetActionID(_skillDistanceSqrtMin, _skillDistanceSqrtMax, _skillWeightArray, disSqrt, _minSkillID);
+        attackID = GetActionID(_attackDistanceSqrMin, _attackDistanceSqrMax, _attackWeightArray, disSqr, _minAttackID);
+        skillID = GetActionID(_skillDistanceSqrMin, _skillDistanceSqrMax, _skillWeightArray, disSqr, _minSkillID);
 		
 		// When both an attack and a skill fit, the skill wins ties, and a non-positive weight
 		// hands the choice to the other side.

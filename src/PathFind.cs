@@ -17,7 +17,7 @@ public class PathFind : MonoBehaviour
     private bool _beActive;
     private float _msgFrequency;
     private float _targDistance;
-    private float _targDistanceSqrt;
+    private float _targDistanceSqr;
 
     private Transform _srcTransform;
     private Transform _targTransform;
@@ -41,7 +41,7 @@ public class PathFind : MonoBehaviour
         _msgFrequency = msgFrequency;
         _targDistance = targDistance;
         // Squared once so each tick compares against sqrMagnitude without a square root.
-        _targDistanceSqrt = _targDistance * _targDistance;
+        _targDistanceSqr = _targDistance * _targDistance;
         StartCoroutine(PathFindingTransform());
     }
 
@@ -56,7 +56,7 @@ public class PathFind : MonoBehaviour
         while (_beActive)
         {
             //If distance is shorter than _targDistance
-            if (  _targDistanceSqrt > ( _srcTransform.position - _targTransform.position ).sqrMagnitude  )
+            if (  _targDistanceSqr > ( _srcTransform.position - _targTransform.position ).sqrMagnitude  )
             {
                 // Inside the stop distance the receiver gets a zero vector, meaning stand still.
                 _direction = Vector3.zero;

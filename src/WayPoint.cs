@@ -114,10 +114,10 @@ public class WayPoint : MonoBehaviour
     //Get the src nearest Wp, if no wayPoint return -1
     private static int GetNearestWayPoint(Vector3 src)
     {
-        int minDistanceSqrt = 65535;
+        int minDistanceSqr = 65535;
         //waypoint maximum affect range
         int maximumDistance = 25;
-        int maximumDistanceSqrt = 25 * 25;
+        int maximumDistanceSqr = 25 * 25;
         resultWpIdx = -1;
 
         //We must select the nearest way point and there't no block between src and waypoint
@@ -129,11 +129,11 @@ public class WayPoint : MonoBehaviour
                 continue;
             }
 
-            float distanceSqrt = (src - wpi[i].currentPos).sqrMagnitude;
+            float distanceSqr = (src - wpi[i].currentPos).sqrMagnitude;
 
             //First check distance information
-            //any waypoint whose distance is over than maximumDistanceSqrt cannot select to waypoints
-            if (distanceSqrt > maximumDistanceSqrt || distanceSqrt > minDistanceSqrt)
+            //any waypoint whose distance is over than maximumDistanceSqr cannot select to waypoints
+            if (distanceSqr > maximumDistanceSqr || distanceSqr > minDistanceSqr)
             {
                 continue;
             }
@@ -145,7 +145,7 @@ public class WayPoint : MonoBehaviour
             }
 
             //Finally find a nearliest waypoint
-            minDistanceSqrt = (int)distanceSqrt;
+            minDistanceSqr = (int)distanceSqr;
             resultWpIdx = i;
         }
         return resultWpIdx;
