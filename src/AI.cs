@@ -131,12 +131,12 @@ public class AI : MonoBehaviour
 	
 	public void SetActionSwitchFlag(int iValue)
 	{
-		_actionSwitchFlag |= (int)(1 << (int)(iValue & 31));
+		_actionSwitchFlag |= 1 << (iValue & 31);
 	}
 	
 	public void ClearActionSwitchFlag(int iValue)
 	{
-		_actionSwitchFlag &= (int)(~(1 << (int)(iValue & 31)));
+		_actionSwitchFlag &= ~(1 << (iValue & 31));
 	}
 	
 	protected bool BeActive {

@@ -94,8 +94,8 @@ public class EZCriticalBar : MonoBehaviour {
 			_criticalPanelTransform.localScale += new Vector3(0.1f, 0.1f, 0);
 				
 			Vector3 tempVec = Vector3.zero;
-			tempVec.x = - (float)_criticalPanel.width / 2 * _criticalPanelTransform.localScale.x;
-			tempVec.y = (float)_criticalPanel.height * _criticalPanelTransform.localScale.y;
+			tempVec.x = - _criticalPanel.width / 2 * _criticalPanelTransform.localScale.x;
+			tempVec.y = _criticalPanel.height * _criticalPanelTransform.localScale.y;
 				
 				
 			_criticalPanelTransform.localPosition = tempVec;

@@ -288,7 +288,7 @@ public class HUD : MonoBehaviour {
     int id = 0;
     if (NetworkManager.Instance.IsMultiplayerEnabled && nid == 0) {
       // called by server
-      id = (int)NetworkManager.Instance.NID;
+      id = NetworkManager.Instance.NID;
     } else if (nid == NetworkManager.Instance.NID) {
       // called by client
       id = 0;

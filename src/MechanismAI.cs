@@ -20,7 +20,7 @@ public class MechanismAI : AI
 			timeCount = 0f;
 			
 			if(_isAttackAutoLoop)
-				CommandEvent(COMMAND_TYPE.KEY_PRESS, (System.Object)ButtonInput.BUTTONID.ATTACK);
+				CommandEvent(COMMAND_TYPE.KEY_PRESS, ButtonInput.BUTTONID.ATTACK);
 		}
 	}		
 
@@ -30,7 +30,7 @@ public class MechanismAI : AI
 		{
 			timeCount = 0f;
 
-			CommandEvent(COMMAND_TYPE.KEY_RELEASE, (System.Object)ButtonInput.BUTTONID.ATTACK);
+			CommandEvent(COMMAND_TYPE.KEY_RELEASE, ButtonInput.BUTTONID.ATTACK);
 		}
 	}
 }

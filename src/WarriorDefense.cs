@@ -487,7 +487,7 @@ public class WarriorDefense : DefenseBase
     {
 		int dmg, rg, special;
         GameManager.Instance.PlayerProfile.GetSkillUpgradLevel(EW_CONST.SKILL_UPGRADE_TYPE_DEFENSE, out dmg, out rg, out special);
-        SetSkillData((int)dmg, (int)rg, (int)special);
+        SetSkillData(dmg, rg, special);
     }
 
     /// <summary>
