@@ -434,7 +434,7 @@ public class AttackBase : IObjectEW
     public void InitStateAni(ref EW_State_code[] stateCode, ref AnimationViewer aniViewer)
     {
         // Attack animation codes always go into stateCode slot 4.
-        int index = 4;
+        int index = (int)EW_STATE_LIST.STATE_ATTACK;
 
         // The codes are built once and cached. Later calls reuse them without querying the viewer
         // or resetting loop modes.

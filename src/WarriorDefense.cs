@@ -63,11 +63,11 @@ public class WarriorDefense : DefenseBase
 	/// </summary>
 	public override void InitStateAni(ref EW_State_code[] stateCode, ref AnimationViewer aniViewer)
 	{
-		int i = 10;
+		int stateCodeIdx = (int)EW_STATE_LIST.STATE_DEFENCE;
 		
 		if (_aniCode != null)
 		{
-			stateCode[i].code = _aniCode;
+			stateCode[stateCodeIdx].code = _aniCode;
 		}
 		else 
 		{
@@ -86,7 +86,7 @@ public class WarriorDefense : DefenseBase
 				}
 			}
 			
-			stateCode[i].code = _aniCode;
+			stateCode[stateCodeIdx].code = _aniCode;
 		}
 		
 		_aniViewer = aniViewer;
@@ -274,7 +274,7 @@ public class WarriorDefense : DefenseBase
 			_owner.SetActionSwitchFlag(ACTION_SWITCH_DATA.CANMOVE_INDEFENSE_SPD);
 			_owner.SetActionSwitchFlag(ACTION_SWITCH_DATA.JUMPCANCEL);
 			
-			_owner.Hit_Params[17] = ParryAttDamageScale;
+			_owner.Hit_Params[(int)EW_HIT_PARAMS.DEFENSE_DMG_SCALE] = ParryAttDamageScale;
 			_aniViewer.OnChangeState(_aniCode[GetCodeIdx(_defenseStep)]);
 			
 			_isBlockAttack = false;			
@@ -299,10 +299,10 @@ public class WarriorDefense : DefenseBase
 			
 			// Slot 17 holds ParryAttDamageScale from PREPARE; it is zeroed only around this range
 			// hit and then restored.
-			float oldDamageScale = _owner.Hit_Params[17];
-			_owner.Hit_Params[17] = 0.0f;
+			float oldDamageScale = _owner.Hit_Params[(int)EW_HIT_PARAMS.DEFENSE_DMG_SCALE];
+			_owner.Hit_Params[(int)EW_HIT_PARAMS.DEFENSE_DMG_SCALE] = 0.0f;
 			_owner.FireRangeDamage(360, EW_HIT_TYPE.PARRYATT, _parryAttRange);
-			_owner.Hit_Params[17] = oldDamageScale;
+			_owner.Hit_Params[(int)EW_HIT_PARAMS.DEFENSE_DMG_SCALE] = oldDamageScale;
 			
 			_parryAttIsOver = false;
 
@@ -314,7 +314,7 @@ public class WarriorDefense : DefenseBase
 			_owner.ClearActionSwitchFlag(ACTION_SWITCH_DATA.CANMOVE_INDEFENSE_SPD);
 			_owner.ClearActionSwitchFlag(ACTION_SWITCH_DATA.JUMPCANCEL);
 			_owner.ClearActionSwitchFlag(ACTION_SWITCH_DATA.FORCE_TRANSFER);
-			_owner.Hit_Params[17] = 1.0f;
+			_owner.Hit_Params[(int)EW_HIT_PARAMS.DEFENSE_DMG_SCALE] = 1.0f;
 			_isBlockAttack = false;			
 		}
 		else if (_defenseStep == EW_DEFENCE_ACTION.FAIL)
