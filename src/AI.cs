@@ -547,14 +547,12 @@ public class AI : MonoBehaviour
 	
 	public virtual EW_RUN_STATE UpdateRun(ref float timeCount)
 	{
-		EW_RUN_STATE result = EW_RUN_STATE.NORMAL;
-		return result;
+		return EW_RUN_STATE.NORMAL;
 	}
 	
 	public virtual EW_RUN_STATE UpdateRandomRun(ref float timeCount)
 	{
-		EW_RUN_STATE result = EW_RUN_STATE.NORMAL;
-		return result;
+		return EW_RUN_STATE.NORMAL;
 	}
 	
 	public virtual void UpdateAttack(ref float timeCount,float deltaTime)

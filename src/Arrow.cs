@@ -212,9 +212,8 @@ public class Arrow : MonoBehaviour
 					_fontTransform.rotation = Quaternion.identity;
 				}
 
-                var ac = this._ac;
                 // An arrow for a dead target is still placed but hidden.
-                if (ac != null && !ac.IsAlive)
+                if (_ac != null && !_ac.IsAlive)
                 {
                     this._arrowSprite.Hide(true);
                 }
