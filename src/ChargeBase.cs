@@ -93,7 +93,7 @@ public class ChargeBase : IObjectEW
     /// 1500}, a 1600 ms hold gives level 2 and 800 ms gives level 1.
     /// </summary>
     public int[] _holdTimeThresholdMS = null;
-    int _changingTimeMS = 0;
+    int _chargingTimeMS = 0;
     short _chargingLv = 0;
     short _lastChargingLv = 0;
 
@@ -242,7 +242,7 @@ public class ChargeBase : IObjectEW
 
     public void ResetAllAttack()
     {
-        _changingTimeMS = 0;
+        _chargingTimeMS = 0;
         _chargingLv = 0;
         _lastChargingLv = 0;
         // Camera shake is re-enabled for every level.
@@ -339,7 +339,7 @@ public class ChargeBase : IObjectEW
             // level, the level no longer changes.
             for (int thresholdIdx = chargingLvLen - 1; thresholdIdx >= 0; --thresholdIdx)
             {
-                if (_changingTimeMS >= _holdTimeThresholdMS[thresholdIdx]
+                if (_chargingTimeMS >= _holdTimeThresholdMS[thresholdIdx]
                     && _chargingLv < _holdTimeThresholdMS.Length)
                 {
                     _chargingLv = (short)(thresholdIdx + 1);
@@ -420,7 +420,7 @@ public class ChargeBase : IObjectEW
                 if (_owner.ChargeIsPress)
                 {
                     // Each frame's milliseconds are truncated: at 60 fps, 16.67 ms counts as 16.
-                    _changingTimeMS += (int)(Time.deltaTime * 1000f);
+                    _chargingTimeMS += (int)(Time.deltaTime * 1000f);
                     if (_aniViewer.AllOver())
                     {
                         _chargeStep = EW_CHARGE_ACTION.CHARGING;

@@ -46,8 +46,8 @@ public class GamepadHelper
     /// Time of the last accepted LT or RT press, used to hold back repeats for 0.15 s while the
     /// trigger stays held.
     /// </summary>
-    static public float btn7_delatTime = 0.0f;
-    static public float btn8_delatTime = 0.0f;
+    static public float btn7_lastPressTime = 0.0f;
+    static public float btn8_lastPressTime = 0.0f;
 
     static public string GetAsixName( AxisName name )
     {
@@ -71,9 +71,9 @@ public class GamepadHelper
         {
             // A trigger held down counts as a new press every 0.15 s, not just once like a real
             // key.
-            if (Input.GetAxis("LT") != 0.0f && Time.realtimeSinceStartup - btn7_delatTime > 0.15f)
+            if (Input.GetAxis("LT") != 0.0f && Time.realtimeSinceStartup - btn7_lastPressTime > 0.15f)
             {
-                btn7_delatTime = Time.realtimeSinceStartup;
+                btn7_lastPressTime = Time.realtimeSinceStartup;
                 return true;
             }
             else
@@ -82,9 +82,9 @@ public class GamepadHelper
 
         if (button == GamePadButton.Button8 )
         {
-            if (Input.GetAxis("RT") != 0.0f && Time.realtimeSinceStartup - btn8_delatTime > 0.15f)
+            if (Input.GetAxis("RT") != 0.0f && Time.realtimeSinceStartup - btn8_lastPressTime > 0.15f)
             {
-                btn8_delatTime = Time.realtimeSinceStartup;
+                btn8_lastPressTime = Time.realtimeSinceStartup;
                 return true;
             }
             else

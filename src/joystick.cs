@@ -28,8 +28,8 @@ public class Joystick : MonoBehaviour {
     float _inputVertical;
     bool _bHIsMoving;
     bool _bVIsMoving;
-    float _fHKeyUpDeltaTime;
-    float _fVKeyUpDeltaTime;
+    float _fHKeyUpTime;
+    float _fVKeyUpTime;
     float _XinputHorizontal;
     float _XinputVertical;
     bool _tutorial;
@@ -164,7 +164,7 @@ public class Joystick : MonoBehaviour {
             MovePad(true, _position);
 
             _bHIsMoving = true;
-            _fHKeyUpDeltaTime = 0f;
+            _fHKeyUpTime = 0f;
         }
 
         if (_XinputHorizontal < -0.3f || _XinputHorizontal > 0.3f)
@@ -173,7 +173,7 @@ public class Joystick : MonoBehaviour {
             MovePad(true, _position);
 
             _bHIsMoving = true;
-            _fHKeyUpDeltaTime = 0f;
+            _fHKeyUpTime = 0f;
         } 
 
 
@@ -183,7 +183,7 @@ public class Joystick : MonoBehaviour {
             MovePad(true, _position);
 
             _bVIsMoving = true;
-            _fVKeyUpDeltaTime = 0f;
+            _fVKeyUpTime = 0f;
         }
 
         if (_XinputVertical < -0.3f || _XinputVertical > 0.3f)
@@ -192,7 +192,7 @@ public class Joystick : MonoBehaviour {
             MovePad(true, _position);
 
             _bVIsMoving = true;
-            _fVKeyUpDeltaTime = 0f;
+            _fVKeyUpTime = 0f;
         } 
 
 
@@ -203,17 +203,17 @@ public class Joystick : MonoBehaviour {
             // that check.
             if (_inputHorizontal == 0f || _XinputHorizontal == 0f)
             {
-                if (_fHKeyUpDeltaTime < 0.01f)
+                if (_fHKeyUpTime < 0.01f)
                 {
-                    _fHKeyUpDeltaTime = Time.realtimeSinceStartup;
+                    _fHKeyUpTime = Time.realtimeSinceStartup;
                 }
-                else if (Time.realtimeSinceStartup - _fHKeyUpDeltaTime > 0.15f)
+                else if (Time.realtimeSinceStartup - _fHKeyUpTime > 0.15f)
                 {
                     _position.x = 0f;
                     MovePad(false, _position);
 
                     _bHIsMoving = false;
-                    _fHKeyUpDeltaTime = 0f;
+                    _fHKeyUpTime = 0f;
                 }
             }
         }
@@ -222,17 +222,17 @@ public class Joystick : MonoBehaviour {
         {
             if (_inputVertical == 0f || _XinputVertical == 0f)
             {
-                if (_fVKeyUpDeltaTime < 0.01f)
+                if (_fVKeyUpTime < 0.01f)
                 {
-                    _fVKeyUpDeltaTime = Time.realtimeSinceStartup;
+                    _fVKeyUpTime = Time.realtimeSinceStartup;
                 }
-                else if (Time.realtimeSinceStartup - _fVKeyUpDeltaTime > 0.15f)
+                else if (Time.realtimeSinceStartup - _fVKeyUpTime > 0.15f)
                 {
                     _position.z = 0f;
                     MovePad(false, _position);
 
                     _bVIsMoving = false;
-                    _fVKeyUpDeltaTime = 0f;
+                    _fVKeyUpTime = 0f;
                 }
             }
 
