@@ -16,7 +16,7 @@ public class Arrow : MonoBehaviour
     private Transform _fontTransform;
     private ActionController _ac;
 	public float _depth = 500f;
-	private Vector3 _zero = Vector3.zero;
+	private Vector3 _euler = Vector3.zero;
     private Vector3 _centerOffset = new Vector3(0, 1, 0);
     private Vector3 _playerAnchorOffset = new Vector3(0, 110, 500);
 	private float _screenOffset = 30;
@@ -114,16 +114,16 @@ public class Arrow : MonoBehaviour
             this._arrowSprite.Hide(false);
             Vector3 playerInScreen = CameraController.Inst().MainCamera.WorldToScreenPoint(_playerTransorm.position);
 
-            // This is the screen-space line y = kx + b through the player and the target. x is
-            // where it meets the bottom edge, x1 its y at the left edge, x2 where it meets the top
-            // and x3 its y at the right edge. Example: player (400,300), target (800,-100) gives k
-            // = -1, b = 700, and the bottom crossing x = 700.
+            // This is the screen-space line y = kx + b through the player and the target. bottomX
+            // is where it meets the bottom edge, leftY its y at the left edge, topX where it meets
+            // the top and rightY its y at the right edge. Example: player (400,300), target
+            // (800,-100) gives k = -1, b = 700, and the bottom crossing x = 700.
             float k = (playerInScreen.y - selfInScreen.y) / (playerInScreen.x - selfInScreen.x);
             float b = playerInScreen.y - k * playerInScreen.x;
-            float x = -b / k;
-            float x1 = b;
-            float x2 = (Screen.height - b) / k;
-            float x3 = k * Screen.width + b;
+            float bottomX = -b / k;
+            float leftY = b;
+            float topX = (Screen.height - b) / k;
+            float rightY = k * Screen.width + b;
 
             float xx = 0;
             float yy = 0;
@@ -134,61 +134,61 @@ public class Arrow : MonoBehaviour
             // the width. Angles are 0 top, 90 left, 180 bottom, 270 right.
             if (selfInScreen.x < playerInScreen.x && selfInScreen.y < playerInScreen.y)
             {
-                if (InScreenWidth(x))
+                if (InScreenWidth(bottomX))
                 {
-                    xx = x;
+                    xx = bottomX;
                     yy = _offset;
                     angle = 180;
                 }
                 else
                 {
                     xx = _offset;
-                    yy = x1;
+                    yy = leftY;
                     angle = 90;
                 }
             }
             else if (selfInScreen.x < playerInScreen.x && selfInScreen.y > playerInScreen.y)
             {
-                if (InScreenWidth(x2))
+                if (InScreenWidth(topX))
                 {
-                    xx = x2;
+                    xx = topX;
                     yy = Screen.height - _offset;
                     angle = 0;
                 }
                 else
                 {
                     xx = _offset;
-                    yy = x1;
+                    yy = leftY;
                     angle = 90;
                 }
             }
             else if (selfInScreen.x > playerInScreen.x && selfInScreen.y > playerInScreen.y)
             {
-                if (InScreenWidth(x2))
+                if (InScreenWidth(topX))
                 {
-                    xx = x2;
+                    xx = topX;
                     yy = Screen.height - _offset;
                     angle = 0;
                 }
                 else
                 {
                     xx = Screen.width - _offset;
-                    yy = x3;
+                    yy = rightY;
                     angle = 270;
                 }
             }
             else
             {
-                if (InScreenWidth(x))
+                if (InScreenWidth(bottomX))
                 {
-                    xx = x;
+                    xx = bottomX;
                     yy = _offset;
                     angle = 180;
                 }
                 else
                 {
                     xx = Screen.width - _offset;
-                    yy = x3;
+                    yy = rightY;
                     angle = 270;
                 }
             }
@@ -204,8 +204,8 @@ public class Arrow : MonoBehaviour
             {
                 if (_type != ARROW_TYPE.AVATAR_INDICATOR)
                     angle = angle + 180;
-                _zero.z = angle;
-				_transform.rotation = Quaternion.Euler(_zero);
+                _euler.z = angle;
+				_transform.rotation = Quaternion.Euler(_euler);
 				if (_fontTransform)
 				{
 					// 箭头旋转的时候,箭头下方的字不旋转
