@@ -390,82 +390,82 @@ public class ButtonInput : MonoBehaviour {
         // its ACTIVE state until it is released again after the pause.
         if (CombatController._inPause)
             return;
-        bool bool0 = GamepadHelper.GetKeyDown(gamepadbtnAttact);
-        bool bool1 = GamepadHelper.GetKeyDown(gamepadbtnSkill1);
-        bool bool2 = GamepadHelper.GetKeyDown(gamepadbtnSkill2);
-        bool bool3 = GamepadHelper.GetKeyDown(gamepadbtnSkill3);
-        bool bool4 = GamepadHelper.GetKeyDown(gamepadbtn_hp);
-        bool bool5 = GamepadHelper.GetKeyDown(gamepadbtn_rp);
+        bool attackDown = GamepadHelper.GetKeyDown(gamepadbtnAttact);
+        bool skill1Down = GamepadHelper.GetKeyDown(gamepadbtnSkill1);
+        bool skill2Down = GamepadHelper.GetKeyDown(gamepadbtnSkill2);
+        bool skill3Down = GamepadHelper.GetKeyDown(gamepadbtnSkill3);
+        bool hpDown = GamepadHelper.GetKeyDown(gamepadbtn_hp);
+        bool rageDown = GamepadHelper.GetKeyDown(gamepadbtn_rp);
 
         // The else-if chain handles only one gamepad press per frame. A second button pressed in
         // the same frame is lost.
-        if (bool0 && _button0 != null && _button0.gameObject.active)
+        if (attackDown && _button0 != null && _button0.gameObject.active)
         {
             // Setting ACTIVE also makes CheckButtonState report the same press again for buttons
             // 0-3. Listeners must handle duplicate press and release calls.
             _button0.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             ButtonAction(true, BUTTONID.ATTACK);
         }
-        else if (bool1 && _button1 != null && _button1.gameObject.active)
+        else if (skill1Down && _button1 != null && _button1.gameObject.active)
         {
             _button1.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             ButtonAction(true, BUTTONID.SKILL1);
         }
-        else if (bool2 && _button2 != null && _button2.gameObject.active)
+        else if (skill2Down && _button2 != null && _button2.gameObject.active)
         {
             _button2.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             ButtonAction(true, BUTTONID.SKILL2);
         }
-        else if (bool3 && _button3 != null && _button3.gameObject.active)
+        else if (skill3Down && _button3 != null && _button3.gameObject.active)
         {
             _button3.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             ButtonAction(true, BUTTONID.SKILL3);
         }
-        else if (bool4 && _button4 != null && _button4.gameObject.active)
+        else if (hpDown && _button4 != null && _button4.gameObject.active)
         {
             _button4.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             // Potion and rage fire on gamepad press, matching the on-screen release callbacks.
             ButtonInput.Instance.OnReleaseInPowerButton();
         }
-        else if (bool5 && _button5 != null && _button5.gameObject.active)
+        else if (rageDown && _button5 != null && _button5.gameObject.active)
         {
             _button5.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
             ButtonInput.Instance.OnReleaseInPower2Button();
         }
 
 
-        bool bool6 = GamepadHelper.GetKeyUp(gamepadbtnAttact);
-        bool bool7 = GamepadHelper.GetKeyUp(gamepadbtnSkill1);
-        bool bool8 = GamepadHelper.GetKeyUp(gamepadbtnSkill2);
-        bool bool9 = GamepadHelper.GetKeyUp(gamepadbtnSkill3);
-        bool bool10 = GamepadHelper.GetKeyUp(gamepadbtn_hp);
-        bool bool11 = GamepadHelper.GetKeyUp(gamepadbtn_rp);
+        bool attackUp = GamepadHelper.GetKeyUp(gamepadbtnAttact);
+        bool skill1Up = GamepadHelper.GetKeyUp(gamepadbtnSkill1);
+        bool skill2Up = GamepadHelper.GetKeyUp(gamepadbtnSkill2);
+        bool skill3Up = GamepadHelper.GetKeyUp(gamepadbtnSkill3);
+        bool hpUp = GamepadHelper.GetKeyUp(gamepadbtn_hp);
+        bool rageUp = GamepadHelper.GetKeyUp(gamepadbtn_rp);
 
-        if (bool6 && _button0 != null && _button0.gameObject.active)
+        if (attackUp && _button0 != null && _button0.gameObject.active)
         {
             _button0.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.ATTACK);
         }
-        if (bool7 && _button1 != null && _button1.gameObject.active)
+        if (skill1Up && _button1 != null && _button1.gameObject.active)
         {
             _button1.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL1);
         }
-        if (bool8 && _button2 != null && _button2.gameObject.active)
+        if (skill2Up && _button2 != null && _button2.gameObject.active)
         {
             _button2.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL2);
         }
-        if (bool9 && _button3 != null && _button3.gameObject.active)
+        if (skill3Up && _button3 != null && _button3.gameObject.active)
         {
             _button3.SetControlState(UIButton.CONTROL_STATE.NORMAL);
             ButtonAction(false, BUTTONID.SKILL3);
         }
-        if (bool10 && _button4 != null && _button4.gameObject.active)
+        if (hpUp && _button4 != null && _button4.gameObject.active)
         {
             _button4.SetControlState(UIButton.CONTROL_STATE.NORMAL);
         }
-        if (bool11 && _button5 != null && _button5.gameObject.active)
+        if (rageUp && _button5 != null && _button5.gameObject.active)
         {
             _button5.SetControlState(UIButton.CONTROL_STATE.NORMAL);
         }
