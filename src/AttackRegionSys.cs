@@ -44,14 +44,14 @@ public class AttackRegionSys : MonoBehaviour
         {
             Vector3 dir = enemy.thisTransform.position - target;
             dir.y = 0;
-            float raduisDistance = dir.sqrMagnitude;
-            float r = (radius + enemy._charController.Raduis) * (radius + enemy._charController.Raduis);
+            float distanceSqr = dir.sqrMagnitude;
+            float reachSqr = (radius + enemy._charController.Raduis) * (radius + enemy._charController.Raduis);
 
             if (enemy.ObjectType == objType || enemy.ObjectType == objType1)
             {
-                if (r > raduisDistance)
+                if (reachSqr > distanceSqr)
                 {
-					bool flag = true;
+					bool inAngle = true;
 					// An angle of 360 or more skips the facing check. Smaller values allow targets
 					// up to that many degrees off the owner's forward, so 60 covers a 120-degree
 					// cone.
@@ -59,15 +59,15 @@ public class AttackRegionSys : MonoBehaviour
 					{
 						Vector3 enemyDir = (enemy.thisTransform.position - attacker.Owner.thisTransform.position);
 						Vector3 attackerDir = attacker.Owner.thisTransform.forward;
-						float stride = Vector3.Angle(enemyDir, attackerDir);
+						float angleOff = Vector3.Angle(enemyDir, attackerDir);
 						
-						if(stride > angle)
+						if(angleOff > angle)
 						{
-							flag = false;
+							inAngle = false;
 						}
 					}
 
-                    if (flag)
+                    if (inAngle)
                     {
                         enemy.OnHurtRegion(attacker, eht);
                     }
@@ -85,32 +85,32 @@ public class AttackRegionSys : MonoBehaviour
 		if(dotTime.Equals(0) || dotValue.Equals(0))
 			return;
 
-		float r = (radius) * (radius);
+		float reachSqr = (radius) * (radius);
 
 		foreach (IObjectEW enemy in targetPool)
 		{
 			Vector3 dir = enemy.thisTransform.position - target;
 			dir.y = 0;
-			float raduisDistance = dir.sqrMagnitude;
+			float distanceSqr = dir.sqrMagnitude;
 			
 			if (enemy.ObjectType == objType)
 			{
-				if (r > raduisDistance)
+				if (reachSqr > distanceSqr)
 				{
-					bool flag = true;
+					bool inAngle = true;
 					if(angle < 360)
 					{
 						Vector3 enemyDir = (enemy.thisTransform.position - ac.thisTransform.position);
 						Vector3 attackerDir = ac.thisTransform.forward;
-						float stride = Vector3.Angle(enemyDir, attackerDir);
+						float angleOff = Vector3.Angle(enemyDir, attackerDir);
 						
-						if(stride > angle)
+						if(angleOff > angle)
 						{
-							flag = false;
+							inAngle = false;
 						}
 					}
 					
-					if (flag)
+					if (inAngle)
 					{
 						// The pool is typed as ActionController, so this cast always succeeds.
 						ActionController enemy2 = (ActionController)enemy;
@@ -148,18 +148,18 @@ public class AttackRegionSys : MonoBehaviour
     /// </summary>
     public static void FireCapsuleDamage(float radius, Vector3 target, BulletBase bullet, List<ActionController> targetPool, EW_OBJECT_TYPE objType, EW_OBJECT_TYPE objType1, float angle, EW_HIT_TYPE eht)
     {
-        float r = (radius) * (radius);
+        float reachSqr = (radius) * (radius);
         foreach (IObjectEW enemy in targetPool)
         {
             Vector3 dir = enemy.thisTransform.position - target;
             dir.y = 0;
-            float raduisDistance = dir.sqrMagnitude;
+            float distanceSqr = dir.sqrMagnitude;
 
             if (enemy.ObjectType == objType || enemy.ObjectType == objType1)
             {
-                if (r > raduisDistance)
+                if (reachSqr > distanceSqr)
                 {
-					bool flag = true;
+					bool inAngle = true;
 					if(angle < 360)
 					{
 						Vector3 enemyDir = (enemy.thisTransform.position - bullet.thisTransform.position);
@@ -168,15 +168,15 @@ public class AttackRegionSys : MonoBehaviour
 						Vector3 bulletDir = bullet.thisTransform.forward;
 						bulletDir.y = 0;
 						
-						float stride = Vector3.Angle(enemyDir, bulletDir);
+						float angleOff = Vector3.Angle(enemyDir, bulletDir);
 						
-						if(stride > angle)
+						if(angleOff > angle)
 						{
-							flag = false;
+							inAngle = false;
 						}
 					}
 
-					if(flag)
+					if(inAngle)
 					{
 						ActionController enemy2 = (ActionController)enemy;
 						enemy2.OnHurtRegion(bullet, eht);
