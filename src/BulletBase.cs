@@ -470,13 +470,13 @@ public class BulletBase : IObjectEW
 
         for (int i = 0; i < bi._firePort.Length; i++)
         {
-            GameObject particle = GameManager.Instance.InstanceObject(bi._bullet, bi._firePort[i].position, Quaternion.identity);
+            GameObject bulletObject = GameManager.Instance.InstanceObject(bi._bullet, bi._firePort[i].position, Quaternion.identity);
 
             BulletBase bb = null;
 
             if (emitter != null)
             {
-                BulletChain bc = particle.GetComponent<BulletChain>();
+                BulletChain bc = bulletObject.GetComponent<BulletChain>();
 
                 bc.Bullet_Info = bif;
                 bc._fireTimeIntervalMS = emitter._fireIntervalMS;
@@ -485,7 +485,7 @@ public class BulletBase : IObjectEW
             }
             else
             {
-                bb = particle.GetComponent<BulletBase>();
+                bb = bulletObject.GetComponent<BulletBase>();
             }
 
             bb._dotTime = bi._dotTime;
@@ -570,11 +570,11 @@ public class BulletBase : IObjectEW
 
                 Vector3 bulletDirection = owner.thisTransform.forward;
 
-                float firstXZ = ((direction.x) * (direction.x)) + ((direction.z) * (direction.z));
+                float aimXZSqr = ((direction.x) * (direction.x)) + ((direction.z) * (direction.z));
 
-                float secondXZ = ((bulletDirection.x) * (bulletDirection.x)) + ((bulletDirection.z) * (bulletDirection.z));
+                float facingXZSqr = ((bulletDirection.x) * (bulletDirection.x)) + ((bulletDirection.z) * (bulletDirection.z));
 
-                bulletDirection.y = firstXZ > 0 ? direction.y * Mathf.Sqrt(secondXZ / firstXZ) : 0;
+                bulletDirection.y = aimXZSqr > 0 ? direction.y * Mathf.Sqrt(facingXZSqr / aimXZSqr) : 0;
 
                 bulletDirection.Normalize();
 

@@ -84,13 +84,13 @@ public class BulletChain : BulletBase
     {
         Vector3 pos = thisTransform.position;
 
-        Vector3 pos1 = bif._firePort[0].position;
+        Vector3 portPos = bif._firePort[0].position;
 
         bif._firePort[0].position = pos;
 
         BulletBase.FireBullet(_owner, Bullet_Info, null);
 
-        bif._firePort[0].position = pos1;
+        bif._firePort[0].position = portPos;
     }
     #endregion
 }
