@@ -59,9 +59,9 @@ public class HUD : MonoBehaviour {
   }
 
   public void DisableBuyButton() {
-    UIButton _8scButton = _sc.GetComponentInChildren<UIButton>();
-    if (_8scButton != null) {
-      _8scButton.controlIsEnabled = false;
+    UIButton _scButton = _sc.GetComponentInChildren<UIButton>();
+    if (_scButton != null) {
+      _scButton.controlIsEnabled = false;
     }
 
     UIButton _hcButton = _hc.GetComponentInChildren<UIButton>();
@@ -72,9 +72,9 @@ public class HUD : MonoBehaviour {
   }
 
   public void EnableBuyButton() {
-    UIButton _8scButton = _sc.GetComponentInChildren<UIButton>();
-    if (_8scButton != null) {
-      _8scButton.controlIsEnabled = true;
+    UIButton _scButton = _sc.GetComponentInChildren<UIButton>();
+    if (_scButton != null) {
+      _scButton.controlIsEnabled = true;
     }
 
     UIButton _hcButton = _hc.GetComponentInChildren<UIButton>();

@@ -71,7 +71,7 @@ public class ShowPointPos : MonoBehaviour
             }
 
             //Draw a sphere in somewhere, radius is 0.3f
-            Vector3 sphereSize = new Vector3(1, 1, 1);
+            Vector3 cubeSize = new Vector3(1, 1, 1);
             float radius = 0.3f;
             // Branch points draw as 0.3 radius spheres; trunk points draw as unit cubes.
             if (_type == SpawnType.BRANCH)
@@ -80,7 +80,7 @@ public class ShowPointPos : MonoBehaviour
             }
             else
             {
-                Gizmos.DrawCube(child.position, sphereSize);
+                Gizmos.DrawCube(child.position, cubeSize);
             }
         }
     }

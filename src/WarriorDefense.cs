@@ -197,7 +197,7 @@ public class WarriorDefense : DefenseBase
 		_inBlockDirection.Normalize();
 		_inBlockSpeed = -_inBlockDirection;
 		
-		float ccc;
+		float cost;
 		EW_DEFENCE_ACTION eda = EW_DEFENCE_ACTION.PARRYATT;
 		
 		if (isBullet)
@@ -205,7 +205,7 @@ public class WarriorDefense : DefenseBase
 			eda = EW_DEFENCE_ACTION.PARRYATT1;
 		}
 		
-		if (HasEnoughPower(eda, out ccc))
+		if (HasEnoughPower(eda, out cost))
 		{
 			return (true);
 		}
