@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The upgrade rows are picked by using the level directly as the array index. The shown code never
-/// reads _skill_attr_lv.
+/// The upgrade rows are picked by using the level directly as the array index; _skill_attr_lv is
+/// never read.
 /// </summary>
 [System.Serializable]
 public class ChargeSkillUpgradeData_Damage

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// pre and next are ints, presumably indexes of neighbouring waypoints; the default for both is 0.
+/// pre and next are the indexes of the neighbouring waypoints; the default for both is 0.
 /// </summary>
 public struct WayPointInfo
 {
