@@ -15,7 +15,7 @@ public class HomeStatesBarController : MonoBehaviour {
 	}
 	private static  HomeStatesBarController _instance = null ;
 	private int _scCount = 0;
-	private int _elementCount = 0;
+	private int _hcCount = 0;
 	
 	public SpriteText _textScCount;
 	public SpriteText _textElementCount;
@@ -60,7 +60,7 @@ public class HomeStatesBarController : MonoBehaviour {
 			// The balances are cached before Refresh so the first draw shows the current values.
 			// Without GameManager, both stay at zero.
 			_scCount = GameManager.Instance.PlayerProfile.CurrentSoftCurrency;
-		    _elementCount = GameManager.Instance.PlayerProfile.CurrentHardCurrency;
+		    _hcCount = GameManager.Instance.PlayerProfile.CurrentHardCurrency;
 		}
 		
 		Refresh();
@@ -81,10 +81,10 @@ public class HomeStatesBarController : MonoBehaviour {
 				_scCount = GameManager.Instance.PlayerProfile.CurrentSoftCurrency;
 				RefreshSc();
 			}
-			if (_elementCount != GameManager.Instance.PlayerProfile.CurrentHardCurrency)
+			if (_hcCount != GameManager.Instance.PlayerProfile.CurrentHardCurrency)
 			{
-				_elementCount = GameManager.Instance.PlayerProfile.CurrentHardCurrency;
-				RefreshElement();
+				_hcCount = GameManager.Instance.PlayerProfile.CurrentHardCurrency;
+				RefreshHc();
 			}
 		}
 	
@@ -163,7 +163,7 @@ public class HomeStatesBarController : MonoBehaviour {
 	private void Refresh()
 	{
 		RefreshSc();
-		RefreshElement();
+		RefreshHc();
 		RefreshLevel();
 	}
 	
@@ -181,9 +181,9 @@ public class HomeStatesBarController : MonoBehaviour {
 		_textScCount.Text = StringUtils.GetSplitNumberString(_scCount);
 	}
 	
-	private void RefreshElement()
+	private void RefreshHc()
 	{
-		_textElementCount.Text = StringUtils.GetSplitNumberString(_elementCount);
+		_textElementCount.Text = StringUtils.GetSplitNumberString(_hcCount);
 	}
 	
 	public void Show(bool show)
