@@ -17,11 +17,7 @@ public class IAPSave
     public int _month;
     public int _day;
 
-    /// <summary>
-    /// Despite the names, Load writes the fields into saveObject and Save reads them back, so
-    /// callers must match that direction.
-    /// </summary>
-    public void Load(SaveObject saveObject, SaveDocument document)
+    public void Save(SaveObject saveObject, SaveDocument document)
     {
         saveObject["ID"] = _id;
         saveObject["type"] = _moneyType;
@@ -35,7 +31,7 @@ public class IAPSave
         saveObject["day"] = _day;
     }
 
-    public void Save(SaveObject saveObject, SaveDocument document)
+    public void Load(SaveObject saveObject, SaveDocument document)
     {
         _id = (string)saveObject["ID"];
         _moneyType = (string)saveObject["type"];
