@@ -758,11 +758,11 @@ public class TutorialManager : MonoBehaviour
 			{
 				string key = (string)obj["Key"];
 				
-				bool flag = (bool)obj["Finish"];
+				bool finish = (bool)obj["Finish"];
 				int times = (int)obj["Times"];
 				
 				TutorialGameSave gameSave = new TutorialGameSave();
-				gameSave._finish = flag;
+				gameSave._finish = finish;
 				gameSave._times = times;
 
 				dictionary.Add(key, gameSave);
