@@ -287,16 +287,16 @@ public class ItemDetailController : MonoBehaviour
 	                        if ((int)attr.HitValues <= 0)
 	                                continue;
 	                        string attrType = CraftManager.ReverseParseAttribute(attr.HitParames);
-	                        string tryp = string.Empty;
+	                        string attrNameId = string.Empty;
 	                        if (_isWeapon) {
-	                                tryp = CraftManager.GetWeaponAttName(attrType);
+	                                attrNameId = CraftManager.GetWeaponAttName(attrType);
 	                        } else {
-	                                tryp = CraftManager.GetArmorAttName(attrType);
+	                                attrNameId = CraftManager.GetArmorAttName(attrType);
 	                        }
 	                        
 	                        // The localized attribute name is a format string that takes the
 	                        // whole-number value as its single argument.
-	                        des[index - 1].Text = string.Format (LanguageTextManager.GetString(tryp),
+	                        des[index - 1].Text = string.Format (LanguageTextManager.GetString(attrNameId),
 	                                                             (int)attr.HitValues);
                             if (attr.IsNature)
                             {
