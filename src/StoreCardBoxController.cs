@@ -874,29 +874,29 @@ public class StoreCardBoxController : MonoBehaviour
         switch (ItemData.GetItemType(data))
         {
             case ItemData.ItemType.Weapon:
-                WeaponData obj = (WeaponData)data;
+                WeaponData weaponData = (WeaponData)data;
 
-                int basicAtt = obj._basicAttMin;
+                int basicAtt = weaponData._basicAttMin;
                 attList.AddParam(EW_HIT_PARAMS.PHYSICAL_DAMAGE, basicAtt, true);
 
-                if (obj._attrId1 != null && obj._attrId1 != "0")
+                if (weaponData._attrId1 != null && weaponData._attrId1 != "0")
                 {
-                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(obj._attrId1);
-                    int att = obj._attrMin1;
+                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(weaponData._attrId1);
+                    int att = weaponData._attrMin1;
                     attList.AddParam(hitParam, att, true);
                 }
 
-                if (obj._attrId2 != null && obj._attrId2 != "0")
+                if (weaponData._attrId2 != null && weaponData._attrId2 != "0")
                 {
-                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(obj._attrId2);
-                    int att = obj._attrMin2;
+                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(weaponData._attrId2);
+                    int att = weaponData._attrMin2;
                     attList.AddParam(hitParam, att, true);
                 }
 
-                if (obj._attrId3 != null && obj._attrId3 != "0")
+                if (weaponData._attrId3 != null && weaponData._attrId3 != "0")
                 {
-                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(obj._attrId3);
-                    int att = obj._attrMin3;
+                    EW_HIT_PARAMS hitParam = CraftManager.ParseAttribute(weaponData._attrId3);
+                    int att = weaponData._attrMin3;
                     attList.AddParam(hitParam, att, true);
                 }
 
