@@ -202,10 +202,10 @@ public class PlayerInventory
             ItemData.ItemType itemType = ItemData.GetItemType(itemData);
             if (itemType == ItemData.ItemType.Element && itemData._level == elementLevel)
             {
-                ItemInventory drugItem = GetItemInventory(itemData);
-                if (drugItem != null)
+                ItemInventory elementItem = GetItemInventory(itemData);
+                if (elementItem != null)
                 {
-                    return drugItem.Amount;
+                    return elementItem.Amount;
                 }
                 else
                 {
@@ -226,13 +226,13 @@ public class PlayerInventory
             ItemData.ItemType itemType = ItemData.GetItemType(itemData);
             if (itemType == ItemData.ItemType.Element && itemData._level == elementLevel)
             {
-                ItemInventory drugItem = GetItemInventory(itemData);
-                if (drugItem != null)
+                ItemInventory elementItem = GetItemInventory(itemData);
+                if (elementItem != null)
                 {
-                    drugItem.Amount += count;
-                    if (drugItem.Amount < 0)
+                    elementItem.Amount += count;
+                    if (elementItem.Amount < 0)
                     {
-                        drugItem.Amount = 0;
+                        elementItem.Amount = 0;
                         return false;
                     }
                 }
