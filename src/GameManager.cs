@@ -271,47 +271,47 @@ public partial class GameManager: MonoBehaviour
 
 	public bool IsShowNewSkillUpgradeTip()
 	{
-        if (GetSkillNextUnlockLevel("dash_special"))
+        if (IsNextSkillUpgradeUnlocked("dash_special"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_damage"))
+        if (IsNextSkillUpgradeUnlocked("dash_damage"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_rage"))
+        if (IsNextSkillUpgradeUnlocked("dash_rage"))
         {
             return true;
         }
         // Defense and charge upgrades only count once their base skill is in SkillUnlock; dash
         // upgrades are checked without that condition.
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_special"))
+            && IsNextSkillUpgradeUnlocked("defense_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_damage"))
+            && IsNextSkillUpgradeUnlocked("defense_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_rage"))
+            && IsNextSkillUpgradeUnlocked("defense_rage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_special"))
+            && IsNextSkillUpgradeUnlocked("charge_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_damage"))
+            && IsNextSkillUpgradeUnlocked("charge_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_rage"))
+            && IsNextSkillUpgradeUnlocked("charge_rage"))
         {
             return true;
         }
@@ -320,15 +320,15 @@ public partial class GameManager: MonoBehaviour
 
     public bool IsNewDashSkillUpgradeTip()
     {
-        if (GetSkillNextUnlockLevel("dash_special"))
+        if (IsNextSkillUpgradeUnlocked("dash_special"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_damage"))
+        if (IsNextSkillUpgradeUnlocked("dash_damage"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_rage"))
+        if (IsNextSkillUpgradeUnlocked("dash_rage"))
         {
             return true;
         }
@@ -338,17 +338,17 @@ public partial class GameManager: MonoBehaviour
     public bool IsNewBlockSkillUpgradeTip()
         {
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_special"))
+            && IsNextSkillUpgradeUnlocked("defense_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_damage"))
+            && IsNextSkillUpgradeUnlocked("defense_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_rage"))
+            && IsNextSkillUpgradeUnlocked("defense_rage"))
         {
             return true;
         }
@@ -358,17 +358,17 @@ public partial class GameManager: MonoBehaviour
     public bool IsNewChargeSkillUpgradeTip()
         {
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_special"))
+            && IsNextSkillUpgradeUnlocked("charge_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_damage"))
+            && IsNextSkillUpgradeUnlocked("charge_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_rage"))
+            && IsNextSkillUpgradeUnlocked("charge_rage"))
         {
             return true;
         }
@@ -376,11 +376,10 @@ public partial class GameManager: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Despite the name this returns a bool: true when the skill is below its cap of 4 and the
-	/// player's level meets the level lock of the next upgrade row. A key with no matching row
-	/// returns false.
+	/// True when the skill is below its cap of 4 and the player's level meets the level lock of
+	/// the next upgrade row. A key with no matching row returns false.
 	/// </summary>
-	public bool GetSkillNextUnlockLevel(string upgradeKey)
+	public bool IsNextSkillUpgradeUnlocked(string upgradeKey)
 	{
 		int curLv = Instance.PlayerProfile.GetSkillUpgradLevel(upgradeKey);
 		if (curLv >= 4)
