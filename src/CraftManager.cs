@@ -211,19 +211,15 @@ public class CraftManager : MonoBehaviour
 	//嵌入属性列表获取武器属性值
 	public static float GetWeaponAttValue(EW_HIT_PARAMS param, int level)
 	{
-		float result = 0;
 		string attStr = ReverseParseAttribute(param);
 		// level is 1-based. Level 1 reads the first row.
-		result = _weaponCraftData[attStr]._contentList[level-1]._worth;
-		return result;
+		return _weaponCraftData[attStr]._contentList[level-1]._worth;
 	}
 	//嵌入属性列表获取防具属性值
 	public static float GetArmorAttValue(EW_HIT_PARAMS param, int level)
 	{
-		float result = 0;
 		string attStr = ReverseParseAttribute(param);
-		result = _armorCraftData[attStr]._contentList[level-1]._worth;
-		return result;
+		return _armorCraftData[attStr]._contentList[level-1]._worth;
 	}
 
 	#region 锻造花费

@@ -1098,8 +1098,7 @@ public partial class GameManager: MonoBehaviour
     // for FloatingMessage, in Attack effect, etc
     public GameObject InstanceObjectLocal(GameObject prefab, Vector3 position, Quaternion rotation)
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
-        return go;
+        return UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
     }
 
     /// <summary>
@@ -1648,8 +1647,7 @@ public partial class GameManager: MonoBehaviour
 
 	public string GetLevelName(string levelId)
 	{
-        string levelName = LanguageTextManager.GetString(LevelManager[levelId]._name);
-		return levelName;
+		return LanguageTextManager.GetString(LevelManager[levelId]._name);
 	}
 
     public TowerData GetTowerData(string towerId)

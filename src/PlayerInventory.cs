@@ -413,9 +413,7 @@ public class PlayerInventory
 
     private int GetItemInventoryWeight(ItemInventory item)
     {
-        int weight = 0;
-
-        return weight;
+        return 0;
     }
 
     public int GetWeaponAndArmorCount()
