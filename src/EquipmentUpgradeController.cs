@@ -193,25 +193,25 @@ public class EquipmentUpgradeController : MonoBehaviour
 		if (ItemData.ItemType.Weapon == ItemData.GetItemType(itemData))
 		{
 			WeaponData weaponData = (WeaponData)itemData;
-			rareColor = (int)weaponData._rareColor;
+			rareColor = weaponData._rareColor;
 		} 
 		else  
 		{
 			ArmorData armorData = (ArmorData)itemData;
-			rareColor = (int)armorData._rareColor;
+			rareColor = armorData._rareColor;
 		}
 		// Unlike GetForgeCost, this lookup takes the current forge count, not count plus one.
 		Cost cost = GameManager.Instance.EquipmentUpdateCostDataBase.GetCostData(itemData._level, rareColor, inventory.GetForgedTime());
-		_cost = (int)cost.SoftCurrency;
-		_elementLevel = (int)itemData._level;
-		_addSuccessRateHcToCost = (int )cost.HardCurrency;
+		_cost = cost.SoftCurrency;
+		_elementLevel = itemData._level;
+		_addSuccessRateHcToCost = cost.HardCurrency;
 	
 		
 
 		int value = inventory.GetScore();
 		_baseValue.Text = value.ToString();
 
-		int level = (int)itemData._level;
+		int level = itemData._level;
 
 		string str;
 		str = StringUtils.GetEquipmentForgeStr(level, attList);
@@ -529,7 +529,7 @@ public class EquipmentUpgradeController : MonoBehaviour
 		// side.
 		int newValue = item.GetScore();
 
-		int atkLevel = (int)itemData._level;
+		int atkLevel = itemData._level;
 		string forgeText = StringUtils.GetEquipmentForgeStr(atkLevel, attList);
 
 		GameObject itemIcon = null;
@@ -661,7 +661,7 @@ public class EquipmentUpgradeController : MonoBehaviour
 		ItemData data  = InventoryController.Instance.SelectItemInventory.ItemData;
 		// Replaces the item-based hard currency cost from SetupItemCard with the level-based
 		// add-success cost, and blanks the shown rate.
-		_addSuccessRateHcToCost = (int)CraftManager.GetForgeAddSuccessCost(data._level)._hcCost;		
+		_addSuccessRateHcToCost = CraftManager.GetForgeAddSuccessCost(data._level)._hcCost;		
 		_successNumber.Text = string.Empty;
 	}
 

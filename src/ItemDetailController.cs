@@ -373,7 +373,7 @@ public class ItemDetailController : MonoBehaviour
 		
 		//reset for item model's position
 		mask.transform.localPosition = new Vector3(0.0f,0.0f, -0.1f);
-		mask.GetComponent<PackedSprite>().Color = ((ItemData)data)._maskColor;
+		mask.GetComponent<PackedSprite>().Color = data._maskColor;
 
 	}
 
