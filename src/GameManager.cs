@@ -1596,9 +1596,9 @@ public partial class GameManager: MonoBehaviour
     {
         if (CurLvlData.CurrentLoopCount > 0)
         {
-            hitParams[0] = hitParams[0] * (1 + CurLvlData.CurrentEndlessData._hp * CurLvlData.CurrentLoopCount);
-            hitParams[6] = hitParams[6] * (1 + CurLvlData.CurrentEndlessData._attack * CurLvlData.CurrentLoopCount);
-            hitParams[5] = hitParams[5] * (1 + CurLvlData.CurrentEndlessData._defence * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.HP] = hitParams[(int)EW_HIT_PARAMS.HP] * (1 + CurLvlData.CurrentEndlessData._hp * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.PHYSICAL_DAMAGE] = hitParams[(int)EW_HIT_PARAMS.PHYSICAL_DAMAGE] * (1 + CurLvlData.CurrentEndlessData._attack * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = hitParams[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] * (1 + CurLvlData.CurrentEndlessData._defence * CurLvlData.CurrentLoopCount);
         }
 
         return true;
