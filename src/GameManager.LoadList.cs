@@ -6,11 +6,11 @@ public partial class GameManager
     /// The inverse of SaveList: appends the strings saved under name, if any.
     /// </summary>
     public void LoadList(SaveObject saveObject, List<string> list, string name) {
-        SaveArray ray = saveObject[name] as SaveArray;
-        if (ray == null) {
+        SaveArray array = saveObject[name] as SaveArray;
+        if (array == null) {
             return;
         }
-        foreach (string value in ray) {
+        foreach (string value in array) {
             list.Add(value);
         }
     }

@@ -89,11 +89,11 @@ public partial class GameManager: MonoBehaviour
     }
 
     public void SaveList(SaveObject saveObject, List<string> list, string name) {
-        SaveArray ray = new SaveArray();
+        SaveArray array = new SaveArray();
         foreach(string value in list) {
-            ray.Add(value);
+            array.Add(value);
         }
-        saveObject[name] = ray;       
+        saveObject[name] = array;       
     }
 
     static GameManager _instance = null;
