@@ -1225,7 +1225,7 @@ public partial class GameManager: MonoBehaviour
     }
 
 
-    private static float m_delteTime = 0f;
+    private static float m_timeSinceUnload = 0f;
 	/// <summary>
 	/// State changes asked for by GotoState are applied here, once per frame, so several calls in
 	/// one frame end on the last requested state.
@@ -1246,15 +1246,15 @@ public partial class GameManager: MonoBehaviour
 
 	    // This counts scaled frame time in seconds, so unused assets are released roughly once per
 	    // hour of play. The timer is static and is shared by every instance.
-	    if (m_delteTime >= 3600)
+	    if (m_timeSinceUnload >= 3600)
 	    {
 	        Resources.UnloadUnusedAssets();
-	        m_delteTime = 0;
+	        m_timeSinceUnload = 0;
             Debug.LogError("devuser. Release Resource!");
 	    }
 	    else
 	    {
-	        m_delteTime += Time.deltaTime;
+	        m_timeSinceUnload += Time.deltaTime;
 	    }
 	}
 
