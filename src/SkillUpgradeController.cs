@@ -237,13 +237,13 @@ public class SkillUpgradeController : MonoBehaviour
 	public	void	RefreshDamageItems(){
 
 		// For example, skill "dash" on route "damage" gives the key "dash_damage".
-		string skillName = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_DAMAGE);
+		string upgradeKey = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_DAMAGE);
 		
 		System.Collections.Generic.List<SkillUpgradeData> datas = new System.Collections.Generic.List<SkillUpgradeData> ();
 		
 		foreach (SkillUpgradeDataBase database in _skillUpgradeDataBase) {
 			foreach(SkillUpgradeData data in database._dataTable){
-				if(data._attributeId.Equals(skillName)){
+				if(data._attributeId.Equals(upgradeKey)){
 					datas.Add (data);
 				}
 			}
@@ -260,13 +260,13 @@ public class SkillUpgradeController : MonoBehaviour
 	
 	public	void	RefreshRageItems(){
 		
-		string skillName = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_RAGE);
+		string upgradeKey = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_RAGE);
 		
 		System.Collections.Generic.List<SkillUpgradeData> datas = new System.Collections.Generic.List<SkillUpgradeData> ();
 		
 		foreach (SkillUpgradeDataBase database in _skillUpgradeDataBase) {
 			foreach(SkillUpgradeData data in database._dataTable){
-				if(data._attributeId.Equals(skillName)){
+				if(data._attributeId.Equals(upgradeKey)){
 					datas.Add (data);
 				}
 			}
@@ -282,13 +282,13 @@ public class SkillUpgradeController : MonoBehaviour
 	
 	public	void	RefreshSpecialItems(){
 		
-		string skillName = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_SPECIAL);
+		string upgradeKey = GetSkillUpgradeKey (_selectedSkillName, EW_CONST.SKILL_UPGRADE_ROUTE_SPECIAL);
 		
 		System.Collections.Generic.List<SkillUpgradeData> datas = new System.Collections.Generic.List<SkillUpgradeData> ();
 		
 		foreach (SkillUpgradeDataBase database in _skillUpgradeDataBase) {
 			foreach(SkillUpgradeData data in database._dataTable){
-				if(data._attributeId.Equals(skillName)){
+				if(data._attributeId.Equals(upgradeKey)){
 					datas.Add (data);
 				}
 			}
