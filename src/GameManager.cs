@@ -89,11 +89,11 @@ public partial class GameManager: MonoBehaviour
     }
 
     public void SaveList(SaveObject saveObject, List<string> list, string name) {
-        SaveArray ray = new SaveArray();
+        SaveArray array = new SaveArray();
         foreach(string value in list) {
-            ray.Add(value);
+            array.Add(value);
         }
-        saveObject[name] = ray;       
+        saveObject[name] = array;       
     }
 
     static GameManager _instance = null;
@@ -271,47 +271,47 @@ public partial class GameManager: MonoBehaviour
 
 	public bool IsShowNewSkillUpgradeTip()
 	{
-        if (GetSkillNextUnlockLevel("dash_special"))
+        if (IsNextSkillUpgradeUnlocked("dash_special"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_damage"))
+        if (IsNextSkillUpgradeUnlocked("dash_damage"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_rage"))
+        if (IsNextSkillUpgradeUnlocked("dash_rage"))
         {
             return true;
         }
         // Defense and charge upgrades only count once their base skill is in SkillUnlock; dash
         // upgrades are checked without that condition.
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_special"))
+            && IsNextSkillUpgradeUnlocked("defense_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_damage"))
+            && IsNextSkillUpgradeUnlocked("defense_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_rage"))
+            && IsNextSkillUpgradeUnlocked("defense_rage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_special"))
+            && IsNextSkillUpgradeUnlocked("charge_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_damage"))
+            && IsNextSkillUpgradeUnlocked("charge_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_rage"))
+            && IsNextSkillUpgradeUnlocked("charge_rage"))
         {
             return true;
         }
@@ -320,15 +320,15 @@ public partial class GameManager: MonoBehaviour
 
     public bool IsNewDashSkillUpgradeTip()
     {
-        if (GetSkillNextUnlockLevel("dash_special"))
+        if (IsNextSkillUpgradeUnlocked("dash_special"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_damage"))
+        if (IsNextSkillUpgradeUnlocked("dash_damage"))
         {
             return true;
         }
-        if (GetSkillNextUnlockLevel("dash_rage"))
+        if (IsNextSkillUpgradeUnlocked("dash_rage"))
         {
             return true;
         }
@@ -338,17 +338,17 @@ public partial class GameManager: MonoBehaviour
     public bool IsNewBlockSkillUpgradeTip()
         {
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_special"))
+            && IsNextSkillUpgradeUnlocked("defense_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_damage"))
+            && IsNextSkillUpgradeUnlocked("defense_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_DEFENSE")
-            && GetSkillNextUnlockLevel("defense_rage"))
+            && IsNextSkillUpgradeUnlocked("defense_rage"))
         {
             return true;
         }
@@ -358,17 +358,17 @@ public partial class GameManager: MonoBehaviour
     public bool IsNewChargeSkillUpgradeTip()
         {
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_special"))
+            && IsNextSkillUpgradeUnlocked("charge_special"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_damage"))
+            && IsNextSkillUpgradeUnlocked("charge_damage"))
         {
             return true;
         }
         if (Instance.PlayerProfile.SkillUnlock.ContainsKey("IDS_SKILL_CHARGE")
-            && GetSkillNextUnlockLevel("charge_rage"))
+            && IsNextSkillUpgradeUnlocked("charge_rage"))
         {
             return true;
         }
@@ -376,11 +376,10 @@ public partial class GameManager: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Despite the name this returns a bool: true when the skill is below its cap of 4 and the
-	/// player's level meets the level lock of the next upgrade row. A key with no matching row
-	/// returns false.
+	/// True when the skill is below its cap of 4 and the player's level meets the level lock of
+	/// the next upgrade row. A key with no matching row returns false.
 	/// </summary>
-	public bool GetSkillNextUnlockLevel(string upgradeKey)
+	public bool IsNextSkillUpgradeUnlocked(string upgradeKey)
 	{
 		int curLv = Instance.PlayerProfile.GetSkillUpgradLevel(upgradeKey);
 		if (curLv >= 4)
@@ -1099,8 +1098,7 @@ public partial class GameManager: MonoBehaviour
     // for FloatingMessage, in Attack effect, etc
     public GameObject InstanceObjectLocal(GameObject prefab, Vector3 position, Quaternion rotation)
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
-        return go;
+        return UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
     }
 
     /// <summary>
@@ -1227,7 +1225,7 @@ public partial class GameManager: MonoBehaviour
     }
 
 
-    private static float m_delteTime = 0f;
+    private static float m_timeSinceUnload = 0f;
 	/// <summary>
 	/// State changes asked for by GotoState are applied here, once per frame, so several calls in
 	/// one frame end on the last requested state.
@@ -1248,15 +1246,15 @@ public partial class GameManager: MonoBehaviour
 
 	    // This counts scaled frame time in seconds, so unused assets are released roughly once per
 	    // hour of play. The timer is static and is shared by every instance.
-	    if (m_delteTime >= 3600)
+	    if (m_timeSinceUnload >= 3600)
 	    {
 	        Resources.UnloadUnusedAssets();
-	        m_delteTime = 0;
+	        m_timeSinceUnload = 0;
             Debug.LogError("devuser. Release Resource!");
 	    }
 	    else
 	    {
-	        m_delteTime += Time.deltaTime;
+	        m_timeSinceUnload += Time.deltaTime;
 	    }
 	}
 
@@ -1598,9 +1596,9 @@ public partial class GameManager: MonoBehaviour
     {
         if (CurLvlData.CurrentLoopCount > 0)
         {
-            hitParams[0] = hitParams[0] * (1 + CurLvlData.CurrentEndlessData._hp * CurLvlData.CurrentLoopCount);
-            hitParams[6] = hitParams[6] * (1 + CurLvlData.CurrentEndlessData._attack * CurLvlData.CurrentLoopCount);
-            hitParams[5] = hitParams[5] * (1 + CurLvlData.CurrentEndlessData._defence * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.HP] = hitParams[(int)EW_HIT_PARAMS.HP] * (1 + CurLvlData.CurrentEndlessData._hp * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.PHYSICAL_DAMAGE] = hitParams[(int)EW_HIT_PARAMS.PHYSICAL_DAMAGE] * (1 + CurLvlData.CurrentEndlessData._attack * CurLvlData.CurrentLoopCount);
+            hitParams[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] = hitParams[(int)EW_HIT_PARAMS.PHYSICAL_RESIST] * (1 + CurLvlData.CurrentEndlessData._defence * CurLvlData.CurrentLoopCount);
         }
 
         return true;
@@ -1649,8 +1647,7 @@ public partial class GameManager: MonoBehaviour
 
 	public string GetLevelName(string levelId)
 	{
-        string levelName = LanguageTextManager.GetString(LevelManager[levelId]._name);
-		return levelName;
+		return LanguageTextManager.GetString(LevelManager[levelId]._name);
 	}
 
     public TowerData GetTowerData(string towerId)
