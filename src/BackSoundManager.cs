@@ -18,15 +18,15 @@ public class BackSoundManager : MonoBehaviour
 
     protected SfxPlayer _bgPlayer;
 
-    static public BackSoundManager Instant
+    static public BackSoundManager Instance
     {
         get
         {
-            return _instant;
+            return _instance;
         }
     }
 
-    static BackSoundManager _instant = null;
+    static BackSoundManager _instance = null;
 
     public int channels = 20; 
 
@@ -54,9 +54,9 @@ public class BackSoundManager : MonoBehaviour
     {
         // Unity's overloaded bool test also treats a destroyed instance as absent, so a later copy
         // can take over.
-        if (_instant == null || _instant == false)
+        if (_instance == null || _instance == false)
         {
-            _instant = this;
+            _instance = this;
             playingArray = new SfxPlayer[channels];
 
             for (int i = 0; i < channels; i++)
@@ -70,13 +70,13 @@ public class BackSoundManager : MonoBehaviour
            
         }
         // Marks the first instance to survive scene loads, even when called from a later copy.
-        DontDestroyOnLoad(_instant);
+        DontDestroyOnLoad(_instance);
     }
 
     void OnDestroy()
     {
-        if (_instant == this)
-            _instant = null;
+        if (_instance == this)
+            _instance = null;
     }
 
     public void Play(SfxPlayer player)

@@ -27,22 +27,22 @@ public class SfxPlayer : MonoBehaviour
 
     public void Play()
     {
-        BackSoundManager.Instant.Play(this);
+        BackSoundManager.Instance.Play(this);
     }
 
     public void PlayWithID(SoundNameID id)
     {
 
-        SoundIDMap map = BackSoundManager.Instant.SoundMap;
+        SoundIDMap map = BackSoundManager.Instance.SoundMap;
         // No bounds check here; an id outside SfxList throws.
         _audio.clip = map.SfxList[(int)id];
-        BackSoundManager.Instant.Play(this);
+        BackSoundManager.Instance.Play(this);
     }
     
 
     public void Stop()
     {
-        BackSoundManager.Instant.Stop(this);
+        BackSoundManager.Instance.Stop(this);
     }
 
     /// <summary>
@@ -50,9 +50,9 @@ public class SfxPlayer : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        if (BackSoundManager.Instant != null)
+        if (BackSoundManager.Instance != null)
         {
-            BackSoundManager.Instant.Stop(this);
+            BackSoundManager.Instance.Stop(this);
         }
     }
 }

@@ -145,7 +145,7 @@ namespace Game.Tests
             BackSoundManager manager = new GameObject("BackSound").AddComponent<BackSoundManager>();
             UnityEngine.Object.Destroy(new GameObject("BackSound").AddComponent<BackSoundManager>().gameObject);
             Run("frames 1");
-            Assert.Same(manager, BackSoundManager.Instant);
+            Assert.Same(manager, BackSoundManager.Instance);
 
             GameObject sfx = new GameObject("sfx");
             AudioSource audio = sfx.AddComponent<AudioSource>();
