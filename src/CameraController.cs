@@ -96,18 +96,18 @@ public class CameraController : MonoBehaviour
         }
 
         int deviceLevel = GameManager.Instance.GetDeviceLevel();
-        int mask1 = LayerMask.NameToLayer("LOD_low");
-        int mask2 = LayerMask.NameToLayer("LOD_high");
+        int lodLowLayer = LayerMask.NameToLayer("LOD_low");
+        int lodHighLayer = LayerMask.NameToLayer("LOD_high");
         // Both LOD layers are cleared first so exactly one is drawn. Device level 2 or below gets
         // LOD_low, and level 3 gets LOD_high.
-        _coreCamera.cullingMask &= ~(1 << mask1 | 1 << mask2);
+        _coreCamera.cullingMask &= ~(1 << lodLowLayer | 1 << lodHighLayer);
         if (deviceLevel <= 2)
         {
-            _coreCamera.cullingMask |= 1 << mask1;
+            _coreCamera.cullingMask |= 1 << lodLowLayer;
         }
         else
         {
-            _coreCamera.cullingMask |= 1 << mask2;
+            _coreCamera.cullingMask |= 1 << lodHighLayer;
         }
 
         // Zero offsets at the default FOV serve as the starting pose when a skill camera begins
