@@ -24,7 +24,7 @@ public class ConsoleManager : MonoBehaviour
     int[] _currentChannelLength =new int[(int)EW_OUTPUT_TYPE.MAX];
     /// <summary>
     /// Per channel paging cursor; equals the channel length when showing the newest lines and is
-    /// lowered by PreRecode to scroll back.
+    /// lowered by PreRecord to scroll back.
     /// </summary>
     int[] _currentChannelLengthPoint = new int[(int)EW_OUTPUT_TYPE.MAX];
     /// <summary>
@@ -155,7 +155,7 @@ public class ConsoleManager : MonoBehaviour
     {
         if (GUILayout.Button("PreRcord", GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(true)))
         {
-            ShowOutput(ActiveOutput, PreRecode(ActiveOutput));
+            ShowOutput(ActiveOutput, PreRecord(ActiveOutput));
         }
     }
 
@@ -288,7 +288,7 @@ public class ConsoleManager : MonoBehaviour
         return _currentIdx[(int)otType] + _currentChannelLengthPoint[(int)otType] - _currentChannelLength[(int)otType]; 
 
     }
-    int PreRecode(EW_OUTPUT_TYPE otType)
+    int PreRecord(EW_OUTPUT_TYPE otType)
     {
          // Stops scrolling back once one screen's worth of lines remains above the cursor.
          if (_currentChannelLengthPoint[(int)otType] > GameManager.Instance.LateGameConst.ConsoleMaxShowLine)
