@@ -255,7 +255,7 @@ public class ConsoleManager : MonoBehaviour
                 displayIdx = displayIdx + _outputContent[(int)otType]._content.Length;
             }
 
-            string temp = string.Empty;
+            string shownText = string.Empty;
 
             for (int i = 0; i < GameManager.Instance.LateGameConst.ConsoleMaxShowLine; i++)
             {
@@ -263,7 +263,7 @@ public class ConsoleManager : MonoBehaviour
                 // than blank ones.
                 if (_outputContent[(int)otType]._content[displayIdx] != null && _outputContent[(int)otType]._content[displayIdx].Length > 0)
                 {
-                    temp += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
+                    shownText += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
                 }
 
                 displayIdx++;
@@ -272,7 +272,7 @@ public class ConsoleManager : MonoBehaviour
                     displayIdx = 0;
                 }
             }
-            _output.text = temp;
+            _output.text = shownText;
         }
     }
 
@@ -314,13 +314,13 @@ public class ConsoleManager : MonoBehaviour
                 displayIdx = displayIdx + _outputContent[(int)otType]._content.Length;
             }
 
-            string temp = string.Empty;
+            string shownText = string.Empty;
 
             for (int i = 0; i < GameManager.Instance.LateGameConst.ConsoleMaxShowLine; i++)
             {
                 if (_outputContent[(int)otType]._content[displayIdx] != null && _outputContent[(int)otType]._content[displayIdx].Length > 0)
                 {
-                    temp += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
+                    shownText += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
                 }
 
                 displayIdx++;
@@ -331,7 +331,7 @@ public class ConsoleManager : MonoBehaviour
                 }
             }
 
-            _output.text = temp; 
+            _output.text = shownText; 
         }
     }
 

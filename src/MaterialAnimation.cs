@@ -320,17 +320,17 @@ class DirectionalShadowProjectAnimation : ParameterAnimation {
         anim._shadowMatrix = Matrix4x4.identity;
 
         Vector3 n = Vector3.up;
-        float temp = Vector3.Dot(n, anim._lightDir);
-        anim._shadowMatrix.m00 = temp - n.x * anim._lightDir.x;
+        float dot = Vector3.Dot(n, anim._lightDir);
+        anim._shadowMatrix.m00 = dot - n.x * anim._lightDir.x;
         anim._shadowMatrix.m01 = 0 - n.y * anim._lightDir.x;
         anim._shadowMatrix.m02 = 0 - n.z * anim._lightDir.x;
         anim._shadowMatrix.m10 = 0 - n.x * anim._lightDir.y;
-        anim._shadowMatrix.m11 = temp - n.y * anim._lightDir.y;
+        anim._shadowMatrix.m11 = dot - n.y * anim._lightDir.y;
         anim._shadowMatrix.m12 = 0 - n.z * anim._lightDir.y;
         anim._shadowMatrix.m20 = 0 - n.x * anim._lightDir.z;
         anim._shadowMatrix.m21 = 0 - n.y * anim._lightDir.z;
-        anim._shadowMatrix.m22 = temp - n.z * anim._lightDir.z;
-        anim._shadowMatrix.m33 = temp;
+        anim._shadowMatrix.m22 = dot - n.z * anim._lightDir.z;
+        anim._shadowMatrix.m33 = dot;
     }
 
     public override bool Update() {

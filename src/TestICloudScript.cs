@@ -34,12 +34,12 @@ public class TestICloudScript : MonoBehaviour
     {
         // Takes the text after the last space of the OS string and splits it on dots, so "iPhone
         // OS 6.1" gives the parts "6" and "1".
-        string[] temp = SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.LastIndexOf(' ') + 1).Split('.');
+        string[] versionParts = SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.LastIndexOf(' ') + 1).Split('.');
         int firstNumber = 4;
 
         // TryParse sets firstNumber to 0 on failure, so an unparsable version hides the buttons
         // instead of keeping the default of 4.
-        int.TryParse(temp[0], out firstNumber);
+        int.TryParse(versionParts[0], out firstNumber);
         if (firstNumber < 5)
         {
             _showButton = false;
