@@ -15,16 +15,16 @@ public class PlayerCardListController : MonoBehaviour
     public List<GameObject> _playerlist;
 
     public List<PhotonPlayer> _playerList = new List<PhotonPlayer>();
-    private PlayerCardBoxController[] playCardControllers;
+    private PlayerCardBoxController[] playerCardControllers;
 
     void Awake()
     {
         // One controller per card object, index-aligned with _playerlist; slot i of the sorted
         // players is shown on card i.
-        playCardControllers = new PlayerCardBoxController[_playerlist.Count];
+        playerCardControllers = new PlayerCardBoxController[_playerlist.Count];
         for (int i = 0; i < _playerlist.Count; i++)
         {
-            playCardControllers[i] = _playerlist[i].GetComponent<PlayerCardBoxController>();
+            playerCardControllers[i] = _playerlist[i].GetComponent<PlayerCardBoxController>();
         }
     }
 
@@ -59,17 +59,17 @@ public class PlayerCardListController : MonoBehaviour
     public void ResetData()
     {
         _playerList.Clear();
-        for (int i = 0; i < playCardControllers.Length; i++)
+        for (int i = 0; i < playerCardControllers.Length; i++)
         {
             // The first two cards stay visible as empty slots; any further cards are hidden until
             // a player fills them.
             if (i < 2)
             {
-                playCardControllers[i].SetupPlayerCard(null);
+                playerCardControllers[i].SetupPlayerCard(null);
             }
             else
             {
-                playCardControllers[i].gameObject.SetActiveRecursively(false);
+                playerCardControllers[i].gameObject.SetActiveRecursively(false);
             }
         }
     }
@@ -105,7 +105,7 @@ public class PlayerCardListController : MonoBehaviour
                 NetworkManager.Instance.NID = i;
             }
             // Assumes no more players than cards; a larger room would index past the array.
-            playCardControllers[i].SetupPlayerCard(player);
+            playerCardControllers[i].SetupPlayerCard(player);
 
         }
 

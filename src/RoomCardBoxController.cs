@@ -109,9 +109,9 @@ public class RoomCardBoxController : MonoBehaviour
 
         string level = null;
         string stage = null;
-        string second = null;
+        string difficulty = null;
 
-        GameManager.Instance.ResolveLevelInfo(levelId, out level, out stage, out second);
+        GameManager.Instance.ResolveLevelInfo(levelId, out level, out stage, out difficulty);
 
         _levelName.Text = level;
         _stageName.Text = stage;

@@ -74,12 +74,12 @@ public class RoomController : MonoBehaviour
 			}
 		}
 		
-		string characterName;
+		string difficulty;
 		string levelName;
 		string stageName;
 		// When the level id cannot be resolved, the player is sent back to the lobby, but the
 		// texts below are still set from the out values.
-		bool validLevelName = GameManager.Instance.ResolveLevelInfo(levelIDValue, out levelName, out stageName, out characterName);
+		bool validLevelName = GameManager.Instance.ResolveLevelInfo(levelIDValue, out levelName, out stageName, out difficulty);
 		if(validLevelName == false){
 			Logger.logError(LOG_TYPE.Normal, "Dont have that level = " + levelIDValue);
 			BackToLobby();
