@@ -359,10 +359,10 @@ public class SoundManager : MonoBehaviour
 		float volume = 1.0f;
 		if(CombatController.Instance != null)
 		{
-			Vector3 heroPos = Camera.mainCamera.gameObject.transform.position;
-			heroPos.y = 0;
+			Vector3 cameraPos = Camera.mainCamera.gameObject.transform.position;
+			cameraPos.y = 0;
 			pos.y = 0;
-			float dis = Vector3.Distance(heroPos, pos);
+			float dis = Vector3.Distance(cameraPos, pos);
 			
 			{
 				// Full volume up to 15 units of flat distance, then 0.1 less per unit, kept within
