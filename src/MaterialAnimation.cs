@@ -163,10 +163,10 @@ public class MaterialAnimUtil {
     {
         EnableActor(manager, key, lightPos, lightInfo);
 
-        Material[] testMats = manager.GetTopoMaterial(key);
-        if (testMats != null)
+        Material[] targetMats = manager.GetTopoMaterial(key);
+        if (targetMats != null)
         {
-            foreach (Material m in testMats)
+            foreach (Material m in targetMats)
             {
                 // Applied after EnableActor's shader switch, only when the actor has registered
                 // materials.
