@@ -19,21 +19,21 @@ public class ParticleListArray : MonoBehaviour
 					return;
 				}
 				
-				Vector3 v1 = p._pos.position;
+				Vector3 pos = p._pos.position;
 				ParticlePlayer pp;
 				// When the effect is over its slot may go to another effect, so the entry lets go of it.
 				ParticlePlayer.ParticleOnOver over = delegate { if (p.Pid == pid) p.Pid = -1; };
 				if(p._followPlayerAll){
-					ParticleManager.Instance.InitPlayer(p._particle, -1, ref v1, out pp, over, out pid, p._pos);
+					ParticleManager.Instance.InitPlayer(p._particle, -1, ref pos, out pp, over, out pid, p._pos);
 					ParticleManager.Instance.PlayDirectly(pid);
 					ParticleManager.Instance.SetFollowTransform(pid, true);
 				}else if (p._followPlayer) {
-					ParticleManager.Instance.InitPlayer(p._particle, -1, ref v1, out pp, over, out pid, p._pos);
+					ParticleManager.Instance.InitPlayer(p._particle, -1, ref pos, out pp, over, out pid, p._pos);
 					ParticleManager.Instance.PlayDirectly(pid);
 				} else {
 					// The plain play call does not return a slot, so this entry's Pid stays -1 and
 					// it cannot be stopped or queried by name later.
-					ParticleManager.Instance.PlayDirectly(p._particle, -1, ref v1);
+					ParticleManager.Instance.PlayDirectly(p._particle, -1, ref pos);
 				}
 				
 				p.Pid = pid;
