@@ -112,9 +112,8 @@ public class OptionsController : MonoBehaviour
 		
 		_aboutList.AddItem(_itemCardPrefab);
 		string content1=string.Format(LanguageTextManager.GetString("IDS_ABOUT_CONTENT_ANDROID"), AJavaTools.GetVersionName());
-		string converter="\n";
 		// Turns the literal backslash-n sequences in the localized text into real line breaks.
-		_aboutText.Text = content1.Replace("\\n", converter);
+		_aboutText.Text = content1.Replace("\\n", "\n");
 		_aboutText.Text = _aboutText.Text+"\n\n"+AJavaTools.GetBuildTag();
 	
 		RefreshICloud();

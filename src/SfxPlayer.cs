@@ -13,8 +13,7 @@ public class SfxPlayer : MonoBehaviour
     
     void Awake()
     {
-        AudioSource a = GetComponent<AudioSource>();
-        _audio = a;
+        _audio = GetComponent<AudioSource>();
     }
 
     public AudioSource Audio
