@@ -111,9 +111,9 @@ public class OptionsController : MonoBehaviour
             _soundButton.SetToggleState((int)ServerCfgController.TOGGLE_STATE.OFF);
 		
 		_aboutList.AddItem(_itemCardPrefab);
-		string content1=string.Format(LanguageTextManager.GetString("IDS_ABOUT_CONTENT_ANDROID"), AJavaTools.GetVersionName());
+		string aboutContent=string.Format(LanguageTextManager.GetString("IDS_ABOUT_CONTENT_ANDROID"), AJavaTools.GetVersionName());
 		// Turns the literal backslash-n sequences in the localized text into real line breaks.
-		_aboutText.Text = content1.Replace("\\n", "\n");
+		_aboutText.Text = aboutContent.Replace("\\n", "\n");
 		_aboutText.Text = _aboutText.Text+"\n\n"+AJavaTools.GetBuildTag();
 	
 		RefreshICloud();
