@@ -49,7 +49,7 @@ public class MaterialAnimUtil {
                             continue;
                         }
                         if (m.name.EndsWith("_alpha (Instance)")) {
-                            subMatList[2].Add(m);
+                            subMatList[(int)MaterialType.MaterialType_Armor_Transparent].Add(m);
                             continue;
                         }
 
