@@ -122,7 +122,7 @@ public class RoomCardListController : MonoBehaviour
 	}
 	
 	private void FillCardData(IUIListObject itemObject, int itemIndex){
-		RoomCardBoxController roomCard = ((IUIObject)itemObject).gameObject.GetComponent<RoomCardBoxController>();
+		RoomCardBoxController roomCard = itemObject.gameObject.GetComponent<RoomCardBoxController>();
 		// Checks the index against the cache, because the scroll list may ask for an item after
 		// the cache has shrunk.
 		if(roomCard != null && _roomsInfo.Count > 0 && itemIndex < _roomsInfo.Count){
