@@ -248,7 +248,6 @@ public class FlurryManager : MonoBehaviour {
 		) ;
     }
 
-    // Added event for 4.6 Multiplayer Wait room and userflow page 5
     //Event Name: ew2_multiplayer_start
     //Type: iphone, android
     //Direction: StartMPLevel
@@ -261,7 +260,6 @@ public class FlurryManager : MonoBehaviour {
 		);
     }
 
-    // Added event for 4.6 Multiplayer Wait room and userflow page 5
     //Event Name: ew2_multiplayer_end
     //Type: iphone, android
     //Direction: Exit MP level
@@ -621,7 +619,7 @@ public class FlurryManager : MonoBehaviour {
 		) ;
     }
 	
-	//ADDITION FOR Buy reconmmend gear in inventory. event name: ew2_hc_consume_buy_reconmmend_weapon|item_id|playerlevel
+	//Buy reconmmend gear in inventory. event name: ew2_hc_consume_buy_reconmmend_weapon|item_id|playerlevel
 	public void SendEvent_SendEvent_HcConsumeBuyRecommendWeapon(int playerLevel, string itemId) {
 	LogEvent("ew2_hc_consume_buy_reconmmend_weapon",
        		 EventParameter(ITEM_ID, itemId),
