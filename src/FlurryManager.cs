@@ -360,13 +360,13 @@ public class FlurryManager : MonoBehaviour {
     }
 
 	// - IAP_Completed
-    public void SendEvent_IAPCompleted(int eventValue, string Info, string externalRef)
+    public void SendEvent_IAPCompleted(int eventValue, string price, string externalRef)
     {
 		// Goes through the receipt-verification switch, so it bypasses the rooted-device filter
 		// when verification is on.
 		LogEvent_IAP("IAP_Completed",
             EventParameter("IAP_number", eventValue),
-            EventParameter("Price", Info),
+            EventParameter("Price", price),
             EventParameter("IAP_id", externalRef)
 		) ;
     }
