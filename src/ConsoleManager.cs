@@ -24,7 +24,7 @@ public class ConsoleManager : MonoBehaviour
     int[] _currentChannelLength =new int[(int)EW_OUTPUT_TYPE.MAX];
     /// <summary>
     /// Per channel paging cursor; equals the channel length when showing the newest lines and is
-    /// lowered by PreRecode to scroll back.
+    /// lowered by PreRecord to scroll back.
     /// </summary>
     int[] _currentChannelLengthPoint = new int[(int)EW_OUTPUT_TYPE.MAX];
     /// <summary>
@@ -155,7 +155,7 @@ public class ConsoleManager : MonoBehaviour
     {
         if (GUILayout.Button("PreRcord", GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(true)))
         {
-            ShowOutput(ActiveOutput, PreRecode(ActiveOutput));
+            ShowOutput(ActiveOutput, PreRecord(ActiveOutput));
         }
     }
 
@@ -255,7 +255,7 @@ public class ConsoleManager : MonoBehaviour
                 displayIdx = displayIdx + _outputContent[(int)otType]._content.Length;
             }
 
-            string temp = string.Empty;
+            string shownText = string.Empty;
 
             for (int i = 0; i < GameManager.Instance.LateGameConst.ConsoleMaxShowLine; i++)
             {
@@ -263,7 +263,7 @@ public class ConsoleManager : MonoBehaviour
                 // than blank ones.
                 if (_outputContent[(int)otType]._content[displayIdx] != null && _outputContent[(int)otType]._content[displayIdx].Length > 0)
                 {
-                    temp += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
+                    shownText += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
                 }
 
                 displayIdx++;
@@ -272,7 +272,7 @@ public class ConsoleManager : MonoBehaviour
                     displayIdx = 0;
                 }
             }
-            _output.text = temp;
+            _output.text = shownText;
         }
     }
 
@@ -288,7 +288,7 @@ public class ConsoleManager : MonoBehaviour
         return _currentIdx[(int)otType] + _currentChannelLengthPoint[(int)otType] - _currentChannelLength[(int)otType]; 
 
     }
-    int PreRecode(EW_OUTPUT_TYPE otType)
+    int PreRecord(EW_OUTPUT_TYPE otType)
     {
          // Stops scrolling back once one screen's worth of lines remains above the cursor.
          if (_currentChannelLengthPoint[(int)otType] > GameManager.Instance.LateGameConst.ConsoleMaxShowLine)
@@ -314,13 +314,13 @@ public class ConsoleManager : MonoBehaviour
                 displayIdx = displayIdx + _outputContent[(int)otType]._content.Length;
             }
 
-            string temp = string.Empty;
+            string shownText = string.Empty;
 
             for (int i = 0; i < GameManager.Instance.LateGameConst.ConsoleMaxShowLine; i++)
             {
                 if (_outputContent[(int)otType]._content[displayIdx] != null && _outputContent[(int)otType]._content[displayIdx].Length > 0)
                 {
-                    temp += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
+                    shownText += "(" + otType.ToString() + ")" + _outputContent[(int)otType]._content[displayIdx] + "\n";
                 }
 
                 displayIdx++;
@@ -331,7 +331,7 @@ public class ConsoleManager : MonoBehaviour
                 }
             }
 
-            _output.text = temp; 
+            _output.text = shownText; 
         }
     }
 
